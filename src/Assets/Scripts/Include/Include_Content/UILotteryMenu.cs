@@ -1,0 +1,11 @@
+using UnityEngine;
+using UnityEngine.UI;
+using DG.Tweening;
+
+
+public class UILotteryMenu : MonoBehaviour
+{
+    void OnEnable()
+    {
+    }
+}

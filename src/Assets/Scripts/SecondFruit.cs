@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class SecondFruit : Fruit {
+
+	public bool used;
+
+	private SpriteRenderer spriteRenderer;
+
+	void Awake () {
+	}
+}

@@ -1,0 +1,17 @@
+using UnityEngine;
+
+public class ChallengeBonus : BonusLevel
+{
+    void Awake()
+    {
+    }
+
+    public override bool IsBonus()
+    {
+        return false;
+    }
+
+    protected override void OnStartGame(object pram)
+    {
+    }
+}
