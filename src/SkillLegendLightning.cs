@@ -141,7 +141,7 @@ public class SkillLegendLightning : SkillBase
                 for (int i = 0; i < TSingleton<Global>.Singleton.gameManager.pieceManager.GetCurrentPiece().GetAllFruits().Count; i++)
                 {
                     Fruit fruit = TSingleton<Global>.Singleton.gameManager.pieceManager.GetCurrentPiece().GetAllFruits()[i];
-                    if ( fruit != other && fruit.IsRemove() == false )
+                    if ( fruit != hit_fruit && fruit.IsRemove() == false )
                     {
                         if ( fruit.transform.position.x >= other.transform.position.x - big_search_box.x 
                         && fruit.transform.position.x <= other.transform.position.x + big_search_box.x

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using Spine.Unity;
 using DG.Tweening;
 using System;
-using Facebook.Unity;
 using UnityEngine.SceneManagement;
 
 public class WeponLottery : MonoBehaviour

@@ -154,7 +154,7 @@ Debug.Log("1");
             tweenersList[i].Pause();
             tweenersBGList[i].Pause();
         }
-        sfx_countdown.Pause();
+        if (sfx_countdown != null) sfx_countdown.Pause();
     }
     //恢复数字倒计时图标动画
     private void ResumePlayAllCDAni()
@@ -165,7 +165,7 @@ Debug.Log("1");
             tweenersBGList[i].Play();
         }
 
-        sfx_countdown.Play();
+        if (sfx_countdown != null) sfx_countdown.Play();
     }
 
     private void CountDown()

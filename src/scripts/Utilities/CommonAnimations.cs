@@ -1,5 +1,4 @@
 using DG.Tweening;
-using SubScript;
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -1,4 +1,3 @@
-using LitJSON;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -238,7 +238,7 @@ public class UIPanelSwitch : MonoBehaviour
             nextMenuDic[targetPanelName] = currentPanelName;
     }
 
-    public void PanelSwitch(string currentPanelName, string targetPanelName, UIAnEnum UIAn)
+    public void PanelSwitch(string currentPanelName, string targetPanelName, UIAnEnum UIAn = UIAnEnum.nll)
     {
         if (UIAn == UIAnEnum.FadeIn)
         {

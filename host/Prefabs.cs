@@ -1,0 +1,126 @@
+// The host's prefabs: what Resources.Load<GameObject>(path) answers, made once per path as Unity's prefab assets are.
+// Templates sit active under an inactive holder, so they run no script until Instantiate copies them.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Spine.Unity;
+using UnityEngine;
+
+public static partial class Prefabs
+{
+    static GameObject holder;
+    static readonly Dictionary<string, GameObject> made = new Dictionary<string, GameObject>();
+    static readonly List<Func<string, GameObject>> makers = new List<Func<string, GameObject>> { MakeCore };
+
+    public static UnityEngine.Object Load(string path)
+    {
+        if (holder == null)
+        {
+            holder = new GameObject("[prefabs]");
+            holder.SetActive(false);
+            UnityEngine.Object.DontDestroyOnLoad(holder);
+            made.Clear();
+        }
+        if (made.TryGetValue(path, out GameObject prefab)) return prefab;
+        foreach (var maker in makers)
+        {
+            prefab = maker(path);
+            if (prefab != null) break;
+        }
+        if (prefab == null) return null;
+        prefab.transform.SetParent(holder.transform, false);
+        made[path] = prefab;
+        return prefab;
+    }
+
+    // An object under parent with the given engine components.
+    public static GameObject Child(GameObject parent, string name, params Type[] components)
+    {
+        var go = new GameObject(name, components);
+        if (parent != null) go.transform.SetParent(parent.transform, false);
+        return go;
+    }
+
+    static GameObject MakeCore(string path)
+    {
+        string name = path.Substring(path.LastIndexOf('/') + 1);
+        if (path.StartsWith("Prefab/Fruit/")) return Fruit(name, false);
+        if (path.StartsWith("Prefab/Animation/")) return CutAnimation(name);
+        if (path.StartsWith("Prefab/Knife/")) return Knife(name);
+        if (path.StartsWith("Prefab/Piece/")) return Piece(name);
+        if (path.StartsWith("Prefab/Sprite/")) return Child(null, name, typeof(SpriteRenderer));
+        if (path.StartsWith("Prefab/Effect/")) return Child(null, name, typeof(ParticleSystem));
+        return null;
+    }
+
+    static int FruitId(string name)
+    {
+        foreach (var pair in Global.Singleton.configManager.fruitConfigs)
+            if (pair.Value.name == name) return pair.Key;
+        return int.Parse(name);
+    }
+
+    // A fruit of fruit_list: Fruit with that id's type, a trigger circle, a sprite and the child "dot".
+    static GameObject Fruit(string name, bool second)
+    {
+        var go = Child(null, name, typeof(SpriteRenderer));
+        var circle = go.AddComponent<CircleCollider2D>();
+        circle.isTrigger = true;
+        circle.radius = 0.5f;
+        Child(go, "dot", typeof(SpriteRenderer));
+        Fruit fruit = second ? go.AddComponent<SecondFruit>() : go.AddComponent<Fruit>();
+        if (!second) fruit.type = (FRUIT_TYPE)FruitId(name);
+        return go;
+    }
+
+    // The cut animation: two halves, each a Spine animation.
+    static GameObject CutAnimation(string name)
+    {
+        var go = Child(null, name);
+        var anim = go.AddComponent<CutAnimation>();
+        anim.left = Child(go, "left", typeof(MeshRenderer));
+        anim.right = Child(go, "right", typeof(MeshRenderer));
+        anim.left_animation = anim.left.AddComponent<SkeletonAnimation>();
+        anim.right_animation = anim.right.AddComponent<SkeletonAnimation>();
+        return go;
+    }
+
+    // A knife: flies up the middle of the screen from below the piece to above it.
+    static GameObject Knife(string name)
+    {
+        var go = Child(null, name);
+        var knife = go.AddComponent<Knife>();
+        knife.spriteRenderer = go.AddComponent<SpriteRenderer>();
+        knife.boxCollider = go.AddComponent<BoxCollider2D>();
+        knife.boxCollider.isTrigger = true;
+        knife.boxCollider.size = new Vector2(0.3f, 1.5f);
+        knife.startPos = new Vector3(0, -5f);
+        knife.endPos = new Vector3(0, 12f);
+        return go;
+    }
+
+    // A piece "p_<fruit id>_..._s<N>": its fruits evenly round the centre, N empty slots for a boss's split, one turning loop.
+    static GameObject Piece(string name)
+    {
+        var go = Child(null, name);
+        var piece = go.AddComponent<Piece>();
+        piece.animations = new[] { new PieceProperty { minSpeed = 0.02f, maxSpeed = 0.02f, time = 4f, curve = AnimationCurve.Linear(0, 0, 1, 1) } };
+        string[] tokens = name.Split('_').Skip(1).ToArray();
+        var fruits = tokens.Where(t => !t.StartsWith("s")).ToList();
+        for (int i = 0; i < fruits.Count; i++)
+        {
+            string fruitName = Global.Singleton.configManager.fruitConfigs[int.Parse(fruits[i])].name;
+            Place(Fruit(fruitName, false), go, i, fruits.Count, 1.6f);
+        }
+        int slots = tokens.Where(t => t.StartsWith("s")).Sum(t => int.Parse(t.Substring(1)));
+        for (int i = 0; i < slots; i++) Place(Fruit("slot", true), go, i, slots, 2.6f);
+        return go;
+    }
+
+    static void Place(GameObject fruit, GameObject piece, int index, int count, float radius)
+    {
+        float angle = 2 * Mathf.PI * index / count;
+        fruit.transform.SetParent(piece.transform, false);
+        fruit.transform.localPosition = new Vector3(Mathf.Sin(angle) * radius, Mathf.Cos(angle) * radius);
+    }
+}

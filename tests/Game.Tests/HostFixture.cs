@@ -1,0 +1,29 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// Starts the host's scene on a fresh data folder; the engine is one world, so tests run one at a time.
+public static class Host
+{
+    public static string NewData() => Path.Combine(Path.GetTempPath(), "juice-tests", Guid.NewGuid().ToString("N"));
+
+    public static string Start(string data = null, int seed = 1)
+    {
+        data ??= NewData();
+        HostGame.Start(data, seed);
+        return data;
+    }
+
+    public static string Run(params string[] commands)
+    {
+        string output = "";
+        foreach (string c in commands) output += HostGame.Command(c) + "\n";
+        return output;
+    }
+
+    public static SaveManager Save => Global.Singleton.saveManager;
+    public static PlayerData Data => Global.Singleton.saveManager.playerData;
+}
