@@ -1,5 +1,5 @@
-// The host's prefabs: what Resources.Load<GameObject>(path) answers, made once per path as Unity's prefab assets are.
-// Templates sit active under an inactive holder, so they run no script until Instantiate copies them.
+// The host's prefabs: what Resources.Load<GameObject>(path) answers. What is made here is an asset (the engine keeps it
+// out of the scene and runs no script on it until Instantiate copies it).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -8,30 +8,26 @@ using UnityEngine;
 
 public static partial class Prefabs
 {
-    static GameObject holder;
-    static readonly Dictionary<string, GameObject> made = new Dictionary<string, GameObject>();
-    static readonly List<Func<string, GameObject>> makers = new List<Func<string, GameObject>> { MakeCore };
-
     public static UnityEngine.Object Load(string path)
     {
-        if (holder == null)
-        {
-            holder = new GameObject("[prefabs]");
-            holder.SetActive(false);
-            UnityEngine.Object.DontDestroyOnLoad(holder);
-            made.Clear();
-        }
-        if (made.TryGetValue(path, out GameObject prefab)) return prefab;
-        foreach (var maker in makers)
-        {
-            prefab = maker(path);
-            if (prefab != null) break;
-        }
-        if (prefab == null) return null;
-        prefab.transform.SetParent(holder.transform, false);
-        made[path] = prefab;
+        GameObject prefab = MakeCore(path);
+        MakeSkill(path, ref prefab);
+        MakeLevel(path, ref prefab);
+        MakeWeapon(path, ref prefab);
+        MakeDaily(path, ref prefab);
+        MakeChallenge(path, ref prefab);
+        MakeService(path, ref prefab);
+        if (prefab != null) Scene.Fill(prefab);
         return prefab;
     }
+
+    // The prefabs of each area, written beside the jobs that use them; each makes its own paths while prefab is null.
+    static partial void MakeSkill(string path, ref GameObject prefab);
+    static partial void MakeLevel(string path, ref GameObject prefab);
+    static partial void MakeWeapon(string path, ref GameObject prefab);
+    static partial void MakeDaily(string path, ref GameObject prefab);
+    static partial void MakeChallenge(string path, ref GameObject prefab);
+    static partial void MakeService(string path, ref GameObject prefab);
 
     // An object under parent with the given engine components.
     public static GameObject Child(GameObject parent, string name, params Type[] components)

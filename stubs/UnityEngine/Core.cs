@@ -169,15 +169,15 @@ namespace UnityEngine
         }
         public void StopCoroutine(string methodName) { foreach (var c in coroutines.ToArray()) if (c.methodName == methodName) c.Stop(); }
         public void StopCoroutine(IEnumerator routine) { foreach (var c in coroutines.ToArray()) if (c.routine == routine) c.Stop(); }
-        public void StopCoroutine(Coroutine routine) { if (routine != null && routine.owner == this) routine.Stop(); }
+        public void StopCoroutine(Coroutine routine) { if (routine != null && ReferenceEquals(routine.owner, this)) routine.Stop(); }
         public void StopAllCoroutines() { foreach (var c in coroutines.ToArray()) c.Stop(); }
 
         public void Invoke(string methodName, float time) => World.invokes.Add(new World.Invocation { owner = this, method = methodName, due = Time.timeD + time, rate = -1 });
         public void InvokeRepeating(string methodName, float time, float repeatRate) => World.invokes.Add(new World.Invocation { owner = this, method = methodName, due = Time.timeD + time, rate = repeatRate });
-        public void CancelInvoke() => World.invokes.RemoveAll(i => i.owner == this);
-        public void CancelInvoke(string methodName) => World.invokes.RemoveAll(i => i.owner == this && i.method == methodName);
-        public bool IsInvoking() => World.invokes.Any(i => i.owner == this);
-        public bool IsInvoking(string methodName) => World.invokes.Any(i => i.owner == this && i.method == methodName);
+        public void CancelInvoke() => World.invokes.RemoveAll(i => ReferenceEquals(i.owner, this));
+        public void CancelInvoke(string methodName) => World.invokes.RemoveAll(i => ReferenceEquals(i.owner, this) && i.method == methodName);
+        public bool IsInvoking() => World.invokes.Any(i => ReferenceEquals(i.owner, this));
+        public bool IsInvoking(string methodName) => World.invokes.Any(i => ReferenceEquals(i.owner, this) && i.method == methodName);
         public static void print(object message) => Debug.Log(message);
     }
 
@@ -511,8 +511,8 @@ namespace UnityEngine
         static void Forget(Component c)
         {
             c.destroyed = true;
-            if (c is MonoBehaviour b) { b.StopAllCoroutines(); invokes.RemoveAll(i => i.owner == b); behaviours.Remove(b); }
-            if (c is Collider2D col) colliders.Remove(col);
+            if (c is MonoBehaviour b) { b.StopAllCoroutines(); invokes.RemoveAll(i => ReferenceEquals(i.owner, b)); behaviours.RemoveAll(x => ReferenceEquals(x, b)); }
+            if (c is Collider2D col) colliders.RemoveAll(x => ReferenceEquals(x, col));
         }
 
         internal static void Clear()
