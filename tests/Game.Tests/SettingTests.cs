@@ -1,0 +1,216 @@
+using System;
+using System.IO;
+using System.Linq;
+using HippoAndroid;
+using MoreMountains.NiceVibrations;
+using Store;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class SettingTests
+{
+    const string P = "Canvas/BasePanel/Panel/";
+
+    static GameObject Find(string path) => HostGame.FindPath(P + path);
+    static bool Active(string path) => Find(path).activeInHierarchy;
+    static int Ads(string kind) => HippoAds.Shown.Count(a => a.Kind == kind);
+
+    // boots and waits on the main menu (the sign-in panel closes itself)
+    static string ToMain(string data = null)
+    {
+        data = Host.Start(data);
+        Host.Run("wait 3");
+        Assert.True(Active("MainMenuPanel"));
+        return data;
+    }
+
+    static string Console(Action run)
+    {
+        TextWriter old = System.Console.Out;
+        var writer = new StringWriter();
+        System.Console.SetOut(writer);
+        try { run(); } finally { System.Console.SetOut(old); }
+        return writer.ToString();
+    }
+
+    [Fact]
+    public void SoundAndVibrationTogglesAreSavedAndMuteSilencesSounds()
+    {
+        string data = ToMain();
+        Host.Run("click " + P + "MainMenuPanel/ClickButtonPlane/SettingButton", "wait 0.5");
+        Assert.True(Active("SettingMenuPanel"));
+        Host.Run("click " + P + "SettingMenuPanel/SoundButton", "click " + P + "SettingMenuPanel/VibrationButton");
+        Assert.Equal(1, Host.Data.mute);
+        Assert.Equal(0, Host.Data.vibrate);
+        Assert.Equal(0f, AudioListener.volume);
+        Assert.True(Active("SettingMenuPanel/SoundButton/OffImage"));
+        Assert.True(Active("SettingMenuPanel/VibrationButton/OffImage"));
+        Assert.Null(Global.Singleton.audioManager.PlaySFX(AUDIO_SFX.CLICK));
+        MMVibrationManager.Played.Clear();
+        Global.Singleton.audioManager.Vibrate(VIBRATE_TYPE.LIGHT);
+        Assert.Empty(MMVibrationManager.Played);
+        Host.Run("click " + P + "SettingMenuPanel/CloseButton", "wait 0.5");
+        Assert.True(Active("MainMenuPanel"));
+        Assert.False(Active("SettingMenuPanel"));
+
+        Host.Run("quit");
+        Host.Start(data);
+        Assert.Equal(0f, AudioListener.volume);
+        Assert.Equal((1, 0), (Host.Data.mute, Host.Data.vibrate));
+    }
+
+    [Fact]
+    public void RemoveAdsIsRefusedUnpaidAndOnlyAPaidPurchaseStopsAdsAndIsRestored()
+    {
+        StoreStandIn.owned.Clear();
+        string data = ToMain();
+        Host.Data.level.SetValue(5);
+        Host.Run("click " + P + "MainMenuPanel/ClickButtonPlane/SettingButton", "wait 0.5");
+        Button remove = Find("SettingMenuPanel/RemoveADSButton").GetComponent<Button>();
+
+        // nothing bought yet: restore grants nothing; the store answers the purchase unpaid
+        Host.Run("click " + P + "SettingMenuPanel/RestoreButton", "wait 1");
+        Assert.Equal(0, Host.Data.noAd);
+        Assert.Equal("", Host.Run("click " + P + "SettingMenuPanel/RemoveADSButton").Trim());
+        Assert.False(remove.interactable);
+        Assert.StartsWith("nothing to click on", Host.Run("click " + P + "SettingMenuPanel/RemoveADSButton").Trim());
+        Host.Run("wait 1");
+        Assert.True(remove.interactable);
+        Assert.Equal(0, Host.Data.noAd);
+        int shown = Ads("interest");
+        Global.Singleton.adManager.ShowInterstitialAd("ins1");
+        Assert.Equal(shown + 1, Ads("interest"));
+
+        // the store pays only when the test says so
+        StoreStandIn.payNext = true;
+        Host.Run("click " + P + "SettingMenuPanel/RemoveADSButton", "wait 1");
+        Assert.Equal(1, Host.Data.noAd);
+        Assert.False(Active("SettingMenuPanel/RemoveADSButton"));
+        Assert.False(Active("SettingMenuPanel/RestoreButton"));
+        Global.Singleton.adManager.ShowInterstitialAd("ins1", true);
+        Assert.Equal(shown + 1, Ads("interest"));
+
+        Host.Run("quit");
+        Host.Start(data);
+        Host.Run("wait 1");
+        Assert.Equal(1, Host.Data.noAd);
+        Assert.Equal(0, Ads("banner"));
+
+        // a new install gets it back from the store account
+        ToMain();
+        Assert.Equal(1, Ads("banner"));
+        Host.Run("click " + P + "MainMenuPanel/ClickButtonPlane/SettingButton", "wait 0.5",
+            "click " + P + "SettingMenuPanel/RestoreButton", "wait 1");
+        Assert.Equal(1, Host.Data.noAd);
+        Assert.False(Active("SettingMenuPanel/RemoveADSButton"));
+        StoreStandIn.owned.Clear();
+    }
+
+    // NeedShowInterstitialAd (noAd, VIP) before CanShowInterstitialAd (level > 2, cooldown), which force skips
+    [Theory]
+    [InlineData(0, false, 3, false, true)]
+    [InlineData(0, false, 2, false, false)]
+    [InlineData(0, false, 2, true, true)]
+    [InlineData(1, false, 3, true, false)]
+    [InlineData(0, true, 3, true, false)]
+    public void InterstitialShowsOnlyWithoutNoAdsOrVipAndPastLevelTwo(int noAd, bool vip, int level, bool force, bool shows)
+    {
+        Host.Start();
+        Host.Data.noAd = noAd;
+        Host.Data.level.SetValue(level);
+        UIPanelSwitch.instan.isVip = vip;
+        Global.Singleton.adManager.ShowInterstitialAd("ins1", force);
+        Assert.Equal(shows ? 1 : 0, Ads("interest"));
+    }
+
+    [Fact]
+    public void InterstitialWaitsOutItsCooldownUnlessForced()
+    {
+        Host.Start();
+        Host.Data.level.SetValue(3);
+        AnotherAdManager ads = Global.Singleton.adManager;
+        ads.ShowInterstitialAd("ins1");
+        ads.ShowInterstitialAd("ins1");
+        Assert.Equal(1, Ads("interest"));
+        ads.ShowInterstitialAd("ins5", true);
+        Assert.Equal(2, Ads("interest"));
+        Host.Run("wait 31");
+        ads.ShowInterstitialAd("ins1");
+        Assert.Equal(3, Ads("interest"));
+    }
+
+    [Fact]
+    public void VipPanelOpensFromBothMenusAndItsBuyButtonTurnsVipOn()
+    {
+        ToMain();
+        Host.Run("click " + P + "MainMenuPanel/ClickButtonPlane/VIPButton", "wait 0.5");
+        Assert.True(Active("VipMenuPanel"));
+        Assert.False(Active("MainMenuPanel"));
+        Host.Run("click " + P + "VipMenuPanel/GetButton");
+        Assert.True(UIPanelSwitch.instan.isVip);
+        Assert.False(Find("VipMenuPanel/GetButton").GetComponent<Button>().interactable);
+        Assert.Contains(HippoAds.Calls, c => c.StartsWith("hideBannerAd"));
+        Host.Run("click " + P + "VipMenuPanel/CloseButton", "wait 0.5");
+        Assert.True(Active("MainMenuPanel"));
+        Assert.False(Active("MainMenuPanel/ClickButtonPlane/VIPButton"));
+        Host.Run("click " + P + "MainMenuPanel/ClickButtonPlane/OwnedVIPButton", "wait 0.1");
+        Assert.True(Active("MainMenuPanel/Panel/VIPHint/Image"));
+
+        Host.Run("click " + P + "MainMenuPanel/ClickButtonPlane/WeaponButton", "wait 0.5",
+            "click " + P + "WeaponBarMenuPanel/VIPBtn", "wait 0.5");
+        Assert.True(Active("VipMenuPanel"));
+        Assert.False(Active("WeaponBarMenuPanel"));
+        Global.Singleton.adManager.ShowInterstitialAd("ins5", true);
+        Assert.Equal(0, Ads("interest"));
+    }
+
+    [Fact]
+    public void VipButtonIsHiddenWhenGameConfigTurnsVipOff()
+    {
+        Host.Start();
+        Global.Singleton.configManager.gameConfig.vip_open.value = 0;
+        Host.Run("wait 3");
+        Assert.False(Active("MainMenuPanel/ClickButtonPlane/VIPButton"));
+    }
+
+    // the rate panel comes with a later main-menu show, from level 4 with weapon 5 and not yet rated
+    [Theory]
+    [InlineData(4, true, 0, true)]
+    [InlineData(3, true, 0, false)]
+    [InlineData(4, false, 0, false)]
+    [InlineData(4, true, 1, false)]
+    public void RatePanelShowsOnlyUnderItsConditions(int level, bool weapon5, int rated, bool shows)
+    {
+        ToMain();
+        Host.Data.level.SetValue(level);
+        if (weapon5) Host.Save.SetWeaponUnlock(5);
+        Host.Data.rateus = rated;
+        Host.Run("click " + P + "MainMenuPanel/ClickButtonPlane/SettingButton", "wait 0.5", "click " + P + "SettingMenuPanel/CloseButton", "wait 0.5");
+        Assert.Equal(shows, Active("MainMenuPanel/RateUs"));
+    }
+
+    [Theory]
+    [InlineData(4, true)]
+    [InlineData(2, false)]
+    public void RatingOpensTheStoreFromFourStarsAndIsAskedOnce(int stars, bool opensStore)
+    {
+        string data = ToMain();
+        Host.Data.level.SetValue(4);
+        Host.Save.SetWeaponUnlock(5);
+        Host.Run("click " + P + "MainMenuPanel/ClickButtonPlane/SettingButton", "wait 0.5", "click " + P + "SettingMenuPanel/CloseButton", "wait 0.5");
+        Assert.StartsWith("nothing to click on", Host.Run("click " + P + "MainMenuPanel/RateUs/RateButton").Trim());
+        Assert.StartsWith("nothing to click on", Host.Run("click " + P + "MainMenuPanel/RateUs/ThanksButton").Trim());
+        Host.Run("click " + P + "MainMenuPanel/RateUs/Star" + stars);
+        Assert.Equal(stars, Enumerable.Range(1, 5).Count(i => Active("MainMenuPanel/RateUs/Star" + i + "/Full")));
+        string output = Console(() => Host.Run("click " + P + "MainMenuPanel/RateUs/RateButton"));
+        Assert.Equal(opensStore, output.Contains("OpenURL market://details?id=com.zalletor.JuicySlice"));
+        Assert.False(Active("MainMenuPanel/RateUs"));
+
+        Host.Run("quit");
+        ToMain(data);
+        Assert.Equal(1, Host.Data.rateus);
+        Host.Run("click " + P + "MainMenuPanel/ClickButtonPlane/SettingButton", "wait 0.5", "click " + P + "SettingMenuPanel/CloseButton", "wait 0.5");
+        Assert.False(Active("MainMenuPanel/RateUs"));
+    }
+}
