@@ -16,11 +16,11 @@ public class SettingTests
     static bool Active(string path) => Find(path).activeInHierarchy;
     static int Ads(string kind) => HippoAds.Shown.Count(a => a.Kind == kind);
 
-    // boots and waits on the main menu (the sign-in panel closes itself)
+    // boots and takes today's sign-in reward (on a later start the panel closes itself) to reach the main menu
     static string ToMain(string data = null)
     {
         data = Host.Start(data);
-        Host.Run("wait 3");
+        Host.Run("wait 0.5", "click " + P + "SingInMenuPanel/OKButton", "wait 3");
         Assert.True(Active("MainMenuPanel"));
         return data;
     }
@@ -170,7 +170,7 @@ public class SettingTests
     {
         Host.Start();
         Global.Singleton.configManager.gameConfig.vip_open.value = 0;
-        Host.Run("wait 3");
+        Host.Run("wait 0.5", "click " + P + "SingInMenuPanel/OKButton", "wait 3");
         Assert.False(Active("MainMenuPanel/ClickButtonPlane/VIPButton"));
     }
 
