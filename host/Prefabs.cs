@@ -10,13 +10,14 @@ public static partial class Prefabs
 {
     public static UnityEngine.Object Load(string path)
     {
-        GameObject prefab = MakeCore(path);
+        GameObject prefab = null;
         MakeSkill(path, ref prefab);
         MakeLevel(path, ref prefab);
         MakeWeapon(path, ref prefab);
         MakeDaily(path, ref prefab);
         MakeChallenge(path, ref prefab);
         MakeService(path, ref prefab);
+        if (prefab == null) prefab = MakeCore(path);   // the core kinds, for every path of theirs no area made
         if (prefab != null) Scene.Fill(prefab);
         return prefab;
     }
@@ -40,12 +41,17 @@ public static partial class Prefabs
     static GameObject MakeCore(string path)
     {
         string name = path.Substring(path.LastIndexOf('/') + 1);
-        if (path.StartsWith("Prefab/Fruit/")) return Fruit(name, false);
+        if (path.StartsWith("Prefab/Fruit/")) return Fruit(name);
         if (path.StartsWith("Prefab/Animation/")) return CutAnimation(name);
         if (path.StartsWith("Prefab/Knife/")) return Knife(name);
         if (path.StartsWith("Prefab/Piece/")) return Piece(name);
         if (path.StartsWith("Prefab/Sprite/")) return Child(null, name, typeof(SpriteRenderer));
-        if (path.StartsWith("Prefab/Effect/")) return Child(null, name, typeof(ParticleSystem));
+        if (path.StartsWith("Prefab/Effect/"))
+        {
+            var effect = Child(null, name, typeof(ParticleSystem));
+            if (name == "miss") effect.AddComponent<SkeletonAnimation>();   // the lost life's Spine animation
+            return effect;
+        }
         return null;
     }
 
@@ -57,15 +63,13 @@ public static partial class Prefabs
     }
 
     // A fruit of fruit_list: Fruit with that id's type, a trigger circle, a sprite and the child "dot".
-    static GameObject Fruit(string name, bool second)
+    static GameObject Fruit(string name)
     {
         var go = Child(null, name, typeof(SpriteRenderer));
         var circle = go.AddComponent<CircleCollider2D>();
         circle.isTrigger = true;
-        circle.radius = 0.5f;
         Child(go, "dot", typeof(SpriteRenderer));
-        Fruit fruit = second ? go.AddComponent<SecondFruit>() : go.AddComponent<Fruit>();
-        if (!second) fruit.type = (FRUIT_TYPE)FruitId(name);
+        go.AddComponent<Fruit>().type = (FRUIT_TYPE)FruitId(name);
         return go;
     }
 
@@ -90,33 +94,32 @@ public static partial class Prefabs
         knife.boxCollider = go.AddComponent<BoxCollider2D>();
         knife.boxCollider.isTrigger = true;
         knife.boxCollider.size = new Vector2(0.3f, 1.5f);
+        knife.circleCollider = go.AddComponent<CircleCollider2D>();   // a round blade's; this one cuts with its box
+        knife.circleCollider.enabled = false;
         knife.startPos = new Vector3(0, -5f);
         knife.endPos = new Vector3(0, 12f);
         return go;
     }
 
-    // A piece "p_<fruit id>_..._s<N>": its fruits evenly round the centre, N empty slots for a boss's split, one turning loop.
+    // A piece "p_<fruit id>_..._s<N>": its fruits, then N empty slots for a boss's split (SecondFruit, no collider), evenly
+    // round one ring that turns with one loop. The ring keeps neighbours apart (fruits that touch would cut each other) and
+    // is small enough that a boss's split fruits reach their slots before the knife that cut it ends its flight.
     static GameObject Piece(string name)
     {
         var go = Child(null, name);
         var piece = go.AddComponent<Piece>();
         piece.animations = new[] { new PieceProperty { minSpeed = 0.02f, maxSpeed = 0.02f, time = 4f, curve = AnimationCurve.Linear(0, 0, 1, 1) } };
         string[] tokens = name.Split('_').Skip(1).ToArray();
-        var fruits = tokens.Where(t => !t.StartsWith("s")).ToList();
-        for (int i = 0; i < fruits.Count; i++)
-        {
-            string fruitName = Global.Singleton.configManager.fruitConfigs[int.Parse(fruits[i])].name;
-            Place(Fruit(fruitName, false), go, i, fruits.Count, 1.6f);
-        }
+        var parts = tokens.Where(t => !t.StartsWith("s")).Select(t => Fruit(Global.Singleton.configManager.fruitConfigs[int.Parse(t)].name)).ToList();
         int slots = tokens.Where(t => t.StartsWith("s")).Sum(t => int.Parse(t.Substring(1)));
-        for (int i = 0; i < slots; i++) Place(Fruit("slot", true), go, i, slots, 2.6f);
+        for (int i = 0; i < slots; i++) parts.Add(Child(null, "slot", typeof(SecondFruit)));
+        float radius = Mathf.Max(1.6f, 0.75f / Mathf.Sin(Mathf.PI / parts.Count));
+        for (int i = 0; i < parts.Count; i++)
+        {
+            float angle = 2 * Mathf.PI * i / parts.Count;
+            parts[i].transform.SetParent(go.transform, false);
+            parts[i].transform.localPosition = new Vector3(Mathf.Sin(angle) * radius, Mathf.Cos(angle) * radius);
+        }
         return go;
-    }
-
-    static void Place(GameObject fruit, GameObject piece, int index, int count, float radius)
-    {
-        float angle = 2 * Mathf.PI * index / count;
-        fruit.transform.SetParent(piece.transform, false);
-        fruit.transform.localPosition = new Vector3(Mathf.Sin(angle) * radius, Mathf.Cos(angle) * radius);
     }
 }
