@@ -144,6 +144,14 @@ public class SettingTests
     public void VipPanelOpensFromBothMenusAndItsBuyButtonTurnsVipOn()
     {
         ToMain();
+        Host.Save.ChangeDiamond(100);                       // the weapon menu opens on the diamond box
+        Host.Run("click " + P + "MainMenuPanel/ClickButtonPlane/WeaponButton", "wait 1",
+            "click " + P + "WeaponBarMenuPanel/BtnPanel3/Ordinary/VIPButton", "wait 0.5");
+        Assert.True(Active("VipMenuPanel"));
+        Assert.False(Active("WeaponBarMenuPanel"));
+        Host.Run("click " + P + "VipMenuPanel/CloseButton", "wait 0.5");
+        Assert.True(Active("MainMenuPanel"));
+
         Host.Run("click " + P + "MainMenuPanel/ClickButtonPlane/VIPButton", "wait 0.5");
         Assert.True(Active("VipMenuPanel"));
         Assert.False(Active("MainMenuPanel"));
@@ -151,18 +159,48 @@ public class SettingTests
         Assert.True(UIPanelSwitch.instan.isVip);
         Assert.False(Find("VipMenuPanel/GetButton").GetComponent<Button>().interactable);
         Assert.Contains(HippoAds.Calls, c => c.StartsWith("hideBannerAd"));
+        Assert.True(Active("WeaponBarMenuPanel/BtnPanel3/VIP") || !Find("WeaponBarMenuPanel/BtnPanel3").activeSelf);
+        Assert.False(Find("WeaponBarMenuPanel/BtnPanel3/Ordinary").activeSelf);
         Host.Run("click " + P + "VipMenuPanel/CloseButton", "wait 0.5");
-        Assert.True(Active("MainMenuPanel"));
         Assert.False(Active("MainMenuPanel/ClickButtonPlane/VIPButton"));
         Host.Run("click " + P + "MainMenuPanel/ClickButtonPlane/OwnedVIPButton", "wait 0.1");
         Assert.True(Active("MainMenuPanel/Panel/VIPHint/Image"));
-
-        Host.Run("click " + P + "MainMenuPanel/ClickButtonPlane/WeaponButton", "wait 0.5",
-            "click " + P + "WeaponBarMenuPanel/VIPBtn", "wait 0.5");
-        Assert.True(Active("VipMenuPanel"));
-        Assert.False(Active("WeaponBarMenuPanel"));
         Global.Singleton.adManager.ShowInterstitialAd("ins5", true);
         Assert.Equal(0, Ads("interest"));
+    }
+
+    // cuts the piece's fruits down to one, then throws while none is near the knife's path: a miss with the single life
+    static void Miss()
+    {
+        GameManager game = Global.Singleton.gameManager;
+        var live = game.pieceManager.GetCurrentPiece().GetAllFruits().Where(f => !f.IsRemove());
+        for (bool last = false; !last; )
+        {
+            last = live.Count() == 1;
+            for (int i = 0; i < 600 && game.GetGameStatus != GAME_STATUS.START; i++) EngineHost.Frame();
+            for (int i = 0; i < 600 && live.Any(f => Math.Abs(f.transform.position.x) < (last ? 1.4f : 0.3f)) == last; i++) EngineHost.Frame();
+            Host.Run("tap", "wait 0.5");
+        }
+        Host.Run("wait 1.5");
+        Assert.True(Active("ContinuedLifeMenuPanel"));
+    }
+
+    [Fact]
+    public void VipContinuesFreeOncePerLevel()
+    {
+        ToMain();
+        Host.Run("click " + P + "MainMenuPanel/ClickButtonPlane/VIPButton", "wait 0.5", "click " + P + "VipMenuPanel/GetButton",
+            "click " + P + "VipMenuPanel/CloseButton", "wait 0.5", "tap", "wait 1");
+        Miss();
+        Assert.True(Active("ContinuedLifeMenuPanel/ContinueButton/VIP"));
+        Assert.False(Active("ContinuedLifeMenuPanel/ContinueButton/Ordinary"));
+        Host.Run("click " + P + "ContinuedLifeMenuPanel/ContinueButton/VIP", "wait 3");
+        Assert.True(Active("GameMenuPanel"));
+        Assert.Equal(GAME_STATUS.START, Global.Singleton.gameManager.GetGameStatus);
+        Assert.Equal(0, Ads("reward"));
+        Miss();
+        Assert.True(Active("ContinuedLifeMenuPanel/ContinueButton/Ordinary"));
+        Assert.False(Active("ContinuedLifeMenuPanel/ContinueButton/VIP"));
     }
 
     [Fact]
