@@ -10,8 +10,10 @@ using Xunit;
 
 public class SettingTests
 {
-    const string P = "Canvas/BasePanel/Panel/";
+    const string P = "Canvas/BasePanel/Panel/", B = "MainMenuPanel/ClickButtonPlane/";
 
+    // host commands; a path is clicked under the panel root
+    static string Go(params string[] steps) => Host.Run(steps.Select(s => s.StartsWith("wait") || s == "tap" ? s : "click " + P + s).ToArray());
     static GameObject Find(string path) => HostGame.FindPath(P + path);
     static bool Active(string path) => Find(path).activeInHierarchy;
     static int Ads(string kind) => HippoAds.Shown.Count(a => a.Kind == kind);
@@ -20,10 +22,13 @@ public class SettingTests
     static string ToMain(string data = null)
     {
         data = Host.Start(data);
-        Host.Run("wait 0.5", "click " + P + "SingInMenuPanel/OKButton", "wait 3");
+        Go("wait 0.5", "SingInMenuPanel/OKButton", "wait 3");
         Assert.True(Active("MainMenuPanel"));
         return data;
     }
+
+    // the main menu shown a second time, through the settings panel
+    static void ShowMainAgain() => Go(B + "SettingButton", "wait 0.5", "SettingMenuPanel/CloseButton", "wait 0.5");
 
     static string Console(Action run)
     {
@@ -38,26 +43,21 @@ public class SettingTests
     public void SoundAndVibrationTogglesAreSavedAndMuteSilencesSounds()
     {
         string data = ToMain();
-        Host.Run("click " + P + "MainMenuPanel/ClickButtonPlane/SettingButton", "wait 0.5");
+        Go(B + "SettingButton", "wait 0.5");
         Assert.True(Active("SettingMenuPanel"));
-        Host.Run("click " + P + "SettingMenuPanel/SoundButton", "click " + P + "SettingMenuPanel/VibrationButton");
-        Assert.Equal(1, Host.Data.mute);
-        Assert.Equal(0, Host.Data.vibrate);
-        Assert.Equal(0f, AudioListener.volume);
-        Assert.True(Active("SettingMenuPanel/SoundButton/OffImage"));
-        Assert.True(Active("SettingMenuPanel/VibrationButton/OffImage"));
+        Go("SettingMenuPanel/SoundButton", "SettingMenuPanel/VibrationButton");
+        Assert.Equal((1, 0, 0f), (Host.Data.mute, Host.Data.vibrate, AudioListener.volume));
+        Assert.True(Active("SettingMenuPanel/SoundButton/OffImage") && Active("SettingMenuPanel/VibrationButton/OffImage"));
         Assert.Null(Global.Singleton.audioManager.PlaySFX(AUDIO_SFX.CLICK));
         MMVibrationManager.Played.Clear();
         Global.Singleton.audioManager.Vibrate(VIBRATE_TYPE.LIGHT);
         Assert.Empty(MMVibrationManager.Played);
-        Host.Run("click " + P + "SettingMenuPanel/CloseButton", "wait 0.5");
-        Assert.True(Active("MainMenuPanel"));
-        Assert.False(Active("SettingMenuPanel"));
+        Go("SettingMenuPanel/CloseButton", "wait 0.5");
+        Assert.True(Active("MainMenuPanel") && !Active("SettingMenuPanel"));
 
         Host.Run("quit");
         Host.Start(data);
-        Assert.Equal(0f, AudioListener.volume);
-        Assert.Equal((1, 0), (Host.Data.mute, Host.Data.vibrate));
+        Assert.Equal((1, 0, 0f), (Host.Data.mute, Host.Data.vibrate, AudioListener.volume));
     }
 
     [Fact]
@@ -66,15 +66,15 @@ public class SettingTests
         StoreStandIn.owned.Clear();
         string data = ToMain();
         Host.Data.level.SetValue(5);
-        Host.Run("click " + P + "MainMenuPanel/ClickButtonPlane/SettingButton", "wait 0.5");
+        Go(B + "SettingButton", "wait 0.5");
         Button remove = Find("SettingMenuPanel/RemoveADSButton").GetComponent<Button>();
 
         // nothing bought yet: restore grants nothing; the store answers the purchase unpaid
-        Host.Run("click " + P + "SettingMenuPanel/RestoreButton", "wait 1");
+        Go("SettingMenuPanel/RestoreButton", "wait 1");
         Assert.Equal(0, Host.Data.noAd);
-        Assert.Equal("", Host.Run("click " + P + "SettingMenuPanel/RemoveADSButton").Trim());
+        Assert.Equal("", Go("SettingMenuPanel/RemoveADSButton").Trim());
         Assert.False(remove.interactable);
-        Assert.StartsWith("nothing to click on", Host.Run("click " + P + "SettingMenuPanel/RemoveADSButton").Trim());
+        Assert.StartsWith("nothing to click on", Go("SettingMenuPanel/RemoveADSButton").Trim());
         Host.Run("wait 1");
         Assert.True(remove.interactable);
         Assert.Equal(0, Host.Data.noAd);
@@ -84,24 +84,21 @@ public class SettingTests
 
         // the store pays only when the test says so
         StoreStandIn.payNext = true;
-        Host.Run("click " + P + "SettingMenuPanel/RemoveADSButton", "wait 1");
+        Go("SettingMenuPanel/RemoveADSButton", "wait 1");
         Assert.Equal(1, Host.Data.noAd);
-        Assert.False(Active("SettingMenuPanel/RemoveADSButton"));
-        Assert.False(Active("SettingMenuPanel/RestoreButton"));
+        Assert.False(Active("SettingMenuPanel/RemoveADSButton") || Active("SettingMenuPanel/RestoreButton"));
         Global.Singleton.adManager.ShowInterstitialAd("ins1", true);
         Assert.Equal(shown + 1, Ads("interest"));
 
         Host.Run("quit");
         Host.Start(data);
         Host.Run("wait 1");
-        Assert.Equal(1, Host.Data.noAd);
-        Assert.Equal(0, Ads("banner"));
+        Assert.Equal((1, 0), (Host.Data.noAd, Ads("banner")));
 
         // a new install gets it back from the store account
         ToMain();
         Assert.Equal(1, Ads("banner"));
-        Host.Run("click " + P + "MainMenuPanel/ClickButtonPlane/SettingButton", "wait 0.5",
-            "click " + P + "SettingMenuPanel/RestoreButton", "wait 1");
+        Go(B + "SettingButton", "wait 0.5", "SettingMenuPanel/RestoreButton", "wait 1");
         Assert.Equal(1, Host.Data.noAd);
         Assert.False(Active("SettingMenuPanel/RemoveADSButton"));
         StoreStandIn.owned.Clear();
@@ -145,25 +142,24 @@ public class SettingTests
     {
         ToMain();
         Host.Save.ChangeDiamond(100);                       // the weapon menu opens on the diamond box
-        Host.Run("click " + P + "MainMenuPanel/ClickButtonPlane/WeaponButton", "wait 1",
-            "click " + P + "WeaponBarMenuPanel/BtnPanel3/Ordinary/VIPButton", "wait 0.5");
+        Go(B + "WeaponButton", "wait 1", "WeaponBarMenuPanel/BtnPanel3/Ordinary/VIPButton", "wait 0.5");
         Assert.True(Active("VipMenuPanel"));
         Assert.False(Active("WeaponBarMenuPanel"));
-        Host.Run("click " + P + "VipMenuPanel/CloseButton", "wait 0.5");
+        Go("VipMenuPanel/CloseButton", "wait 0.5");
         Assert.True(Active("MainMenuPanel"));
 
-        Host.Run("click " + P + "MainMenuPanel/ClickButtonPlane/VIPButton", "wait 0.5");
+        Go(B + "VIPButton", "wait 0.5");
         Assert.True(Active("VipMenuPanel"));
         Assert.False(Active("MainMenuPanel"));
-        Host.Run("click " + P + "VipMenuPanel/GetButton");
+        Go("VipMenuPanel/GetButton");
         Assert.True(UIPanelSwitch.instan.isVip);
         Assert.False(Find("VipMenuPanel/GetButton").GetComponent<Button>().interactable);
         Assert.Contains(HippoAds.Calls, c => c.StartsWith("hideBannerAd"));
-        Assert.True(Active("WeaponBarMenuPanel/BtnPanel3/VIP") || !Find("WeaponBarMenuPanel/BtnPanel3").activeSelf);
+        Assert.True(Find("WeaponBarMenuPanel/BtnPanel3/VIP").activeSelf);       // the diamond box's weekly free draw
         Assert.False(Find("WeaponBarMenuPanel/BtnPanel3/Ordinary").activeSelf);
-        Host.Run("click " + P + "VipMenuPanel/CloseButton", "wait 0.5");
-        Assert.False(Active("MainMenuPanel/ClickButtonPlane/VIPButton"));
-        Host.Run("click " + P + "MainMenuPanel/ClickButtonPlane/OwnedVIPButton", "wait 0.1");
+        Go("VipMenuPanel/CloseButton", "wait 0.5");
+        Assert.False(Active(B + "VIPButton"));
+        Go(B + "OwnedVIPButton", "wait 0.1");
         Assert.True(Active("MainMenuPanel/Panel/VIPHint/Image"));
         Global.Singleton.adManager.ShowInterstitialAd("ins5", true);
         Assert.Equal(0, Ads("interest"));
@@ -189,12 +185,11 @@ public class SettingTests
     public void VipContinuesFreeOncePerLevel()
     {
         ToMain();
-        Host.Run("click " + P + "MainMenuPanel/ClickButtonPlane/VIPButton", "wait 0.5", "click " + P + "VipMenuPanel/GetButton",
-            "click " + P + "VipMenuPanel/CloseButton", "wait 0.5", "tap", "wait 1");
+        Go(B + "VIPButton", "wait 0.5", "VipMenuPanel/GetButton", "VipMenuPanel/CloseButton", "wait 0.5", "tap", "wait 1");
         Miss();
         Assert.True(Active("ContinuedLifeMenuPanel/ContinueButton/VIP"));
         Assert.False(Active("ContinuedLifeMenuPanel/ContinueButton/Ordinary"));
-        Host.Run("click " + P + "ContinuedLifeMenuPanel/ContinueButton/VIP", "wait 3");
+        Go("ContinuedLifeMenuPanel/ContinueButton/VIP", "wait 3");
         Assert.True(Active("GameMenuPanel"));
         Assert.Equal(GAME_STATUS.START, Global.Singleton.gameManager.GetGameStatus);
         Assert.Equal(0, Ads("reward"));
@@ -208,8 +203,8 @@ public class SettingTests
     {
         Host.Start();
         Global.Singleton.configManager.gameConfig.vip_open.value = 0;
-        Host.Run("wait 0.5", "click " + P + "SingInMenuPanel/OKButton", "wait 3");
-        Assert.False(Active("MainMenuPanel/ClickButtonPlane/VIPButton"));
+        Go("wait 0.5", "SingInMenuPanel/OKButton", "wait 3");
+        Assert.False(Active(B + "VIPButton"));
     }
 
     // the rate panel comes with a later main-menu show, from level 4 with weapon 5 and not yet rated
@@ -224,7 +219,7 @@ public class SettingTests
         Host.Data.level.SetValue(level);
         if (weapon5) Host.Save.SetWeaponUnlock(5);
         Host.Data.rateus = rated;
-        Host.Run("click " + P + "MainMenuPanel/ClickButtonPlane/SettingButton", "wait 0.5", "click " + P + "SettingMenuPanel/CloseButton", "wait 0.5");
+        ShowMainAgain();
         Assert.Equal(shows, Active("MainMenuPanel/RateUs"));
     }
 
@@ -236,19 +231,19 @@ public class SettingTests
         string data = ToMain();
         Host.Data.level.SetValue(4);
         Host.Save.SetWeaponUnlock(5);
-        Host.Run("click " + P + "MainMenuPanel/ClickButtonPlane/SettingButton", "wait 0.5", "click " + P + "SettingMenuPanel/CloseButton", "wait 0.5");
-        Assert.StartsWith("nothing to click on", Host.Run("click " + P + "MainMenuPanel/RateUs/RateButton").Trim());
-        Assert.StartsWith("nothing to click on", Host.Run("click " + P + "MainMenuPanel/RateUs/ThanksButton").Trim());
-        Host.Run("click " + P + "MainMenuPanel/RateUs/Star" + stars);
+        ShowMainAgain();
+        Assert.StartsWith("nothing to click on", Go("MainMenuPanel/RateUs/RateButton").Trim());
+        Assert.StartsWith("nothing to click on", Go("MainMenuPanel/RateUs/ThanksButton").Trim());
+        Go("MainMenuPanel/RateUs/Star" + stars);
         Assert.Equal(stars, Enumerable.Range(1, 5).Count(i => Active("MainMenuPanel/RateUs/Star" + i + "/Full")));
-        string output = Console(() => Host.Run("click " + P + "MainMenuPanel/RateUs/RateButton"));
+        string output = Console(() => Go("MainMenuPanel/RateUs/RateButton"));
         Assert.Equal(opensStore, output.Contains("OpenURL market://details?id=com.zalletor.JuicySlice"));
         Assert.False(Active("MainMenuPanel/RateUs"));
 
         Host.Run("quit");
         ToMain(data);
         Assert.Equal(1, Host.Data.rateus);
-        Host.Run("click " + P + "MainMenuPanel/ClickButtonPlane/SettingButton", "wait 0.5", "click " + P + "SettingMenuPanel/CloseButton", "wait 0.5");
+        ShowMainAgain();
         Assert.False(Active("MainMenuPanel/RateUs"));
     }
 }
