@@ -19,6 +19,7 @@ namespace UnityEngine
         internal static bool inFrame, atEnd;
         static Vector3? pendingTap;
         static GameObject pendingClick;
+        static string pendingGui;
         const float Step = 1f / 60f;
 
         public static void Reset(string dataDir, int seed)
@@ -79,6 +80,9 @@ namespace UnityEngine
             Each("Update");
             Coroutines.Tick();
             Each("LateUpdate");
+            GUI.pressed = pendingGui;
+            pendingGui = null;
+            try { Each("OnGUI"); } finally { GUI.pressed = null; }
             Physics2DSim.Step();
 
             atEnd = true;
@@ -114,6 +118,8 @@ namespace UnityEngine
         }
 
         public static void Tap(Vector3 screenPos) { pendingTap = screenPos; }
+        // the immediate-mode GUI button with this label is pressed in the next frame's OnGUI
+        public static void PressGUI(string label) { pendingGui = label; }
 
         public static bool Click(GameObject target)
         {

@@ -448,8 +448,9 @@ namespace UnityEngine
 
     public static class GUI
     {
-        // nothing draws an immediate-mode GUI here, so no button is ever pressed
-        public static bool Button(Rect position, string text) => false;
+        // nothing draws an immediate-mode GUI here: a button is pressed only when the host says so (EngineHost.PressGUI)
+        internal static string pressed;
+        public static bool Button(Rect position, string text) => text == pressed;
     }
 
     public static class JsonUtility

@@ -44,6 +44,11 @@ public class ClientApp : MonoBehaviour
         Global.Singleton.Init(this);
 
         Global.Singleton.iapManager = gameObject.AddComponent<IAPManager>();
+        // level hot-fix: checked when both the remote setting and game_config turn it on
+        if (Global.Singleton.configManager.abHotfix == 1 && Global.Singleton.configManager.gameConfig.ab_hotfix.value == 1)
+        {
+            gameObject.AddComponent<AbHotFix>().CheckHotFix();
+        }
 
         Application.targetFrameRate = 60;
         Application.runInBackground = false;
