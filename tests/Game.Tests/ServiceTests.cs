@@ -1,0 +1,163 @@
+using System.IO;
+using System.Linq;
+using HippoAndroid;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
+using Xunit;
+
+// Ads through the ad SDK's stand-in, analytics, the level hot-fix against the local replacement server, the SDK demos, the cheat tool.
+public class ServiceTests
+{
+    static AnotherAdManager Ads => Global.Singleton.adManager;
+    static int Shown(string kind) => HippoAds.Shown.Count(a => a.Kind == kind);
+    static string Notice() => GameObject.Find("Canvas").transform.Find("notice(Clone)/Image/Text").GetComponent<Text>().text;
+
+    [Fact]
+    public void RewardedAdPaysWhenWatchedAndAClosedAdIsReported()
+    {
+        Host.Start();
+        int finished = 0, closed = 0;
+        EventManager.StartListening(EVENT_TYPE.OnRewardAdFinish, p => finished++);
+        EventManager.StartListening(EVENT_TYPE.OnRewardAdClosed, p => closed++);
+        Assert.True(Ads.CheckAdAvailable());
+        Ads.ShowRewardedAd("rev11");
+        Assert.Equal((1, 1), (finished, closed));
+        HippoAds.NextVideoSkipped = true;
+        Ads.ShowRewardedAd("rev11");
+        Assert.Equal((1, 2), (finished, closed));
+    }
+
+    [Theory]
+    [InlineData(0, false, 3, false, true)]
+    [InlineData(1, false, 3, true, false)]   // no-ads player: never, even forced
+    [InlineData(0, true, 3, true, false)]    // VIP: never
+    [InlineData(0, false, 2, false, false)]  // levels 1-2: only when forced
+    [InlineData(0, false, 2, true, true)]
+    public void InterstitialRules(int noAd, bool vip, int level, bool force, bool shown)
+    {
+        Host.Start();
+        Host.Data.noAd = noAd;
+        UIPanelSwitch.instan.isVip = vip;
+        Host.Data.level.SetValue(level);
+        Ads.ShowInterstitialAd("ins1", force);
+        Assert.Equal(shown ? 1 : 0, Shown("interest"));
+    }
+
+    [Fact]
+    public void InterstitialWaitsOutTheLockAfterAnAd()
+    {
+        Host.Start();
+        Host.Data.level.SetValue(3);
+        Ads.ShowRewardedAd("rev11");
+        Ads.ShowInterstitialAd("ins1");
+        Assert.Equal(0, Shown("interest"));
+        Host.Run("wait 31");
+        Ads.ShowInterstitialAd("ins1");
+        Ads.ShowInterstitialAd("ins3");        // locked by the one before
+        Ads.ShowInterstitialAd("ins5", true);  // forced: shown inside the lock
+        Assert.Equal(2, Shown("interest"));
+    }
+
+    [Theory]
+    [InlineData(0, 1)]
+    [InlineData(1, 0)]
+    public void BannerShowsAfterInitOnlyForAPlayerWithAds(int noAd, int banners)
+    {
+        string data = Host.Start();
+        Host.Data.noAd = noAd;
+        Host.Run("quit");
+        Host.Start(data);
+        Host.Run("wait 0.1");
+        Assert.Equal(banners, Shown("banner"));
+    }
+
+    [Fact]
+    public void AdCheckNamesNoNetworkThenAVideoThatFailedToLoad()
+    {
+        Host.Start();
+        EngineHost.reachability = NetworkReachability.NotReachable;
+        Assert.False(Ads.CheckAdAvailable());
+        Assert.Equal("No network connection", Notice());
+        EngineHost.reachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+        HippoAds.NextLoadFails = true;   // the video loaded after this one fails: adError
+        Ads.ShowRewardedAd("rev11");
+        Assert.False(Ads.CheckAdAvailable());
+        Assert.Equal("Video not ready, try again later", Notice());
+    }
+
+    [Fact]
+    public void HotfixDownloadsTheLevelFilesWhoseMd5DiffersFromTheServer()
+    {
+        // the server holds the shipped files with one level changed, and its version file says so
+        string server = Path.Combine(Host.NewData(), "server"), shipped = Application.streamingAssetsPath;
+        foreach (string f in Directory.GetFiles(shipped, "*", SearchOption.AllDirectories))
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(f.Replace(shipped, server)));
+            File.Copy(f, f.Replace(shipped, server));
+        }
+        string level = server + "/android/levels/level_list_b.json", version = server + "/android_version.txt";
+        string oldHash = AbUtils.GetFileHash(level);
+        File.WriteAllText(level, "{\"changed\": 1}");
+        File.WriteAllText(version, File.ReadAllText(version).Replace(oldHash, AbUtils.GetFileHash(level)));
+        using var hotfix = new HotfixServer(server);
+        EngineHost.urlRewrites[Scene.HotfixAddress] = hotfix.url;
+        try
+        {
+            string data = Host.Start();
+            Host.Run("wait 0.5", "quit");
+            Assert.Equal(File.ReadAllText(version), File.ReadAllText(data + "/android_version.txt"));
+            Assert.Equal(File.ReadAllText(level), File.ReadAllText(data + "/levels/level_list_b.json"));
+            Assert.Equal(File.ReadAllText(shipped + "/android/levels/level_list.json"), File.ReadAllText(data + "/levels/level_list.json"));
+            // a level spoilt on the device is fetched again on the next start
+            File.WriteAllText(data + "/levels/level_list.json", "spoilt");
+            Host.Start(data);
+            Host.Run("wait 0.5");
+            Assert.Equal(File.ReadAllText(shipped + "/android/levels/level_list.json"), File.ReadAllText(data + "/levels/level_list.json"));
+        }
+        finally
+        {
+            EngineHost.urlRewrites.Remove(Scene.HotfixAddress);
+        }
+    }
+
+    [Fact]
+    public void DemosInitTheSdkAndShowEachKindOfAd()
+    {
+        Host.Start();
+        var demo = new GameObject("SimpletonDemo").AddComponent<SimpletonDemo>();
+        Button Make(string name, UnityAction handler)
+        {
+            var button = Prefabs.Child(demo.gameObject, name, typeof(Image), typeof(Button)).GetComponent<Button>();
+            button.onClick.AddListener(handler);
+            return button;
+        }
+        demo.mInitSDKBtn = Make("Init", demo.InitHippoSDK);
+        demo.mShowBannerBtn = Make("ShowBanner", demo.ShowBannerAd);
+        demo.mHideBannerBtn = Make("HideBanner", demo.HideBannerAd);
+        demo.mShowInterstitialBtn = Make("ShowInterstitial", demo.ShowInterstitialAd);
+        demo.mShowRewardvideoBtn = Make("ShowVideo", demo.ShowRewardvideoAd);
+        HippoAds.Shown.Clear();
+        foreach (string button in new[] { "Init", "HideBanner", "ShowBanner", "ShowInterstitial", "ShowVideo" })
+            Assert.Equal("", Host.Run("wait 0.1", "click SimpletonDemo/" + button).Trim());
+        Assert.Equal(new[] { "banner", "interest", "reward" }, HippoAds.Shown.Select(a => a.Kind));
+        Assert.All(HippoAds.Shown, a => Assert.StartsWith("YOUR_", a.PlacementId));
+
+        new GameObject("ObsoleteDemo").AddComponent<ObsoleteDemo>();
+        foreach (string button in new[] { "loadBanner", "showBanner", "loadInterstitial", "showInterstitial", "loadVideo", "showVideo" })
+        {
+            Host.Run("wait 0.1");
+            EngineHost.PressGUI(button);
+        }
+        Host.Run("wait 0.1");
+        Assert.Equal(new[] { "test_banner", "test_interest", "test_reward" }, HippoAds.Shown.Skip(3).Select(a => a.PlacementId));
+    }
+
+    [Fact]
+    public void CheatRestoreButtonUnlocksWeapons1To80()
+    {
+        Host.Start();
+        Host.Run("wait 0.1", "click CheatToolkit/RestoreButton");
+        Assert.Equal(Enumerable.Range(1, 80), Host.Data.weapons.OrderBy(w => w));
+    }
+}
