@@ -145,6 +145,7 @@ public class Fruit : MonoBehaviour
     public void SecondCreateReset()
     {
         isRemoved = false;
+        this.spriteRender.enabled = true;   // a pooled fruit cut before comes back hidden
     }
 
     public void SetCircleColliderEnable(bool enable)

@@ -121,19 +121,25 @@ public class CoreTests
     public void ABossSplitsIntoFruitsToCutAndACoinFruitPaysACoin()
     {
         StartLevel();
-        var piece = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefab/Piece/p_14_17_s4")).GetComponent<Piece>();
-        piece.transform.position = new Vector3(20, 0);     // clear of the level's own piece
-        EngineHost.Frame();
-        Knife knife = Knife();
-        Cut(knife, piece.GetAllFruits()[1]);
-        Assert.Equal(201, Host.Save.GetCoin());
-        Cut(knife, piece.GetAllFruits()[0]);
-        Host.Run("wait 0.5");
-        var split = piece.GetAllFruits().Skip(2).ToList();
-        Assert.InRange(split.Count, 2, 4);                  // game_config boss_split_min..max
-        Assert.All(split, f => Assert.Equal(FRUIT_TYPE.BANANA, f.type));
-        Assert.False(piece.CheckFinished());
-        foreach (Fruit f in split) Cut(Knife(), f);
-        Assert.True(piece.CheckFinished());
+        for (int round = 0; round < 2; round++)             // the second boss's fruits come from the pool, cut before
+        {
+            var piece = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefab/Piece/p_14_17_s4")).GetComponent<Piece>();
+            piece.transform.position = new Vector3(20, 0);  // clear of the level's own piece
+            EngineHost.Frame();
+            Knife knife = Knife();
+            Cut(knife, piece.GetAllFruits()[1]);
+            Assert.Equal(201 + round, Host.Save.GetCoin());
+            Cut(knife, piece.GetAllFruits()[0]);
+            UnityEngine.Object.Destroy(knife.gameObject);
+            Host.Run("wait 0.5");
+            var split = piece.GetAllFruits().Skip(2).ToList();
+            Assert.InRange(split.Count, 2, 4);              // game_config boss_split_min..max
+            Assert.All(split, f => Assert.Equal(FRUIT_TYPE.BANANA, f.type));
+            Assert.False(piece.CheckFinished());
+            foreach (Fruit f in split) { knife = Knife(); Cut(knife, f); UnityEngine.Object.Destroy(knife.gameObject); }
+            Assert.True(piece.CheckFinished());
+            Host.Run("wait 0.5");                           // the cut split fruits go back to the pool
+            UnityEngine.Object.Destroy(piece.gameObject);
+        }
     }
 }
