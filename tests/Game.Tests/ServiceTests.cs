@@ -17,15 +17,29 @@ public class ServiceTests
     public void RewardedAdPaysWhenWatchedAndAClosedAdIsReported()
     {
         Host.Start();
-        int finished = 0, closed = 0;
-        EventManager.StartListening(EVENT_TYPE.OnRewardAdFinish, p => finished++);
+        int closed = 0;
         EventManager.StartListening(EVENT_TYPE.OnRewardAdClosed, p => closed++);
-        Assert.True(Ads.CheckAdAvailable());
-        Ads.ShowRewardedAd("rev11");
-        Assert.Equal((1, 1), (finished, closed));
+        var signIn = HostGame.FindPath("Canvas/BasePanel/Panel/SingInMenuPanel").GetComponent<UISIngInMenu>();
+        Host.Run("wait 1");
         HippoAds.NextVideoSkipped = true;
-        Ads.ShowRewardedAd("rev11");
-        Assert.Equal((1, 2), (finished, closed));
+        signIn.DoubleAwardButtonEvent();   // the sign-in's triple award by video, closed before its end
+        Assert.Equal((0, 1), (Host.Save.GetCoin(), closed));
+        Assert.True(Ads.CheckAdAvailable());
+        signIn.DoubleAwardButtonEvent();
+        Assert.Equal((600, 2), (Host.Save.GetCoin(), closed));
+    }
+
+    [Theory]
+    [InlineData(0, 1)]
+    [InlineData(1, 0)]
+    public void QuittingALevelShowsAnInterstitialUnlessThePlayerBoughtNoAds(int noAd, int shown)
+    {
+        Host.Start();
+        Host.Data.level.SetValue(3);
+        Host.Data.noAd = noAd;
+        Host.Run("wait 1", "click Canvas/BasePanel/Panel/SingInMenuPanel/OKButton", "wait 2", "tap", "wait 1",
+            "click Canvas/BasePanel/Panel/GameMenuPanel/GoBackButton", "click Canvas/BasePanel/Panel/GameMenuPanel/GoBackHint/BGImage/QuitButton");
+        Assert.Equal(shown, Shown("interest"));
     }
 
     [Theory]
@@ -84,6 +98,20 @@ public class ServiceTests
         Ads.ShowRewardedAd("rev11");
         Assert.False(Ads.CheckAdAvailable());
         Assert.Equal("Video not ready, try again later", Notice());
+    }
+
+    [Fact]
+    public void AnalyticsRecordALevelAndKeepTheFirstTimeFlags()
+    {
+        string data = Host.Start();
+        Host.Run("wait 1", "click Canvas/BasePanel/Panel/SingInMenuPanel/OKButton", "wait 2", "tap", "wait 1", "tap", "wait 1", "tap", "wait 1", "quit");
+        var records = Global.Singleton.socialAndStats.records;
+        foreach (string r in new[] { "OnApplicationStart", "OpenSignIn", "OnFirstSignIn", "OnEnterMainMenu", "OnFirstPlayGame",
+            "OnEnterGame", "OnStatsStartPiece 1", "OnFirstKnife", "OnCustomEvent SDKInitSucc", "AdjustEvent tk0009" })
+            Assert.Contains(r, records);
+        Host.Start(data);
+        Assert.Equal(new[] { 1, 1, 1, 1, 1, 0 }, new[] { Host.Data.firstOpenSignIn, Host.Data.firstOpenMainMenu, Host.Data.firstPlayGame,
+            Host.Data.firstOpenGameScene, Host.Data.firstFlyKnife, Host.Data.firstKnifeMiss });
     }
 
     [Fact]
