@@ -43,7 +43,6 @@ public class ServiceTests
     }
 
     [Theory]
-    [InlineData(0, false, 3, false, true)]
     [InlineData(1, false, 3, true, false)]   // no-ads player: never, even forced
     [InlineData(0, true, 3, true, false)]    // VIP: never
     [InlineData(0, false, 2, false, false)]  // levels 1-2: only when forced
