@@ -113,7 +113,7 @@ public static partial class Prefabs
         var parts = tokens.Where(t => !t.StartsWith("s")).Select(t => Fruit(Global.Singleton.configManager.fruitConfigs[int.Parse(t)].name)).ToList();
         int slots = tokens.Where(t => t.StartsWith("s")).Sum(t => int.Parse(t.Substring(1)));
         for (int i = 0; i < slots; i++) parts.Add(Child(null, "slot", typeof(SecondFruit)));
-        float radius = Mathf.Max(1.6f, 0.75f / Mathf.Sin(Mathf.PI / parts.Count));
+        float radius = Mathf.Max(1.6f, 0.8f * parts.Count / Mathf.PI);
         for (int i = 0; i < parts.Count; i++)
         {
             float angle = 2 * Mathf.PI * i / parts.Count;
