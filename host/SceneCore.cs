@@ -93,11 +93,5 @@ public static partial class Scene
         wm.weaponImage.tag = "Weapon";
         foreach (string part in new[] { "Bg1", "Bg2", "WeaponImageC", "NewImage", "SkillImage", "PichImage" })
             Child(wm.weaponImage, part, typeof(Image)).SetActive(part == "Bg1" || part == "WeaponImageC");
-
-        // Sign-in (active at start): its Awake reads the sign-in weapon page before UIWeaponMenu.Instance sets it;
-        // OK takes today's reward, and the panel then closes itself to the main menu.
-        var signIn = Menu("SingInMenuPanel").GetComponent<UISIngInMenu>();
-        signIn.SingWeaponPanel = Child(placeholders, "SingWeaponPanel").transform;
-        Wire(Menu("SingInMenuPanel"), "OKButton", signIn.GetButtonEvent);
     }
 }

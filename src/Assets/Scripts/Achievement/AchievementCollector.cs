@@ -102,13 +102,13 @@ public class AchievementCollector
     {
         while (true)
         {
-            if (id >= TSingleton<Global>.Singleton.saveManager.playerData.achievements.Count)
+            if (id > TSingleton<Global>.Singleton.saveManager.playerData.achievements.Count)
             {
                 break;
             }
 
             //统计成就的部分，每次成就的类型跟他之前的成就类型相同就可以统计了
-            if (TSingleton<Global>.Singleton.configManager.achievementConfigs[id - 1].type == TSingleton<Global>.Singleton.configManager.achievementConfigs[id].type)
+            if (id < TSingleton<Global>.Singleton.configManager.achievementConfigs.Count && TSingleton<Global>.Singleton.configManager.achievementConfigs[id - 1].type == TSingleton<Global>.Singleton.configManager.achievementConfigs[id].type)
             {
                 TSingleton<Global>.Singleton.saveManager.AddAchievementCount(id);
 

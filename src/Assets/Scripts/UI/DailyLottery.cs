@@ -310,7 +310,6 @@ public class DailyLottery : MonoBehaviour
     {
         int WeightSumIndex = Random.Range(0, fourWeightSum.Count);
         number = fourWeightSum[WeightSumIndex];
-        troopDic[number][0].three_weight = 0;
 
         //找到这个分区idx所指的奖励类型以及其他类型
         int index = number;
@@ -335,7 +334,7 @@ public class DailyLottery : MonoBehaviour
 
         for (int i = 1; i <= troopDic.Count; i++)
         {
-            for (int j = 0; j < troopDic[i][0].three_weight; j++)
+            for (int j = 0; i != number && j < troopDic[i][0].three_weight; j++)
             {
                 threeWeightSum.Add(i);
             }

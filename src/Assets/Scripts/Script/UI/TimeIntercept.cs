@@ -218,7 +218,7 @@ public class TimeIntercept : MonoBehaviour
          int.Parse(currentHours[4]),
          int.Parse(currentHours[5]));//现在时间
         int gapHours = HoursDiff(beforeDate, currentDate);
-        currentHoursDiff = gapHours * 24;
+        currentHoursDiff = gapHours * 24 + (currentDate - beforeDate).Hours;
         if (currentHoursDiff >= 24)//时间相差大于24h
         {
             isDailyFreeLottery = true;
