@@ -1,0 +1,174 @@
+using System;
+using System.Linq;
+using Assets.SimpleAndroidNotifications;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+// Daily rewards: sign-in streak, the daily wheel, achievements and the free-spin reminder.
+public class DailyTests
+{
+    const string P = "Canvas/BasePanel/Panel/";
+    static string Click(string path) => Host.Run("click " + P + path).Trim();
+    static string Day(int daysAgo) => DateTime.Now.AddDays(-daysAgo).ToShortDateString();
+    static string SpinTime(double hoursAgo) => DateTime.Now.AddHours(-hoursAgo).ToString("d/M/yyyy/H/m/s");
+    static bool Rewarded() => HippoAndroid.HippoAds.Shown.Last() is { Kind: "reward", Rewarded: true };
+    static T Panel<T>(string name) where T : Component => HostGame.FindPath(P + name).GetComponent<T>();
+
+    [Fact]
+    public void SignInTwoDaysInARowThenAfterAMissedDay()
+    {
+        string data = Host.Start();
+        Assert.Equal("", Click("SingInMenuPanel/OKButton"));
+        Assert.Equal(200, Host.Save.GetCoin());
+        Assert.Equal("nothing to click on " + P + "SingInMenuPanel/OKButton", Click("SingInMenuPanel/OKButton"));
+        Host.Run("wait 2");
+        Assert.StartsWith("panels: MainMenuPanel", Host.Run("show"));
+        Assert.Equal(Day(0), Host.Data.last_signin_date);
+
+        foreach (var (daysAgo, pay, streak) in new[] { (1, 300, 2), (2, 200, 1) })
+        {
+            Host.Data.last_signin_date = Day(daysAgo);
+            Host.Save.SaveData();
+            Host.Run("quit");
+            Host.Start(data);
+            int coins = Host.Save.GetCoin();
+            Assert.Equal("", Click("SingInMenuPanel/OKButton"));
+            Assert.Equal(coins + pay, Host.Save.GetCoin());
+            Assert.Equal(streak, Host.Save.GetTotalSignin());
+        }
+    }
+
+    // Day N of the streak (yesterday signed, N-1 days before): OK pays once, the ad ("rev2") three times;
+    // day 7 unlocks the first locked weapon of the sign-in page (20 diamonds when none is left) and wraps the streak.
+    [Theory]
+    [InlineData(1, false, false, 300, 0, 0)]
+    [InlineData(2, true, false, 0, 30, 0)]
+    [InlineData(6, false, false, 0, 0, 62)]
+    [InlineData(6, true, false, 100, 0, 62)]
+    [InlineData(6, false, true, 0, 20, 0)]
+    public void SignInPaysTheStreakDay(int streak, bool ad, bool noWeaponLeft, int coins, int diamonds, int weapon)
+    {
+        Host.Start();
+        Host.Data.last_signin_date = Day(1);
+        Host.Data.total_signin_count = streak;
+        if (noWeaponLeft) Host.Data.weapons.AddRange(Enumerable.Range(62, 7));
+        int weaponCount = Host.Data.weapons.Count;
+        Assert.Equal("", Click(ad ? "SingInMenuPanel/DoubleRewardButton" : "SingInMenuPanel/OKButton"));
+        Host.Run("wait 1");
+        Assert.Equal(coins, Host.Save.GetCoin());
+        Assert.Equal(diamonds, Host.Save.GetDiamond());
+        if (weapon != 0) Assert.Contains(weapon, Host.Data.weapons);
+        else Assert.Equal(weaponCount, Host.Data.weapons.Count);
+        Assert.Equal((streak + 1) % 7, Host.Save.GetTotalSignin());
+        if (ad) Assert.True(Rewarded());
+    }
+
+    [Fact]
+    public void DailyWheelFreeSpinExtraSpinByAdThenRefusedUntilTomorrow()
+    {
+        Host.Start();
+        Click("SingInMenuPanel/OKButton");
+        Host.Run("wait 2");
+        Assert.True(HostGame.FindPath(P + "MainMenuPanel/ClickButtonPlane/DailyLottery/DotImage").activeSelf);
+        Assert.Equal("", Click("MainMenuPanel/ClickButtonPlane/DailyLottery"));
+        int coins = Host.Save.GetCoin(), diamonds = Host.Save.GetDiamond(), weapons = Host.Data.weapons.Count;
+        var rows = Global.Singleton.configManager.dailyLotteryConfigs.Values.ToList();
+        var weights = rows.Select(r => r.three_weight).ToList();
+        Assert.Equal("", Click("DailyLotteryMenuPanel/SpinButton"));
+        Host.Run("wait 6");
+        Assert.False(string.IsNullOrEmpty(Host.Data.last_freeLottery_date));
+        int won = Troop(coins, diamonds, weapons);
+        Assert.NotEqual(0, won);
+        coins = Host.Save.GetCoin(); diamonds = Host.Save.GetDiamond(); weapons = Host.Data.weapons.Count;
+        if (won != 3)
+        {
+            Assert.Equal("", Click("DailyLotteryMenuPanel/SpinButtonThree"));
+            Host.Run("wait 6");
+            Assert.True(Rewarded());
+            int second = Troop(coins, diamonds, weapons);
+            Assert.NotEqual(0, second);
+            Assert.NotEqual(won, second);
+        }
+        Assert.Equal(weights, rows.Select(r => r.three_weight));
+        Host.Run("wait 3");
+        Assert.StartsWith("panels: MainMenuPanel", Host.Run("show"));
+        Assert.False(HostGame.FindPath(P + "MainMenuPanel/ClickButtonPlane/DailyLottery/DotImage").activeSelf);
+
+        Click("MainMenuPanel/ClickButtonPlane/DailyLottery");
+        Host.Run("wait 1.5");
+        Assert.StartsWith("nothing to click", Click("DailyLotteryMenuPanel/SpinButton"));
+        Assert.Matches("^23:5[89]:[0-5][0-9]$", Panel<DailyLottery>("DailyLotteryMenuPanel").btnSpinText.text);
+        Assert.True(HostGame.FindPath(P + "DailyLotteryMenuPanel/VideoSpinButton").activeSelf);
+    }
+
+    // The prize paid since the counts given: troop 1 = 100 coins, 2 = 5 diamonds, 3 = a weapon, 4 = 200/300 coins.
+    static int Troop(int coins, int diamonds, int weapons)
+    {
+        int dc = Host.Save.GetCoin() - coins, dd = Host.Save.GetDiamond() - diamonds;
+        if (Host.Data.weapons.Count > weapons) return 3;
+        return dc == 100 ? 1 : dd == 5 ? 2 : dc == 200 || dc == 300 ? 4 : 0;
+    }
+
+    // The free spin comes back 24 hours after the last one; until then the countdown shows what is left.
+    [Theory]
+    [InlineData(0.01, false, 24 * 3600 - 36)]
+    [InlineData(5, false, 19 * 3600)]
+    [InlineData(23.99, false, 36)]
+    [InlineData(24.01, true, 0)]
+    [InlineData(50, true, 0)]
+    public void DailySpinIsFreeAfter24Hours(double hoursAgo, bool free, int secondsLeft)
+    {
+        Host.Start();
+        Host.Data.last_freeLottery_date = SpinTime(hoursAgo);
+        UIPanelSwitch.instan.TI.GetFreeDailyLotteryTime();
+        Assert.Equal(free, UIPanelSwitch.instan.TI.isDailyFreeLottery);
+        if (!free) Assert.InRange(UIPanelSwitch.instan.DailyFreeLotteryCD, secondsLeft - 3, secondsLeft + 3);
+    }
+
+    [Fact]
+    public void ReminderScheduledOnPauseForTheNextFreeSpinAndCancelledOnFocus()
+    {
+        string data = Host.Start();
+        Host.Data.last_freeLottery_date = SpinTime(5);
+        Host.Save.SaveData();
+        Host.Run("quit");
+        Host.Start(data);
+        Host.Run("click " + P + "SingInMenuPanel/OKButton", "wait 2");
+        NotificationManager.CancelAll();
+        EngineHost.Pause(true);
+        EngineHost.Pause(true);
+        var sent = Assert.Single(NotificationManager.Scheduled);
+        Assert.Equal("Today's free Spin is here!", sent.Message);
+        Assert.InRange(sent.Delay.TotalHours, 18.99, 19.01);
+        EngineHost.Focus(true);
+        Assert.Empty(NotificationManager.Scheduled);
+        Host.Run("quit");
+        Assert.Single(NotificationManager.Scheduled);
+    }
+
+    // Each event counts its own chain to its end (the last id of the table too), and nothing else.
+    [Theory]
+    [InlineData("juice", 53, 57)]
+    [InlineData("level", 29, 41)]
+    [InlineData("weapon", 15, 19)]
+    [InlineData("cut", 42, 52)]
+    public void AchievementEventsCountTheirWholeChain(string kind, int first, int last)
+    {
+        Host.Start();
+        var before = Host.Data.achievements.ToDictionary(p => p.Key, p => p.Value);
+        if (kind == "juice") EventManager.TriggerEvent(EVENT_TYPE.OnJuiceGet, 0);
+        if (kind == "level") EventManager.TriggerEvent(EVENT_TYPE.OnGameFinishLevel, null);
+        if (kind == "weapon") Host.Save.SetWeaponUnlock(2);
+        if (kind == "cut")
+        {
+            var fruit = new GameObject("grape").AddComponent<Fruit>();
+            fruit.type = FRUIT_TYPE.GRAPE;
+            EventManager.TriggerEvent(EVENT_TYPE.OnFruitCut, fruit);
+        }
+        var changed = Host.Data.achievements.Where(p => p.Value != before[p.Key]).Select(p => p.Key).ToList();
+        var expected = Enumerable.Range(first, last - first + 1).ToList();
+        if (kind == "cut") expected.Insert(0, 3);
+        Assert.Equal(expected, changed);
+    }
+}
