@@ -64,10 +64,13 @@ public class DailyTests
         if (ad) Assert.True(Rewarded());
     }
 
-    [Fact]
-    public void DailyWheelFreeSpinExtraSpinByAdThenRefusedUntilTomorrow()
+    // Seed 1 wins coins first (then the extra spin by ad), seed 3 a weapon (then equip it).
+    [Theory]
+    [InlineData(1)]
+    [InlineData(3)]
+    public void DailyWheelFreeSpinExtraSpinByAdThenRefusedUntilTomorrow(int seed)
     {
-        Host.Start();
+        Host.Start(null, seed);
         Click("SingInMenuPanel/OKButton");
         Host.Run("wait 2");
         Assert.True(HostGame.FindPath(P + "MainMenuPanel/ClickButtonPlane/DailyLottery/DotImage").activeSelf);
@@ -89,6 +92,11 @@ public class DailyTests
             int second = Troop(coins, diamonds, weapons);
             Assert.NotEqual(0, second);
             Assert.NotEqual(won, second);
+        }
+        else
+        {
+            Assert.Equal("", Click("DailyLotteryMenuPanel/GetWeaponImage/EquipButton"));
+            Assert.Equal(Host.Data.weapons.Last(), Host.Save.GetWeaponEquiped());
         }
         Assert.Equal(weights, rows.Select(r => r.three_weight));
         Host.Run("wait 3");
