@@ -179,4 +179,74 @@ public class DailyTests
         if (kind == "cut") expected.Insert(0, 3);
         Assert.Equal(expected, changed);
     }
+
+    // Signs in, taps into level 1 and throws whenever a fruit still to cut is on the knife's path, up to the win.
+    static string PlayLevelOne()
+    {
+        string data = Host.Start();
+        Host.Run("click " + P + "SingInMenuPanel/OKButton", "wait 2", "tap", "wait 1");
+        GameManager game = Global.Singleton.gameManager;
+        for (int i = 0; i < 30 && game.GetGameStatus != GAME_STATUS.WIN; i++)
+        {
+            for (int f = 0; f < 600 && game.GetGameStatus != GAME_STATUS.START; f++) EngineHost.Frame();
+            var live = game.pieceManager.GetCurrentPiece().GetAllFruits().Where(x => !x.IsRemove());
+            for (int f = 0; f < 600 && !live.Any(x => Math.Abs(x.transform.position.x) < 0.3f); f++) EngineHost.Frame();
+            Host.Run("tap", "wait 0.5");
+        }
+        Host.Run("wait 3");
+        Assert.Equal(GAME_STATUS.WIN, game.GetGameStatus);
+        return data;
+    }
+
+    // Level 1 cuts apple, banana, grape, orange, lemon, pear, strawberry once each and makes juice: each fruit's
+    // chain, the total cuts, the levels cleared (29, target 1) and the juices (53, target 1) are counted.
+    [Fact]
+    public void AchievementsCountedByPlayClaimedInTheAllTabAndEquippedInTheMineTab()
+    {
+        string data = PlayLevelOne();
+        Assert.All(new[] { 1, 2, 3, 5, 7, 8, 10 }, id => Assert.Equal(1, Host.Save.GetAchievementCount(id)));
+        Assert.Equal(7, Host.Save.GetAchievementCount(42));
+        Assert.Equal(1, Host.Save.GetAchievementCount(29));
+        Assert.True(Host.Save.GetAchievementCount(53) >= 1);
+        Host.Start(data);
+        Host.Run("wait 2", "click " + P + "MainMenuPanel/AchievementButton", "wait 1");
+        Transform rows = HostGame.FindPath(P + "AchimentMenuPanel/AllAchimentScroll View/Viewport/Content").transform;
+        Transform Row(string title) => rows.Cast<Transform>().First(r => r.Find("IconImage/NameText").GetComponent<Text>().text == title);
+        string Claim(string title) => Click("AchimentMenuPanel/AllAchimentScroll View/Viewport/Content/" + Row(title).name + "/GetImage/AwardButton");
+        int diamonds = Host.Save.GetDiamond();
+        Assert.StartsWith("nothing to click", Claim("Fruit Ninja 1"));     // 7 of 10 cuts
+        Assert.Equal("", Claim("Adventurer 1"));
+        Assert.Equal(diamonds + 2, Host.Save.GetDiamond());
+        Assert.Contains(29, Host.Data.achievement_finished);
+        Assert.Equal("1/2", Row("Adventurer 2").Find("Image/ScheduleText/CurrentScheduleText").GetComponent<Text>().text + "/"
+            + Row("Adventurer 2").Find("Image/ScheduleText/SumScheduleText").GetComponent<Text>().text);
+        Assert.Equal("", Click("AchimentMenuPanel/BackgroundImage/MineImage"));
+        Transform mine = HostGame.FindPath(P + "AchimentMenuPanel/MineAchimentScroll View/Viewport/Content").transform;
+        Assert.Equal(new[] { "28", "29" }, mine.Cast<Transform>().Select(t => t.name));
+        Assert.Equal("", Click("AchimentMenuPanel/MineAchimentScroll View/Viewport/Content/29"));
+        Assert.Equal(29, Host.Data.achievement_equiped);
+        Assert.DoesNotContain(29, Host.Data.newAchiments);
+    }
+
+    // After the game the groups that reached a stage show in NewAchimentShowPanel (as the success panel opens it)
+    // and its button pays their diamonds: levels cleared 1 (2) and juices 1 (5).
+    [Fact]
+    public void NewAchievementsOfTheGameShowAfterItAndTheirClaimPays()
+    {
+        PlayLevelOne();
+        var amb = UIPanelSwitch.instan.amb;
+        Assert.True(amb.IsTheGameGetNewAchiment());
+        int diamonds = Host.Save.GetDiamond();
+        UIPanelSwitch.instan.preSwitchMenuName = UITool.SucceedMenuPanel;
+        UIPanelSwitch.instan.PanelSwitch(UITool.SucceedMenuPanel, UITool.NewAchimentShowPanel, UIAnEnum.nll);
+        Host.Run("wait 1");
+        Transform content = HostGame.FindPath(P + "NewAchimentShowPanel/Content").transform;
+        Assert.Equal(new[] { "2", "5" }, content.Cast<Transform>().Select(t => t.Find("BonusText").GetComponent<Text>().text).OrderBy(t => t));
+        Assert.Equal("", Click("NewAchimentShowPanel/GetButton"));
+        Assert.Equal(diamonds + 7, Host.Save.GetDiamond());
+        Assert.Contains(29, Host.Data.achievement_finished);
+        Assert.Contains(53, Host.Data.achievement_finished);
+        Host.Run("wait 1");
+        Assert.StartsWith("panels: GameMenuPanel", Host.Run("show"));
+    }
 }
