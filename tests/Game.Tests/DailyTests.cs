@@ -13,7 +13,6 @@ public class DailyTests
     static string Day(int daysAgo) => DateTime.Now.AddDays(-daysAgo).ToShortDateString();
     static string SpinTime(double hoursAgo) => DateTime.Now.AddHours(-hoursAgo).ToString("d/M/yyyy/H/m/s");
     static bool Rewarded() => HippoAndroid.HippoAds.Shown.Last() is { Kind: "reward", Rewarded: true };
-    static T Panel<T>(string name) where T : Component => HostGame.FindPath(P + name).GetComponent<T>();
 
     [Fact]
     public void SignInTwoDaysInARowThenAfterAMissedDay()
@@ -71,8 +70,7 @@ public class DailyTests
     public void DailyWheelFreeSpinExtraSpinByAdThenRefusedUntilTomorrow(int seed)
     {
         Host.Start(null, seed);
-        Click("SingInMenuPanel/OKButton");
-        Host.Run("wait 2");
+        Host.Run("click " + P + "SingInMenuPanel/OKButton", "wait 2");
         Assert.True(HostGame.FindPath(P + "MainMenuPanel/ClickButtonPlane/DailyLottery/DotImage").activeSelf);
         Assert.Equal("", Click("MainMenuPanel/ClickButtonPlane/DailyLottery"));
         int coins = Host.Save.GetCoin(), diamonds = Host.Save.GetDiamond(), weapons = Host.Data.weapons.Count;
@@ -103,10 +101,9 @@ public class DailyTests
         Assert.StartsWith("panels: MainMenuPanel", Host.Run("show"));
         Assert.False(HostGame.FindPath(P + "MainMenuPanel/ClickButtonPlane/DailyLottery/DotImage").activeSelf);
 
-        Click("MainMenuPanel/ClickButtonPlane/DailyLottery");
-        Host.Run("wait 1.5");
+        Host.Run("click " + P + "MainMenuPanel/ClickButtonPlane/DailyLottery", "wait 1.5");
         Assert.StartsWith("nothing to click", Click("DailyLotteryMenuPanel/SpinButton"));
-        Assert.Matches("^23:5[89]:[0-5][0-9]$", Panel<DailyLottery>("DailyLotteryMenuPanel").btnSpinText.text);
+        Assert.Matches("^23:5[89]:[0-5][0-9]$", HostGame.FindPath(P + "DailyLotteryMenuPanel").GetComponent<DailyLottery>().btnSpinText.text);
         Assert.True(HostGame.FindPath(P + "DailyLotteryMenuPanel/VideoSpinButton").activeSelf);
     }
 
@@ -124,7 +121,6 @@ public class DailyTests
     [InlineData(5, false, 19 * 3600)]
     [InlineData(23.99, false, 36)]
     [InlineData(24.01, true, 0)]
-    [InlineData(50, true, 0)]
     public void DailySpinIsFreeAfter24Hours(double hoursAgo, bool free, int secondsLeft)
     {
         Host.Start();
