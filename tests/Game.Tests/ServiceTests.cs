@@ -14,18 +14,16 @@ public class ServiceTests
     static string Notice() => GameObject.Find("Canvas").transform.Find("notice(Clone)/Image/Text").GetComponent<Text>().text;
 
     [Fact]
-    public void RewardedAdPaysWhenWatchedAndAClosedAdIsReported()
+    public void RewardedAdPaysOnlyWhenWatchedToTheEndAndAClosedAdIsReported()
     {
         Host.Start();
         int closed = 0;
         EventManager.StartListening(EVENT_TYPE.OnRewardAdClosed, p => closed++);
-        var signIn = HostGame.FindPath("Canvas/BasePanel/Panel/SingInMenuPanel").GetComponent<UISIngInMenu>();
-        Host.Run("wait 1");
         HippoAds.NextVideoSkipped = true;
-        signIn.DoubleAwardButtonEvent();   // the sign-in's triple award by video, closed before its end
+        Host.Run("wait 1", "click Canvas/BasePanel/Panel/SingInMenuPanel/DoubleRewardButton");   // the sign-in's triple award by video
         Assert.Equal((0, 1), (Host.Save.GetCoin(), closed));
         Assert.True(Ads.CheckAdAvailable());
-        signIn.DoubleAwardButtonEvent();
+        Host.Run("click Canvas/BasePanel/Panel/SingInMenuPanel/DoubleRewardButton");
         Assert.Equal((600, 2), (Host.Save.GetCoin(), closed));
     }
 
