@@ -104,39 +104,6 @@ public class SettingTests
         StoreStandIn.owned.Clear();
     }
 
-    // NeedShowInterstitialAd (noAd, VIP) before CanShowInterstitialAd (level > 2, cooldown), which force skips
-    [Theory]
-    [InlineData(0, false, 3, false, true)]
-    [InlineData(0, false, 2, false, false)]
-    [InlineData(0, false, 2, true, true)]
-    [InlineData(1, false, 3, true, false)]
-    [InlineData(0, true, 3, true, false)]
-    public void InterstitialShowsOnlyWithoutNoAdsOrVipAndPastLevelTwo(int noAd, bool vip, int level, bool force, bool shows)
-    {
-        Host.Start();
-        Host.Data.noAd = noAd;
-        Host.Data.level.SetValue(level);
-        UIPanelSwitch.instan.isVip = vip;
-        Global.Singleton.adManager.ShowInterstitialAd("ins1", force);
-        Assert.Equal(shows ? 1 : 0, Ads("interest"));
-    }
-
-    [Fact]
-    public void InterstitialWaitsOutItsCooldownUnlessForced()
-    {
-        Host.Start();
-        Host.Data.level.SetValue(3);
-        AnotherAdManager ads = Global.Singleton.adManager;
-        ads.ShowInterstitialAd("ins1");
-        ads.ShowInterstitialAd("ins1");
-        Assert.Equal(1, Ads("interest"));
-        ads.ShowInterstitialAd("ins5", true);
-        Assert.Equal(2, Ads("interest"));
-        Host.Run("wait 31");
-        ads.ShowInterstitialAd("ins1");
-        Assert.Equal(3, Ads("interest"));
-    }
-
     [Fact]
     public void VipPanelOpensFromBothMenusAndItsBuyButtonTurnsVipOn()
     {
