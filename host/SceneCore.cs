@@ -80,20 +80,6 @@ public static partial class Scene
 
         // --- The least for the other panels' Awake/Start/OnEnable; their areas build the rest. ---
 
-        // Weapon menu (UIWeaponMenu.Instance from UIPanelSwitch.Start): tiles from weapon_list go into pages of Content.
-        GameObject weaponMenu = Menu("WeaponBarMenuPanel");
-        var wm = weaponMenu.GetComponent<UIWeaponMenu>();
-        GameObject scrollView = Child(weaponMenu, "WeaponScrollView", typeof(ScrollRect));
-        var scroll = scrollView.AddComponent<UIWeaponScrollView>();
-        wm.content = Child(Child(scrollView, "Viewport"), "Content", typeof(GridLayoutGroup)).transform;
-        scrollView.GetComponent<ScrollRect>().content = wm.content as RectTransform;
-        scroll.BtnList = Enumerable.Range(1, 7).Select(i => Child(weaponMenu, "BtnPanel" + i)).ToList();
-        scroll.BtnList.ForEach(b => b.SetActive(false));
-        wm.weaponImage = Child(placeholders, "weaponImage", typeof(Image));
-        wm.weaponImage.tag = "Weapon";
-        foreach (string part in new[] { "Bg1", "Bg2", "WeaponImageC", "NewImage", "SkillImage", "PichImage" })
-            Child(wm.weaponImage, part, typeof(Image)).SetActive(part == "Bg1" || part == "WeaponImageC");
-
         // Sign-in (active at start): its Awake reads the sign-in weapon page before UIWeaponMenu.Instance sets it;
         // OK takes today's reward, and the panel then closes itself to the main menu.
         var signIn = Menu("SingInMenuPanel").GetComponent<UISIngInMenu>();

@@ -82,6 +82,7 @@ public static partial class Scene
         wbe.text = wm.viewText.gameObject;
 
         Wire(menu, "GoBackButton", wbe.GobackButtonEvent);
+        Wire(Menu("MainMenuPanel"), "ClickButtonPlane/WeaponButton", Menu("MainMenuPanel").GetComponent<UIMainMenuButtonEvent>().WeaponButtonClickEvent);
 
         // the package items on the packs page
         UIWeaponPackage package = content.AddComponent<UIWeaponPackage>();
