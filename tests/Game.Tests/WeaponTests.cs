@@ -92,6 +92,8 @@ public class WeaponTests
             if (pay == "vip") { UIPanelSwitch.instan.isVip = true; UIPanelSwitch.instan.VipBtnSwitch(); }
         });
         int achievement = Host.Data.achievements[15];
+        GameObject freeHint = HostGame.FindPath(BuyButton(1) + "/FreeGetWeaponHint");
+        Assert.Equal(pay == "free", freeHint.activeSelf);
         Host.Run("click " + (pay == "vip" ? W + "BtnPanel3/VIP/DiamondBuyButton" : BuyButton(box)), "wait 0.1");
         Assert.Equal(0, Host.Save.GetCoin() + Host.Save.GetDiamond());
         int id = UIPanelSwitch.instan.wbe.weaponId;
@@ -107,7 +109,7 @@ public class WeaponTests
         Assert.Equal(id, Host.Save.GetWeaponEquiped());
         Assert.DoesNotContain("WeaponLotteryPanel", Host.Run("show"));
         Assert.Equal(pay != "vip", HippoAds.Shown.Any(a => a.Kind == "interest"));   // the forced "ins5", none for a VIP
-        if (pay == "free") Assert.False(Host.Save.IsFreeWeaponLottery());
+        if (pay == "free") Assert.False(Host.Save.IsFreeWeaponLottery() || freeHint.activeSelf);
         if (pay == "vip") Assert.Equal(DateTime.Today.ToString("d/M/yyyy"), Host.Save.GetLastWeaponLotteryDate());
     }
 
