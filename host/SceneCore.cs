@@ -77,13 +77,5 @@ public static partial class Scene
         Wire(gameMenu, "GoBackButton", ui.GoBackBtnEvent);
         Wire(gameMenu, "GoBackHint/BGImage/ResumeButton", ui.ResumeBtnEvent);
         Wire(gameMenu, "GoBackHint/BGImage/QuitButton", ui.QuitBtnEvent);
-
-        // --- The least for the other panels' Awake/Start/OnEnable; their areas build the rest. ---
-
-        // Sign-in (active at start): its Awake reads the sign-in weapon page before UIWeaponMenu.Instance sets it;
-        // OK takes today's reward, and the panel then closes itself to the main menu.
-        var signIn = Menu("SingInMenuPanel").GetComponent<UISIngInMenu>();
-        signIn.SingWeaponPanel = Child(placeholders, "SingWeaponPanel").transform;
-        Wire(Menu("SingInMenuPanel"), "OKButton", signIn.GetButtonEvent);
     }
 }
