@@ -130,7 +130,7 @@ public class KnifeManager
         }
 
         // 技能创建的刀不计入正常刀的序列
-        if (!skilCreateKnife)
+        if (!skilCreateKnife || !result) // a skill that left the throw to the knife (a gun thrown) needs the next one too
         {
             flyingKnifies.Add(currentKnife);
             currentKnife = null;
