@@ -65,8 +65,13 @@ public class ChallengeUIResult : ChallengeUIBase
 	public void OnClickGet ()
 	{
 		int numberAdd = ChallengeConfig.GetPrize (index.GetValue ());
-		Global.Singleton.saveManager.ChangeDiamond (numberAdd);
-		uiManager.goldPanel.DiamondProdution (numberAdd, prize.transform.position);
+		if (ChallengeConfig.GetPrizeType (index.GetValue ())) {
+			Global.Singleton.saveManager.ChangeDiamond (numberAdd);
+			uiManager.goldPanel.DiamondProdution (numberAdd, prize.transform.position);
+		} else {
+			Global.Singleton.saveManager.ChangeCoin (numberAdd, "challenge_prize");
+			uiManager.goldPanel.CoinProdution (numberAdd, prize.transform.position);
+		}
 		btnGet.SetActive (false);
 		DOVirtual.DelayedCall (1, () => {
 			gameObject.SetActive (false);

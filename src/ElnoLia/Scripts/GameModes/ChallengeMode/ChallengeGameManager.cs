@@ -37,7 +37,6 @@ public class ChallengeGameManager : GameManager
     {
         EventManager.StartListening(EVENT_TYPE.OnGameStart, OnStartGame);
         EventManager.StartListening(EVENT_TYPE.OnGameContinue, OnGameContinue);
-        EventManager.StartListening(EVENT_TYPE.OnGameGiveUp, OnGameGiveUp);
         EventManager.StartListening(EVENT_TYPE.OnGamePause, OnGamePause);
         EventManager.StartListening(EVENT_TYPE.OnGameResume, OnGameResume);
         EventManager.StartListening(EVENT_TYPE.OnGameQuit, OnGameQuit);
@@ -47,7 +46,6 @@ public class ChallengeGameManager : GameManager
     {
         EventManager.StopListening(EVENT_TYPE.OnGameStart, OnStartGame);
         EventManager.StopListening(EVENT_TYPE.OnGameContinue, OnGameContinue);
-        EventManager.StopListening(EVENT_TYPE.OnGameGiveUp, OnGameGiveUp);
         EventManager.StopListening(EVENT_TYPE.OnGamePause, OnGamePause);
         EventManager.StopListening(EVENT_TYPE.OnGameResume, OnGameResume);
         EventManager.StopListening(EVENT_TYPE.OnGameQuit, OnGameQuit);
