@@ -84,6 +84,7 @@ public static partial class Scene
         var result = ui.uiResult = resultObj.AddComponent<ChallengeUIResult>();
         result.weapons = Images(resultObj, "Weapons/Weapon", 5);
         result.prize = Text(resultObj, "Prize");
+        result.noSprites = Enumerable.Range(1, 3).Select(i => Resources.Load<Sprite>("Sprite/challenge_no" + i)).ToArray();
         result.btnGet = Wire(resultObj, "GetButton", result.OnClickGet).gameObject;
 
         var prizeObj = M("ChallengePrizePanel");
@@ -102,7 +103,10 @@ public static partial class Scene
         // the main menu's challenge button
         var mainButton = Path(panel, "MainMenuPanel/ClickButtonPlane/ChallengeMainButton");
         mainButton.GetComponent<Image>();
-        Wire(mainButton.transform.parent.gameObject, "ChallengeMainButton", mainButton.AddComponent<ChallengeMainButton>().OnClickButton);
+        var main = mainButton.AddComponent<ChallengeMainButton>();
+        Wire(mainButton.transform.parent.gameObject, "ChallengeMainButton", main.OnClickButton);
+        main.NotSufficientFundsHintObj = Child(mainButton, "Hint").GetComponent<RectTransform>();
+        main.NotSufficientFundsHintObj.gameObject.SetActive(false);
     }
 
     static Text Text(GameObject parent, string path) => Path(parent, path).GetComponent<Text>();

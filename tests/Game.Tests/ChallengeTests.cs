@@ -1,0 +1,153 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class ChallengeTests
+{
+    const string P = "Canvas/BasePanel/Panel/", Home = P + "ChallengeHomePanel/";
+    static ChallengeUIManager UI => Global.Singleton.modeSwitch.challengeUIManager;
+    static List<int> Team => Host.Data.challenge_weapons.Select(w => w.GetValue()).ToList();
+    static bool On(Component c) => c.gameObject.activeSelf;
+
+    // A player past the sign-in at `level` with weapons 1..`unlocked` and `coins` clicks the main menu's challenge button.
+    static void Enter(int level = 15, int unlocked = 7, int coins = 0, bool network = true)
+    {
+        Host.Start();
+        Host.Run("wait 1", "click " + P + "SingInMenuPanel/OKButton", "wait 2");
+        Host.Data.level.SetValue(level);
+        Host.Data.weapons = Enumerable.Range(1, unlocked).ToList();
+        Host.Data.coin.SetValue(coins);
+        EngineHost.reachability = network ? NetworkReachability.ReachableViaLocalAreaNetwork : NetworkReachability.NotReachable;
+        Host.Run("click " + P + "MainMenuPanel/ClickButtonPlane/ChallengeMainButton", "wait 1.5");
+    }
+
+    // Taps until the run fails, noting the weapon of each life (its knife in the challenge world); atFail runs before the
+    // failure is handled.
+    static List<int> PlayToTheEnd(Action atFail = null)
+    {
+        var gm = (ChallengeGameManager)Global.Singleton.gameManager;
+        var weapons = new List<int>();
+        for (int i = 0; i < 200 && gm.GetGameStatus != GAME_STATUS.FAIL; i++)
+        {
+            if (gm.GetGameStatus == GAME_STATUS.START && (weapons.Count == 0 || weapons.Last() != gm.GetWeaponID()))
+            {
+                weapons.Add(gm.GetWeaponID());
+                Assert.Contains(Scene.challenge.transform.Find("knives").Cast<Transform>(),
+                    k => k.gameObject.activeSelf && k.name.StartsWith(Global.Singleton.configManager.weaponConfigs[weapons.Last()].image + "("));
+            }
+            Host.Run("tap", "wait 0.5");
+        }
+        atFail?.Invoke();
+        Host.Run("wait 1.5");
+        return weapons;
+    }
+
+    [Fact]
+    public void RunFromTheMainMenu_OneLifePerWeapon_ResultPrizeAndBackToNormal()
+    {
+        Enter(coins: 50);
+        Assert.True(On(UI.uiHome) && On(Global.Singleton.gameManager));
+        Assert.False(Scene.game.activeSelf || HostGame.FindPath(P + "MainMenuPanel").activeSelf);
+        Assert.Contains("\"challenge_tutorial\":1", PlayerPrefs.GetString("playerdata"));
+        new ChallengeToptenSave(new ChallengeToptenJson { group = 7, lastupdate = Global.Singleton.GetTimeStampOfDate(DateTime.Now),
+            names = Enumerable.Repeat("Bot", 9).ToList(), scores = Enumerable.Range(1000, 9).ToList() }).SaveData();
+
+        Host.Run("click " + Home + "StartButton", "wait 6");
+        List<int> team = Team;
+        Assert.Equal(5, team.Distinct().Count());
+        Assert.Equal(team, PlayToTheEnd());
+        int score = Global.Singleton.gameManager.GetScore();
+        Assert.True(score > 0 && On(UI.uiContinue));   // above 70 % of a best of 0
+
+        Host.Run("wait 2", "click " + P + "ChallengeContinuePanel/CancelButton", "wait 1.5");
+        Assert.True(On(UI.uiResult) && On(UI.uiHome));
+        Assert.Equal(score, Host.Data.challenge_highscore.GetValue());
+        Assert.Equal(0, Host.Data.highscore.GetValue());   // the normal mode's best stays
+        Assert.Equal("10", UI.uiResult.no.text);
+        Assert.Equal("TEAM 7", UI.uiResult.team.text);
+        Assert.Equal(team.Select(id => Global.Singleton.configManager.weaponConfigs[id].image), UI.uiResult.weapons.Select(w => w.sprite.name));
+        int coins = Host.Save.GetCoin();
+        Host.Run("click " + P + "ChallengeResultPanel/GetButton", "wait 1.5");   // 10th: 100 coins
+        Assert.Equal((coins + 100, 0), (Host.Save.GetCoin(), Host.Save.GetDiamond()));
+        Assert.False(On(UI.uiResult));
+
+        Host.Run("click " + Home + "BackButton", "wait 1.5");
+        Assert.True(Scene.game.activeSelf && HostGame.FindPath(P + "MainMenuPanel").activeSelf && !Scene.challenge.activeSelf);
+        Assert.Equal(new[] { "dao_1(Clone)" }, Scene.game.transform.Find("knives").Cast<Transform>().Where(k => k.gameObject.activeSelf).Select(k => k.name));
+    }
+
+    [Theory]
+    [InlineData(14, true)]
+    [InlineData(15, false)]
+    public void EntryNeedsLevel15AndANetwork(int level, bool network)
+    {
+        Enter(level, network: network);
+        Assert.False(Scene.challenge.activeSelf || On(UI.uiHome));
+        Assert.Equal(0, Host.Data.challenge_tutorial);
+        var button = HostGame.FindPath(P + "MainMenuPanel/ClickButtonPlane/ChallengeMainButton").GetComponent<ChallengeMainButton>();
+        Assert.Equal(network, button.NotSufficientFundsHintObj.gameObject.activeSelf);
+        Transform notice = HostGame.FindPath("Canvas").transform.Cast<Transform>().FirstOrDefault(t => t.name.StartsWith("notice"));
+        Assert.Equal(network ? null : Global.Singleton.langManager.GetTranslation("tip_1"), notice?.Find("Image/Text").GetComponent<Text>().text);
+    }
+
+    [Theory]
+    [InlineData(3, 3)]
+    [InlineData(7, 5)]
+    public void TeamIsUpToFiveUnlockedWeapons_RerollCosts20Coins(int unlocked, int size)
+    {
+        Enter(unlocked: unlocked, coins: 39);
+        Host.Run("click " + Home + "ChangeButton", "wait 0.5");
+        List<int> team = Team;
+        Assert.Equal(size, team.Distinct().Count());
+        Assert.All(team, id => Assert.InRange(id, 1, unlocked));
+        Assert.Equal(19, Host.Save.GetCoin());
+        Assert.Equal(team.Select(id => Global.Singleton.configManager.weaponConfigs[id].image + "_s"), UI.uiHome.weaponImages.Take(size).Select(i => i.sprite.name));
+        Host.Run("click " + Home + "ChangeButton", "wait 0.5");   // 19 coins: nothing happens
+        Assert.Equal(team, Team);
+        Assert.Equal(19, Host.Save.GetCoin());
+    }
+
+    [Theory]
+    [InlineData(100, 71, true)]
+    [InlineData(100, 70, false)]
+    public void ContinueOnceARun_OnlyAboveSeventyPercentOfTheBest(int best, int score, bool offered)
+    {
+        Enter();
+        Host.Data.challenge_highscore.SetValue(best);
+        Host.Run("click " + Home + "StartButton", "wait 6");
+        var gm = (ChallengeGameManager)Global.Singleton.gameManager;
+        List<int> team = Team;
+        PlayToTheEnd(() => gm.AddScore(score - gm.GetScore()));
+        Assert.Equal(offered, On(UI.uiContinue));
+        Assert.Equal(!offered, On(UI.uiResult));
+        if (!offered) return;
+
+        Host.Run("click " + P + "ChallengeContinuePanel/ContinueButton", "wait 4");   // rewarded ad: a skill weapon not in the team, one more life
+        Assert.Contains(HippoAndroid.HippoAds.Shown, a => a.Kind == "reward");
+        Assert.True(On(UI.uiGame) && gm.GetGameStatus == GAME_STATUS.START);
+        int extra = gm.GetWeaponID();
+        Assert.DoesNotContain(extra, team);
+        Assert.True(Global.Singleton.configManager.weaponConfigs[extra].skill > 0);
+        Assert.Equal(new[] { extra }, PlayToTheEnd());
+        Assert.False(On(UI.uiContinue));   // not a second time
+        Assert.True(On(UI.uiResult));
+    }
+
+    [Theory]
+    [InlineData(150, 0, 50)]    // 1st
+    [InlineData(85, 0, 20)]     // 3rd
+    [InlineData(65, 200, 0)]    // 5th
+    public void PrizeGoesByPlace(int best, int coins, int diamonds)
+    {
+        Enter();
+        new ChallengeToptenSave(new ChallengeToptenJson { lastupdate = Global.Singleton.GetTimeStampOfDate(DateTime.Now),
+            names = Enumerable.Repeat("Bot", 9).ToList(), scores = new List<int> { 100, 90, 80, 70, 60, 50, 40, 30, 20 } }).SaveData();
+        Host.Data.challenge_highscore.SetValue(best);
+        UI.toptenManager.OnDefeated();
+        Host.Run("click " + P + "ChallengeResultPanel/GetButton", "wait 1.5");
+        Assert.Equal((coins, diamonds), (Host.Save.GetCoin(), Host.Save.GetDiamond()));
+    }
+}
