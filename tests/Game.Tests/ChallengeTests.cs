@@ -25,20 +25,25 @@ public class ChallengeTests
     }
 
     // Taps until the run fails, noting the weapon of each life (its knife in the challenge world); atFail runs before the
-    // failure is handled.
+    // failure is handled. A tap waits (at most 1.5 s) for the widest gap in the knife's path to pass, so some knives miss.
     static List<int> PlayToTheEnd(Action atFail = null)
     {
         var gm = (ChallengeGameManager)Global.Singleton.gameManager;
+        float Gap() => gm.pieceManager.GetCurrentPiece().GetAllFruits().Where(f => !f.IsRemove() && f.gameObject.activeInHierarchy)
+            .Select(f => Mathf.Abs(f.transform.position.x)).DefaultIfEmpty(9).Min();
         var weapons = new List<int>();
-        for (int i = 0; i < 200 && gm.GetGameStatus != GAME_STATUS.FAIL; i++)
+        for (int i = 0; i < 300 && gm.GetGameStatus != GAME_STATUS.FAIL; i++)
         {
-            if (gm.GetGameStatus == GAME_STATUS.START && (weapons.Count == 0 || weapons.Last() != gm.GetWeaponID()))
+            if (gm.GetGameStatus != GAME_STATUS.START) { Host.Run("wait 0.1"); continue; }
+            if (weapons.Count == 0 || weapons.Last() != gm.GetWeaponID())
             {
                 weapons.Add(gm.GetWeaponID());
                 Assert.Contains(Scene.challenge.transform.Find("knives").Cast<Transform>(),
                     k => k.gameObject.activeSelf && k.name.StartsWith(Global.Singleton.configManager.weaponConfigs[weapons.Last()].image + "("));
             }
-            Host.Run("tap", "wait 0.5");
+            float last = 0, end = Time.time + 1.5f;
+            for (float gap; Time.time < end && ((gap = Gap()) >= last || last < 0.85f); last = gap) Host.Run("wait 0.016");
+            Host.Run("tap", "wait 0.1");
         }
         atFail?.Invoke();
         Host.Run("wait 1.5");
