@@ -57,6 +57,10 @@ public class ChallengeTests
         Assert.True(On(UI.uiHome) && On(Global.Singleton.gameManager));
         Assert.False(Scene.game.activeSelf || HostGame.FindPath(P + "MainMenuPanel").activeSelf);
         Assert.Contains("\"challenge_tutorial\":1", PlayerPrefs.GetString("playerdata"));
+        Host.Run("click " + Home + "GiftButton", "wait 0.5");   // the prize table
+        Assert.Equal(new[] { "50", "30", "20", "200", "100" }, UI.uiPrize.prizes.Select(t => t.text));
+        Host.Run("click " + P + "ChallengePrizePanel/OKButton");
+        Assert.False(On(UI.uiPrize));
         new ChallengeToptenSave(new ChallengeToptenJson { group = 7, lastupdate = Global.Singleton.GetTimeStampOfDate(DateTime.Now),
             names = Enumerable.Repeat("Bot", 9).ToList(), scores = Enumerable.Range(1000, 9).ToList() }).SaveData();
 
