@@ -358,7 +358,6 @@ public class UIJuiceLotteryMenu : MonoBehaviour
         int sum = fourWeightSum.Count;
         int i = UnityEngine.Random.Range(0, sum);
         number = fourWeightSum[i];
-        troopDic[number][0].three_weight = 0;
         if (troopDic[number][0].type == 1)
         {
             isCoin = true;
@@ -378,7 +377,7 @@ public class UIJuiceLotteryMenu : MonoBehaviour
         //三抽中Image表现的数目按照权重分布
         for (int k = 1; k <= troopDic.Count; k++)
         {
-            for (int l = 0; l < troopDic[k][0].three_weight; l++)
+            for (int l = 0; k != number && l < troopDic[k][0].three_weight; l++)   // the troop just won is left out
             {
                 threeWeightSum.Add(k);
             }
