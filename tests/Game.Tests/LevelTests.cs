@@ -133,4 +133,156 @@ public class LevelTests
         Host.Run("wait 7");
         Assert.Equal(diamonds + 10 + 5, Diamonds);
     }
+
+    // Continue by ad, free once for a VIP, and for a muted player (no countdown sound): the same piece goes on.
+    [Theory]
+    [InlineData(false, false)]
+    [InlineData(true, false)]
+    [InlineData(false, true)]
+    public void AFailContinuedGoesOnAtTheSamePiece(bool vip, bool muted)
+    {
+        StartLevel();
+        UIPanelSwitch.instan.isVip = vip;
+        Host.Data.mute = muted ? 1 : 0;
+        Fail();
+        int ads = Rewarded, score = Game.GetScore(), piece = Game.pieceManager.GetPieceIndex;
+        int left = Game.pieceManager.GetCurrentPiece().GetFruitRemainCount();
+        Assert.Equal(vip, Active("ContinuedLifeMenuPanel/ContinueButton/VIP"));
+        Click(vip ? "ContinuedLifeMenuPanel/ContinueButton/VIP" : "ContinuedLifeMenuPanel/ContinueButton/Ordinary");
+        Assert.Equal(vip ? ads : ads + 1, Rewarded);
+        Host.Run("wait 3");
+        Assert.True(Active("GameMenuPanel"));
+        Assert.Equal(GAME_STATUS.START, Game.GetGameStatus);
+        Assert.Equal(piece, Game.pieceManager.GetPieceIndex);
+        Assert.Equal(left, Game.pieceManager.GetCurrentPiece().GetFruitRemainCount());
+        Assert.Equal(score, Game.GetScore());
+        if (vip)
+        {
+            Throw(false);
+            Host.Run("wait 1.5");
+            Assert.True(Active("ContinuedLifeMenuPanel/ContinueButton/Ordinary"));
+            Assert.False(Active("ContinuedLifeMenuPanel/ContinueButton/VIP"));   // free once until a level is won
+            return;
+        }
+        while (Game.pieceManager.GetPieceIndex == piece) Throw(true);
+        Assert.Equal(piece + 1, Game.pieceManager.GetPieceIndex);      // its fruits cut: on to the next piece
+    }
+
+    // No network / no ad loaded: the notice, no ad, the countdown goes on; an ad closed early resumes the countdown.
+    [Theory]
+    [InlineData("network", "tip_1")]
+    [InlineData("load", "tip_2")]
+    [InlineData("skip", null)]
+    public void ContinueWithoutAFinishedAdGivesNothing(string trouble, string notice)
+    {
+        StartLevel();
+        Fail();
+        if (trouble == "network") EngineHost.reachability = NetworkReachability.NotReachable;
+        if (trouble == "load") { HippoAds.NextLoadFails = HippoAds.NextVideoSkipped = true; Click("ContinuedLifeMenuPanel/ContinueButton/Ordinary"); }
+        if (trouble == "skip") HippoAds.NextVideoSkipped = true;
+        int ads = HippoAds.Shown.Count;
+        Click("ContinuedLifeMenuPanel/ContinueButton/Ordinary");
+        Assert.Equal(notice == null ? ads + 1 : ads, HippoAds.Shown.Count);
+        if (notice != null)
+            Assert.Equal(Global.Singleton.langManager.GetTranslation(notice), GameObject.Find("Canvas").GetComponentsInChildren<Text>().Last(t => t.name == "Text" && t.transform.parent.parent.name.StartsWith("notice")).text);
+        Host.Run("wait 6");
+        Assert.True(Active("DefeatedMenuPanel"));
+    }
+
+    static void GiveUp()
+    {
+        Fail();
+        Assert.StartsWith("nothing to click on", Click("ContinuedLifeMenuPanel/RefuseLifeButton"));   // not before 2 s
+        Host.Run("wait 2");
+        Click("ContinuedLifeMenuPanel/RefuseLifeButton");
+        Host.Run("wait 0.5");
+        Assert.True(Active("DefeatedMenuPanel"));
+    }
+
+    [Fact]
+    public void AGiveUpShowsScoreAndSavedBestThenShareRetryAndHome()
+    {
+        StartLevel();
+        GiveUp();
+        int score = Game.GetScore();
+        Assert.True(score > 0);
+        Assert.Equal(score.ToString(), Text("DefeatedMenuPanel/ScoreBGImage/CurrentScoreText"));
+        Assert.Equal("Best " + score, Text("DefeatedMenuPanel/ScoreBGImage/BestScoreText"));
+        Assert.True(Active("DefeatedMenuPanel/ScoreBGImage/NewBestImage"));
+        NativeShare.Shared.Clear();
+        Click("DefeatedMenuPanel/ShareButton");
+        string shot = System.IO.Path.Combine(Application.persistentDataPath, "shared_img.png");
+        Assert.Equal(shot, NativeShare.Shared.Single().Files.Single());
+        Assert.True(System.IO.File.Exists(shot));
+        Click("DefeatedMenuPanel/TautologyButton");
+        Assert.True(Active("GameMenuPanel"));
+        Assert.Equal(0, Game.GetScore());
+        Assert.Equal(1, Host.Data.level.GetValue());
+        Fail();
+        Host.Run("wait 6");                                       // the countdown runs out
+        Assert.True(Active("DefeatedMenuPanel"));
+        Assert.Equal("Best " + score, Text("DefeatedMenuPanel/ScoreBGImage/BestScoreText"));
+        Click("DefeatedMenuPanel/GoHomeButton");
+        Assert.True(Active("MainMenuPanel"));
+        Host.Run("quit");
+        Host.Start(Application.persistentDataPath);
+        Assert.Equal(score, Host.Data.highscore.GetValue());
+    }
+
+    // The defeat screen shows, at random, coins by video or the weapon-menu shortcut; the video pays video_coin.
+    [Fact]
+    public void DefeatVideoPaysCoinsThenTheWeaponShortcutOpensTheWeaponMenu()
+    {
+        StartLevel();
+        GiveUp();
+        for (int i = 0; i < 10 && !Active("DefeatedMenuPanel/VideoAbveButton"); i++)
+        {
+            Assert.True(Active("DefeatedMenuPanel/WeaponMenuButton"));
+            Click("DefeatedMenuPanel/TautologyButton");
+            GiveUp();
+        }
+        int coins = Coins, ads = Rewarded;
+        Click("DefeatedMenuPanel/VideoAbveButton");
+        Host.Run("wait 0.5");
+        Assert.Equal(ads + 1, Rewarded);
+        Assert.Equal(coins + Global.Singleton.configManager.gameConfig.video_coin.value, Coins);
+        Assert.False(Active("DefeatedMenuPanel/VideoAbveButton"));
+        Click("DefeatedMenuPanel/WeaponMenuButton");
+        Assert.True(Active("WeaponBarMenuPanel"));
+        Assert.True(Active("DefeatedMenuPanel"));                 // opened on top
+    }
+
+    // A bonus level begins with the round (cuts count, misses don't, no score), settles its coins once or tripled by ad,
+    // then the level's pieces follow, and the win clears bonusPassed for the next bonus level.
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void ABonusLevelBeginsWithTheRoundThenSettlesItsCoins(bool triple)
+    {
+        StartLevel(3, true);
+        Assert.True(Game.bonusLevel.IsBonus());
+        for (int i = 0; i < 60 && Game.bonusLevel.IsBonus(); i++) Host.Run("tap", "wait 0.3");
+        Host.Run("wait 0.5");
+        Assert.True(Active("GoldAccountMenuPanel"));
+        int cuts = Game.bonusLevel.cutCount.GetValue(), coins = Coins, ads = Rewarded;
+        Assert.InRange(cuts, 1, BonusLevel.MAX_CUT);
+        Assert.Equal(0, Game.GetScore());
+        Assert.Equal(1, Host.Data.bonusPassed);
+        Assert.Equal("+ " + cuts, Text("GoldAccountMenuPanel/Gold/Text"));
+        int juice = Game.juicer.bonus_list[cuts * Game.juicer.bonus_list.Count / BonusLevel.MAX_CUT];
+        Assert.Equal(Global.Singleton.configManager.juiceConfigs[juice].image, Menu<UIGoldAccountMenu>("GoldAccountMenuPanel").juiceImage.sprite.name);
+        Assert.StartsWith("nothing to click on", Click("GoldAccountMenuPanel/NoThankButton"));   // until its text is in
+        Host.Run("wait 2");
+        Click(triple ? "GoldAccountMenuPanel/TripleButton" : "GoldAccountMenuPanel/NoThankButton");
+        Host.Run("wait 2.5");
+        Assert.Equal(triple ? ads + 1 : ads, Rewarded);
+        Assert.Equal(coins + (triple ? 3 : 1) * cuts, Coins);
+        Assert.True(Active("GameMenuPanel"));
+        Assert.True(Game.pieceManager.GetCurrentPiece().gameObject.activeSelf);
+        Win();
+        Assert.Equal(0, Host.Data.bonusPassed);
+        Assert.Equal(4, Host.Data.level.GetValue());
+    }
+
+    static T Menu<T>(string panel) => HostGame.FindPath(M + panel).GetComponent<T>();
 }
