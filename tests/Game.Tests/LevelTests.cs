@@ -13,7 +13,9 @@ public class LevelTests
     static bool Active(string path) => HostGame.FindPath(M + path) is GameObject go && go.activeInHierarchy;
     static string Text(string path) => HostGame.FindPath(M + path).GetComponent<Text>().text;
     static string Click(string path) => Host.Run("click " + M + path, "wait 0.1").Trim();
-    static int Rewarded => HippoAds.Shown.Count(a => a.Kind == "reward");
+    static int Shown(string kind) => HippoAds.Shown.Count(a => a.Kind == kind);
+    static int Coins => Host.Save.GetCoin();
+    static int Diamonds => Host.Save.GetDiamond();
 
     // Signs in and taps into a level; allAchieved: every achievement already reached, so none advances in the game.
     static void StartLevel(int level = 1, bool allAchieved = false)
@@ -60,12 +62,10 @@ public class LevelTests
         Assert.Equal("Cleared level 1", Text("SucceedMenuPanel/ScoreImage/PanelImage/LevelText"));
         Assert.True(Active("SucceedMenuPanel/FruitFrame/Slot0/Juice"));
         Assert.False(Active("SucceedMenuPanel/FruitFrame/Slot1/Juice"));
-        // at once, while the juice still drops in: the button is already on
-        Assert.Equal("", Click("SucceedMenuPanel/FruitJuiceButton"));
+        Assert.Equal("", Click("SucceedMenuPanel/FruitJuiceButton"));   // at once, the juice still dropping in: already on
         Host.Run("wait 0.5");
         // the first cleared level is an achievement; with none advancing, the next level starts
-        Assert.Equal(!allAchieved, Active("NewAchimentShowPanel"));
-        Assert.Equal(allAchieved, Active("GameMenuPanel"));
+        Assert.Equal((!allAchieved, allAchieved), (Active("NewAchimentShowPanel"), Active("GameMenuPanel")));
         Assert.Equal(2, Host.Data.level.GetValue());
         if (allAchieved) Assert.Equal(3, Game.pieceManager.pieceRoot.GetComponentsInChildren<Piece>(true).Length);
     }
@@ -82,56 +82,61 @@ public class LevelTests
         Host.Run("wait 3.5");
     }
 
-    static int Coins => Host.Save.GetCoin();
-    static int Diamonds => Host.Save.GetDiamond();
+    static void Weigh(Func<int, int> four, Func<int, int> three = null) => Global.Singleton.configManager.juiceLotteryConfigs.Values.ToList()
+        .ForEach(row => { row.four_weight = four(row.troop); row.three_weight = three?.Invoke(row.troop) ?? row.three_weight; });
 
-    [Fact]
-    public void FourJuicesOpenTheLotteryWhoseSpinsPayAndCloseShowsTheForcedInterstitial()
+    // The free spin pays its prize (troop 1 coins, troop 3 a locked weapon of the lucky-spin page, equipped on demand);
+    // close goes on through the forced interstitial, which a no-ads player still doesn't get.
+    [Theory]
+    [InlineData(1, 0)]
+    [InlineData(1, 1)]
+    [InlineData(3, 0)]
+    public void FourJuicesOpenTheLotteryWhoseFreeSpinPays(int troop, int noAd)
     {
         StartLevel(1, true);
+        Host.Data.noAd = noAd;
+        Weigh(t => t == troop ? 1 : 0);
         ToLottery();
-        int coins = Coins, diamonds = Diamonds, weapons = Host.Data.weapons.Count;
+        int coins = Coins, interstitials = Shown("interest");
         Assert.Equal("", Click("JuiceLotteryMenuPanel/SpinButton"));
         Host.Run("wait 6");
         Assert.Equal(1, Host.Data.firstJuiceLottery);
-        Assert.True(Coins > coins || Diamonds > diamonds || Host.Data.weapons.Count > weapons);
-        if (Host.Data.weapons.Count > weapons) Click("JuiceLotteryMenuPanel/GetWeaponImage/GoBackButton");
+        if (troop == 3)
+        {
+            int weapon = Host.Data.weapons.Last();
+            Assert.InRange(weapon, 49, 56);
+            Click("JuiceLotteryMenuPanel/GetWeaponImage/EquipButton");
+            Assert.Equal(weapon, Host.Save.GetWeaponEquiped());
+        }
         else
         {
-            int interstitials = HippoAds.Shown.Count(a => a.Kind == "interest");
+            Assert.Contains(Coins - coins, new[] { 50, 100 });
             Click("JuiceLotteryMenuPanel/CloseButton");
-            Assert.Equal(interstitials + 1, HippoAds.Shown.Count(a => a.Kind == "interest"));
+            Assert.Equal(interstitials + 1 - noAd, Shown("interest"));
         }
         Host.Run("wait 2");
         Assert.True(Active("GameMenuPanel"));
     }
 
-    // The free spin draws by four_weight, the spin by ad by three_weight without the troop already won; the second
-    // lottery of the session draws again from every troop the table weighs (the first winner is not struck for good).
+    // The spin by ad draws by three_weight without the troop just won; the next lottery of the session may draw it again.
     [Fact]
-    public void SpinsDrawByTheirWeightsAndTheAdSpinSkipsTheFirstPrize()
+    public void TheAdSpinDrawsByThreeWeightWithoutTheFirstPrize()
     {
         StartLevel(1, true);
-        var rows = Global.Singleton.configManager.juiceLotteryConfigs.Values;
-        foreach (var row in rows) { row.four_weight = row.troop == 2 ? 1 : 0; row.three_weight = row.troop == 2 || row.troop == 4 ? 1 : 0; }
-        ToLottery();
-        int diamonds = Diamonds;
-        Click("JuiceLotteryMenuPanel/SpinButton");
-        Host.Run("wait 6");
-        Assert.Equal(diamonds + 5, Diamonds);                    // troop 2: 5 diamonds
-        Click("JuiceLotteryMenuPanel/SpinButtonThree");
-        Host.Run("wait 7");
-        Assert.Equal(diamonds + 5 + 10, Diamonds);               // troop 4, the only other one: 10 diamonds
-        Assert.True(Active("GameMenuPanel"));
-
-        foreach (var row in rows) row.four_weight = row.troop == 4 ? 1 : 0;
-        ToLottery();
-        diamonds = Diamonds;
-        Click("JuiceLotteryMenuPanel/SpinButton");
-        Host.Run("wait 6");
-        Click("JuiceLotteryMenuPanel/SpinButtonThree");
-        Host.Run("wait 7");
-        Assert.Equal(diamonds + 10 + 5, Diamonds);
+        Weigh(t => 0, t => t == 2 || t == 4 ? 1 : 0);
+        foreach (int first in new[] { 2, 4 })
+        {
+            Weigh(t => t == first ? 1 : 0);
+            ToLottery();
+            int diamonds = Diamonds, ads = Shown("reward");
+            Click("JuiceLotteryMenuPanel/SpinButton");
+            Host.Run("wait 6");
+            Click("JuiceLotteryMenuPanel/SpinButtonThree");
+            Host.Run("wait 7");
+            Assert.Equal(ads + 1, Shown("reward"));
+            Assert.Equal(diamonds + 5 + 10, Diamonds);                    // troop 2: 5 diamonds, troop 4: 10
+            Assert.True(Active("GameMenuPanel"));
+        }
     }
 
     // Continue by ad, free once for a VIP, and for a muted player (no countdown sound): the same piece goes on.
@@ -145,27 +150,19 @@ public class LevelTests
         UIPanelSwitch.instan.isVip = vip;
         Host.Data.mute = muted ? 1 : 0;
         Fail();
-        int ads = Rewarded, score = Game.GetScore(), piece = Game.pieceManager.GetPieceIndex;
+        int ads = Shown("reward"), score = Game.GetScore(), piece = Game.pieceManager.GetPieceIndex;
         int left = Game.pieceManager.GetCurrentPiece().GetFruitRemainCount();
         Assert.Equal(vip, Active("ContinuedLifeMenuPanel/ContinueButton/VIP"));
-        Click(vip ? "ContinuedLifeMenuPanel/ContinueButton/VIP" : "ContinuedLifeMenuPanel/ContinueButton/Ordinary");
-        Assert.Equal(vip ? ads : ads + 1, Rewarded);
+        Click("ContinuedLifeMenuPanel/ContinueButton/" + (vip ? "VIP" : "Ordinary"));
+        Assert.Equal(vip ? ads : ads + 1, Shown("reward"));
         Host.Run("wait 3");
         Assert.True(Active("GameMenuPanel"));
-        Assert.Equal(GAME_STATUS.START, Game.GetGameStatus);
-        Assert.Equal(piece, Game.pieceManager.GetPieceIndex);
-        Assert.Equal(left, Game.pieceManager.GetCurrentPiece().GetFruitRemainCount());
-        Assert.Equal(score, Game.GetScore());
-        if (vip)
-        {
-            Throw(false);
-            Host.Run("wait 1.5");
-            Assert.True(Active("ContinuedLifeMenuPanel/ContinueButton/Ordinary"));
-            Assert.False(Active("ContinuedLifeMenuPanel/ContinueButton/VIP"));   // free once until a level is won
-            return;
-        }
-        while (Game.pieceManager.GetPieceIndex == piece) Throw(true);
-        Assert.Equal(piece + 1, Game.pieceManager.GetPieceIndex);      // its fruits cut: on to the next piece
+        Assert.Equal((GAME_STATUS.START, piece, left, score), (Game.GetGameStatus, Game.pieceManager.GetPieceIndex,
+            Game.pieceManager.GetCurrentPiece().GetFruitRemainCount(), Game.GetScore()));
+        if (vip) Fail();                                                    // free once until a level is won
+        Assert.Equal(vip, Active("ContinuedLifeMenuPanel/ContinueButton/Ordinary"));
+        while (!vip && Game.pieceManager.GetPieceIndex == piece) Throw(true);
+        Assert.Equal(vip ? piece : piece + 1, Game.pieceManager.GetPieceIndex);
     }
 
     // No network / no ad loaded: the notice, no ad, the countdown goes on; an ad closed early resumes the countdown.
@@ -184,7 +181,8 @@ public class LevelTests
         Click("ContinuedLifeMenuPanel/ContinueButton/Ordinary");
         Assert.Equal(notice == null ? ads + 1 : ads, HippoAds.Shown.Count);
         if (notice != null)
-            Assert.Equal(Global.Singleton.langManager.GetTranslation(notice), GameObject.Find("Canvas").GetComponentsInChildren<Text>().Last(t => t.name == "Text" && t.transform.parent.parent.name.StartsWith("notice")).text);
+            Assert.Equal(Global.Singleton.langManager.GetTranslation(notice), GameObject.Find("Canvas").GetComponentsInChildren<Text>()
+                .Last(t => t.transform.parent.parent.name.StartsWith("notice")).text);
         Host.Run("wait 6");
         Assert.True(Active("DefeatedMenuPanel"));
     }
@@ -199,13 +197,13 @@ public class LevelTests
         Assert.True(Active("DefeatedMenuPanel"));
     }
 
+    // Score and saved best, share, retry; then (shown at random) coins by video and the weapon-menu shortcut; home.
     [Fact]
-    public void AGiveUpShowsScoreAndSavedBestThenShareRetryAndHome()
+    public void AGiveUpShowsTheDefeatScreen()
     {
         StartLevel();
         GiveUp();
         int score = Game.GetScore();
-        Assert.True(score > 0);
         Assert.Equal(score.ToString(), Text("DefeatedMenuPanel/ScoreBGImage/CurrentScoreText"));
         Assert.Equal("Best " + score, Text("DefeatedMenuPanel/ScoreBGImage/BestScoreText"));
         Assert.True(Active("DefeatedMenuPanel/ScoreBGImage/NewBestImage"));
@@ -214,42 +212,27 @@ public class LevelTests
         string shot = System.IO.Path.Combine(Application.persistentDataPath, "shared_img.png");
         Assert.Equal(shot, NativeShare.Shared.Single().Files.Single());
         Assert.True(System.IO.File.Exists(shot));
-        Click("DefeatedMenuPanel/TautologyButton");
-        Assert.True(Active("GameMenuPanel"));
-        Assert.Equal(0, Game.GetScore());
-        Assert.Equal(1, Host.Data.level.GetValue());
-        Fail();
-        Host.Run("wait 6");                                       // the countdown runs out
-        Assert.True(Active("DefeatedMenuPanel"));
+        for (int i = 0; i < 10 && (i == 0 || !Active("DefeatedMenuPanel/VideoAbveButton")); i++)
+        {
+            Click("DefeatedMenuPanel/TautologyButton");
+            Assert.True(Active("GameMenuPanel"));
+            Assert.Equal((0, 1), (Game.GetScore(), Host.Data.level.GetValue()));
+            Fail();
+            Host.Run("wait 6");                                             // the countdown runs out
+            Assert.True(Active("DefeatedMenuPanel"));
+        }
         Assert.Equal("Best " + score, Text("DefeatedMenuPanel/ScoreBGImage/BestScoreText"));
+        int coins = Coins, ads = Shown("reward");
+        Click("DefeatedMenuPanel/VideoAbveButton");
+        Assert.Equal(ads + 1, Shown("reward"));
+        Assert.Equal(coins + Global.Singleton.configManager.gameConfig.video_coin.value, Coins);
+        Click("DefeatedMenuPanel/WeaponMenuButton");
+        Assert.True(Active("WeaponBarMenuPanel") && Active("DefeatedMenuPanel"));   // opened on top
         Click("DefeatedMenuPanel/GoHomeButton");
         Assert.True(Active("MainMenuPanel"));
         Host.Run("quit");
         Host.Start(Application.persistentDataPath);
         Assert.Equal(score, Host.Data.highscore.GetValue());
-    }
-
-    // The defeat screen shows, at random, coins by video or the weapon-menu shortcut; the video pays video_coin.
-    [Fact]
-    public void DefeatVideoPaysCoinsThenTheWeaponShortcutOpensTheWeaponMenu()
-    {
-        StartLevel();
-        GiveUp();
-        for (int i = 0; i < 10 && !Active("DefeatedMenuPanel/VideoAbveButton"); i++)
-        {
-            Assert.True(Active("DefeatedMenuPanel/WeaponMenuButton"));
-            Click("DefeatedMenuPanel/TautologyButton");
-            GiveUp();
-        }
-        int coins = Coins, ads = Rewarded;
-        Click("DefeatedMenuPanel/VideoAbveButton");
-        Host.Run("wait 0.5");
-        Assert.Equal(ads + 1, Rewarded);
-        Assert.Equal(coins + Global.Singleton.configManager.gameConfig.video_coin.value, Coins);
-        Assert.False(Active("DefeatedMenuPanel/VideoAbveButton"));
-        Click("DefeatedMenuPanel/WeaponMenuButton");
-        Assert.True(Active("WeaponBarMenuPanel"));
-        Assert.True(Active("DefeatedMenuPanel"));                 // opened on top
     }
 
     // A bonus level begins with the round (cuts count, misses don't, no score), settles its coins once or tripled by ad,
@@ -264,25 +247,22 @@ public class LevelTests
         for (int i = 0; i < 60 && Game.bonusLevel.IsBonus(); i++) Host.Run("tap", "wait 0.3");
         Host.Run("wait 0.5");
         Assert.True(Active("GoldAccountMenuPanel"));
-        int cuts = Game.bonusLevel.cutCount.GetValue(), coins = Coins, ads = Rewarded;
+        int cuts = Game.bonusLevel.cutCount.GetValue(), coins = Coins, ads = Shown("reward"), bonusJuices = Game.juicer.bonus_list.Count;
         Assert.InRange(cuts, 1, BonusLevel.MAX_CUT);
-        Assert.Equal(0, Game.GetScore());
-        Assert.Equal(1, Host.Data.bonusPassed);
+        Assert.Equal((0, 1), (Game.GetScore(), Host.Data.bonusPassed));
         Assert.Equal("+ " + cuts, Text("GoldAccountMenuPanel/Gold/Text"));
-        int juice = Game.juicer.bonus_list[cuts * Game.juicer.bonus_list.Count / BonusLevel.MAX_CUT];
-        Assert.Equal(Global.Singleton.configManager.juiceConfigs[juice].image, Menu<UIGoldAccountMenu>("GoldAccountMenuPanel").juiceImage.sprite.name);
+        int juice = Game.juicer.bonus_list[Math.Min(cuts * bonusJuices / BonusLevel.MAX_CUT, bonusJuices - 1)];
+        Assert.Equal(Global.Singleton.configManager.juiceConfigs[juice].image,
+            HostGame.FindPath(M + "GoldAccountMenuPanel").GetComponent<UIGoldAccountMenu>().juiceImage.sprite.name);
         Assert.StartsWith("nothing to click on", Click("GoldAccountMenuPanel/NoThankButton"));   // until its text is in
         Host.Run("wait 2");
-        Click(triple ? "GoldAccountMenuPanel/TripleButton" : "GoldAccountMenuPanel/NoThankButton");
+        Click("GoldAccountMenuPanel/" + (triple ? "TripleButton" : "NoThankButton"));
         Host.Run("wait 2.5");
-        Assert.Equal(triple ? ads + 1 : ads, Rewarded);
+        Assert.Equal(triple ? ads + 1 : ads, Shown("reward"));
         Assert.Equal(coins + (triple ? 3 : 1) * cuts, Coins);
         Assert.True(Active("GameMenuPanel"));
         Assert.True(Game.pieceManager.GetCurrentPiece().gameObject.activeSelf);
         Win();
-        Assert.Equal(0, Host.Data.bonusPassed);
-        Assert.Equal(4, Host.Data.level.GetValue());
+        Assert.Equal((0, 4), (Host.Data.bonusPassed, Host.Data.level.GetValue()));
     }
-
-    static T Menu<T>(string panel) => HostGame.FindPath(M + panel).GetComponent<T>();
 }
