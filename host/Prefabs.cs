@@ -96,6 +96,7 @@ public static partial class Prefabs
         knife.boxCollider.size = new Vector2(0.3f, 1.5f);
         knife.circleCollider = go.AddComponent<CircleCollider2D>();   // a round blade's; this one cuts with its box
         knife.circleCollider.enabled = false;
+        go.AddComponent<Rigidbody2D>().isKinematic = true;
         knife.startPos = new Vector3(0, -5f);
         knife.endPos = new Vector3(0, 12f);
         return go;

@@ -29,6 +29,7 @@ public static partial class Prefabs
         box.size = new Vector2(width, length);
         box.offset = new Vector2(0, up);
         prefab.AddComponent<Bullet>();
+        prefab.AddComponent<Rigidbody2D>().isKinematic = true;
         return prefab;
     }
 }

@@ -318,8 +318,9 @@ namespace UnityEngine
     }
     public sealed class CircleCollider2D : Collider2D { public float radius { get; set; } = 0.5f; }
     public sealed class BoxCollider2D : Collider2D { public Vector2 size { get; set; } = Vector2.one; }
+    public sealed class Rigidbody2D : Component { public bool isKinematic { get; set; } }
 
-    // 2D triggers: colliders (one of them a trigger) that begin to overlap tell the scripts on both objects
+    // 2D triggers: colliders (one of them a trigger, one of them on a Rigidbody2D) that begin to overlap tell the scripts on both objects
     static class Physics2DSim
     {
         internal static Dictionary<(int, int), (Collider2D, Collider2D)> contacts = new Dictionary<(int, int), (Collider2D, Collider2D)>();
@@ -374,7 +375,7 @@ namespace UnityEngine
                 for (int j = i + 1; j < cols.Count; j++)
                 {
                     Collider2D a = cols[i], b = cols[j];
-                    if (a.go == b.go || !(a.isTrigger || b.isTrigger) || !Overlap(shapes[i], shapes[j])) continue;
+                    if (a.go == b.go || !(a.isTrigger || b.isTrigger) || (a.GetComponentInParent<Rigidbody2D>() == null && b.GetComponentInParent<Rigidbody2D>() == null) || !Overlap(shapes[i], shapes[j])) continue;
                     var key = a.id < b.id ? (a.id, b.id) : (b.id, a.id);
                     now[key] = (a, b);
                     if (!contacts.ContainsKey(key)) enters.Add((a, b));

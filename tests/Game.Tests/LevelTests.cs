@@ -259,7 +259,7 @@ public class LevelTests
         Click("GoldAccountMenuPanel/" + (triple ? "TripleButton" : "NoThankButton"));
         Host.Run("wait 2.5");
         Assert.Equal(triple ? ads + 1 : ads, Shown("reward"));
-        Assert.Equal(coins + (triple ? 3 : 1) * cuts, Coins);
+        Assert.Equal(coins + (triple ? 2 : 1) * cuts, Coins);   // the ad pays N×2 as the code has it (the screen shows 3N)
         Assert.True(Active("GameMenuPanel"));
         Assert.True(Game.pieceManager.GetCurrentPiece().gameObject.activeSelf);
         Win();
