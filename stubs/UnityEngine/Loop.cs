@@ -19,6 +19,7 @@ namespace UnityEngine
         internal static bool inFrame, atEnd;
         static Vector3? pendingTap;
         static GameObject pendingClick;
+        static string pendingGui;
         const float Step = 1f / 60f;
 
         public static void Reset(string dataDir, int seed)
@@ -79,6 +80,9 @@ namespace UnityEngine
             Each("Update");
             Coroutines.Tick();
             Each("LateUpdate");
+            GUI.pressed = pendingGui;
+            pendingGui = null;
+            try { Each("OnGUI"); } finally { GUI.pressed = null; }
             Physics2DSim.Step();
 
             atEnd = true;
@@ -114,6 +118,8 @@ namespace UnityEngine
         }
 
         public static void Tap(Vector3 screenPos) { pendingTap = screenPos; }
+        // the immediate-mode GUI button with this label is pressed in the next frame's OnGUI
+        public static void PressGUI(string label) { pendingGui = label; }
 
         public static bool Click(GameObject target)
         {
@@ -312,8 +318,9 @@ namespace UnityEngine
     }
     public sealed class CircleCollider2D : Collider2D { public float radius { get; set; } = 0.5f; }
     public sealed class BoxCollider2D : Collider2D { public Vector2 size { get; set; } = Vector2.one; }
+    public sealed class Rigidbody2D : Component { public bool isKinematic { get; set; } }
 
-    // 2D triggers: colliders (one of them a trigger) that begin to overlap tell the scripts on both objects
+    // 2D triggers: colliders (one of them a trigger, one of them on a Rigidbody2D) that begin to overlap tell the scripts on both objects
     static class Physics2DSim
     {
         internal static Dictionary<(int, int), (Collider2D, Collider2D)> contacts = new Dictionary<(int, int), (Collider2D, Collider2D)>();
@@ -368,7 +375,7 @@ namespace UnityEngine
                 for (int j = i + 1; j < cols.Count; j++)
                 {
                     Collider2D a = cols[i], b = cols[j];
-                    if (a.go == b.go || !(a.isTrigger || b.isTrigger) || !Overlap(shapes[i], shapes[j])) continue;
+                    if (a.go == b.go || !(a.isTrigger || b.isTrigger) || (a.GetComponentInParent<Rigidbody2D>() == null && b.GetComponentInParent<Rigidbody2D>() == null) || !Overlap(shapes[i], shapes[j])) continue;
                     var key = a.id < b.id ? (a.id, b.id) : (b.id, a.id);
                     now[key] = (a, b);
                     if (!contacts.ContainsKey(key)) enters.Add((a, b));
