@@ -28,21 +28,16 @@ public static partial class Scene
             Path(vip, "Benefit/" + benefit);
         Path(vip, "Adron");
 
-        // the buttons that open it (VIP before buying, the "you are VIP" hint after; the weapon menu's in the diamond box),
-        // and the settings button; VipBtnSwitch swaps the before/after objects
+        // the main menu's buttons that open it (VIP before buying, the "you are VIP" hint after; the weapon menu's is in its
+        // diamond box), and the settings button; VipBtnSwitch swaps the before/after objects
         GameObject main = Menu("MainMenuPanel");
         var mainEvent = main.GetComponent<UIMainMenuButtonEvent>();
         WireOnce(main, "ClickButtonPlane/SettingButton", mainEvent.SettingButtonClickEvent);
         WireOnce(main, "ClickButtonPlane/VIPButton", mainEvent.VipButtonEvent);
         WireOnce(main, "ClickButtonPlane/OwnedVIPButton", mainEvent.OwnedVIPBtnEvent).gameObject.SetActive(false);
-        WireOnce(main, "ClickButtonPlane/WeaponButton", mainEvent.WeaponButtonClickEvent);
-        GameObject box = Path(Menu("WeaponBarMenuPanel"), "BtnPanel3");
-        WireOnce(box, "Ordinary/VIPButton", Menu("WeaponBarMenuPanel").GetComponent<UIWeaponMenuButtonEvent>().VIPBtn);
         var panelSwitch = basePanel.GetComponent<UIPanelSwitch>();
-        panelSwitch.vipBefore = (panelSwitch.vipBefore ?? new GameObject[0])
-            .Union(new[] { Path(main, "ClickButtonPlane/VIPButton"), Path(box, "Ordinary") }).ToArray();
-        panelSwitch.vipLater = (panelSwitch.vipLater ?? new GameObject[0])
-            .Union(new[] { Path(main, "ClickButtonPlane/OwnedVIPButton"), Path(box, "VIP") }).ToArray();
+        panelSwitch.vipBefore = (panelSwitch.vipBefore ?? new GameObject[0]).Append(Path(main, "ClickButtonPlane/VIPButton")).ToArray();
+        panelSwitch.vipLater = (panelSwitch.vipLater ?? new GameObject[0]).Append(Path(main, "ClickButtonPlane/OwnedVIPButton")).ToArray();
 
         // rate panel on the main menu: five star slots (each with its lit star), a pointing hand, thanks and rate buttons
         GameObject rate = Path(main, "RateUs");
@@ -62,7 +57,7 @@ public static partial class Scene
         rateUs.btnTate = Wire(rate, "RateButton", rateUs.OnClickRate).transform;
     }
 
-    // Wires a button that the main menu's or the weapon menu's own part may have wired already.
+    // Wires a main-menu button unless the main menu's own part wired it already.
     static Button WireOnce(GameObject parent, string path, UnityAction handler)
     {
         Button button = Path(parent, path).GetComponent<Button>();

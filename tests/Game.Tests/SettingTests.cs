@@ -188,6 +188,9 @@ public class SettingTests
         Host.Data.rateus = rated;
         ShowMainAgain();
         Assert.Equal(shows, Active("MainMenuPanel/RateUs"));
+        if (!shows) return;
+        Go("wait 3", "MainMenuPanel/RateUs/ThanksButton");   // thanks is usable after 3 s and closes it as rated
+        Assert.Equal((false, 1), (Active("MainMenuPanel/RateUs"), Host.Data.rateus));
     }
 
     [Theory]
