@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using Xunit;
 
@@ -21,5 +22,54 @@ public class BootTests
         Host.Start(data);
         Assert.Equal(123, Host.Save.GetCoin());
         Assert.Contains("coin: 123", Host.Run("show"));
+    }
+
+    [Fact]
+    public void SaveManagerChangesFireTheirEvents()
+    {
+        Host.Start();
+        var heard = new List<string>();
+        foreach (EVENT_TYPE e in new[] { EVENT_TYPE.OnCoinChanged, EVENT_TYPE.OnDiamondChanged, EVENT_TYPE.OnUnlockWeapon, EVENT_TYPE.OnChangeWeapon })
+            EventManager.StartListening(e, p => heard.Add(e + " " + p));
+        Host.Save.ChangeCoin(-20, "challenge_change_weapon");
+        Host.Save.ChangeDiamond(5);
+        Host.Save.SetWeaponUnlock(7);
+        Host.Save.SetWeaponUnlock(7);
+        Host.Save.SetWeaponEquiped(7);
+        Assert.Equal((-20, 5), (Host.Save.GetCoin(), Host.Save.GetDiamond()));
+        Assert.Equal(new[] { "OnUnlockWeapon 7", "OnChangeWeapon 7" }, heard.Where(h => h.Contains(" 7")));
+        Assert.Contains(heard, h => h.StartsWith("OnCoinChanged"));
+        Assert.Contains(heard, h => h.StartsWith("OnDiamondChanged"));
+        Assert.Equal(new[] { 1, 7 }, Host.Data.weapons);
+    }
+
+    [Fact]
+    public void SignInCountWrapsAfterTheSeventhDay()
+    {
+        Host.Start();
+        var counts = new List<int>();
+        for (int i = 0; i < 8; i++) { Host.Save.AddTotalSignin(); counts.Add(Host.Save.GetTotalSignin()); }
+        Assert.Equal(new[] { 1, 2, 3, 4, 5, 6, 0, 1 }, counts);
+    }
+
+    [Theory]
+    [InlineData(1)]
+    [InlineData(15)]
+    [InlineData(40)]
+    public void TenLevelsAreBuiltFromTheSavedLevelAndTheTailRepeatsEveryFour(int level)
+    {
+        string data = Host.Start();
+        Host.Data.level.SetValue(level);
+        Host.Data.weaponequiped.SetValue(999);
+        Host.Run("quit");
+        Host.Start(data);
+        var levels = Global.Singleton.configManager.levelConfigs;
+        Assert.Equal(Enumerable.Range(level, 10), levels.Keys.OrderBy(k => k));
+        Assert.All(levels.Values, l => Assert.NotEmpty(l.pieces));
+        for (int id = System.Math.Max(level, 17); id + 4 < level + 10; id++)
+            Assert.Equal((levels[id].bonus, levels[id].pieces.Count), (levels[id + 4].bonus, levels[id + 4].pieces.Count));
+        if (level == 1) Assert.Equal(new[] { "p_0_1_2", "p_4_6_7_9" }, levels[1].pieces);
+        if (level == 1) Assert.True(levels[3].bonus && !levels[2].bonus);
+        Assert.Equal(1, Host.Save.GetWeaponEquiped());
     }
 }
