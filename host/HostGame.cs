@@ -21,6 +21,10 @@ public static class HostGame
         Directory.CreateDirectory(dataDir);
         quitted = false;
         EngineHost.Reset(dataDir, seed);
+        // The time servers the code asks can't be reached from here: their addresses point at this machine, where nothing
+        // answers, and the code falls back to the local clock.
+        EngineHost.urlRewrites["http://cgi.im.qq.com/"] = "http://127.0.0.1:9/";
+        EngineHost.urlRewrites["http://worldclockapi.com/"] = "http://127.0.0.1:9/";
         ClearSingleton(typeof(Global));
         ClearSingleton(typeof(PrefabPoolManager));
         HippoAndroid.HippoAds.Reset();
