@@ -117,6 +117,19 @@ public static partial class Scene
         return button;
     }
 
+    // A lottery's won-weapon card (hidden until a weapon is won): its texts, picture and the equip and back buttons.
+    public static void WonWeapon(GameObject lottery, UnityAction equip, UnityAction back)
+    {
+        GameObject won = Path(lottery, "GetWeaponImage");
+        won.AddComponent<Image>();
+        Child(Child(won, "ExplainText", typeof(Text)), "SkillIcon", typeof(Image));
+        Child(won, "NameText", typeof(Text));
+        Child(won, "WeaponImage", typeof(Image));
+        Wire(won, "EquipButton", equip);
+        Wire(won, "GoBackButton", back);
+        won.SetActive(false);
+    }
+
     // Unity's serialised fields of every script under root that the scene left unset: lists and arrays empty,
     // curves and plain data made, strings "", and references to engine objects blank placeholders.
     public static void Fill(GameObject root)

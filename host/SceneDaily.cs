@@ -81,14 +81,7 @@ public static partial class Scene
                 }
             }
         }
-        GameObject won = Path(panel, "GetWeaponImage");
-        won.AddComponent<Image>();
-        Child(Child(won, "ExplainText", typeof(Text)), "SkillIcon", typeof(Image));
-        Child(won, "NameText", typeof(Text));
-        Child(won, "WeaponImage", typeof(Image));
-        Wire(won, "EquipButton", dl.EquipWeapon);
-        Wire(won, "GoBackButton", dl.GoBackLottery);
-        won.SetActive(false);
+        WonWeapon(panel, dl.EquipWeapon, dl.GoBackLottery);
     }
 
     // Achievements: All/Mine tabs (clicks on AllImage/MineImage and on a Mine row, tag "Achiment", reach the panel's

@@ -66,14 +66,7 @@ public static partial class Scene
         GameObject frames = Path(menu, "FruitFramePanel");
         for (int i = 0; i < 4; i++) Child(Child(frames, "Frame" + i), "Juice", typeof(Image));
         lottery.emptyObj = Child(menu, "EmptyObj").transform;
-        GameObject weapon = Path(menu, "GetWeaponImage");
-        weapon.AddComponent<Image>();
-        Child(Child(weapon, "ExplainText", typeof(Text)), "SkillIcon", typeof(Image));
-        Child(weapon, "NameText", typeof(Text));
-        Child(weapon, "WeaponImage", typeof(Image));
-        Wire(weapon, "EquipButton", lottery.EquipWeapon);
-        Wire(weapon, "GoBackButton", lottery.GoBackLottery);
-        weapon.SetActive(false);
+        WonWeapon(menu, lottery.EquipWeapon, lottery.GoBackLottery);
     }
 
     static void BuildDial(GameObject dial, bool turning)
