@@ -13,7 +13,7 @@ namespace DG.Tweening
     public enum PathType { Linear, CatmullRom }
     public enum PathMode { Full3D }
     public enum RotateMode { Fast, FastBeyond360 }
-    public enum LogBehaviour { Default, Verbose, ErrorsOnly }
+    public enum LogBehaviour { }
     public interface IDOTweenInit { }
 
     public static class DOTween

@@ -212,7 +212,6 @@ namespace LitJson
     {
         object value;
 
-        public JsonData() { }
         public JsonData(object value) { this.value = value; }
 
         internal static JsonData From(JsonElement e)
@@ -235,9 +234,6 @@ namespace LitJson
             }
         }
 
-        public bool IsArray { get { return value is List<JsonData>; } }
-        public bool IsObject { get { return value is Dictionary<string, JsonData>; } }
-
         Dictionary<string, JsonData> Object
         {
             get
@@ -247,25 +243,11 @@ namespace LitJson
             }
         }
 
-        List<JsonData> Array
-        {
-            get { return value as List<JsonData> ?? throw new InvalidOperationException("JsonData is not an array"); }
-        }
-
-        public int Count { get { return IsObject ? Object.Count : Array.Count; } }
-        public ICollection<string> Keys { get { return Object.Keys; } }
-
         // a name the object doesn't have answers null
         public JsonData this[string prop_name]
         {
             get { return Object.TryGetValue(prop_name, out var v) ? v : null; }
             set { Object[prop_name] = value; }
-        }
-
-        public JsonData this[int index]
-        {
-            get { return Array[index]; }
-            set { Array[index] = value; }
         }
 
         public string ToJson()

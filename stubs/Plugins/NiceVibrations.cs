@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace MoreMountains.NiceVibrations
 {
-    public enum HapticTypes { Selection, Success, Warning, Failure, LightImpact, MediumImpact, HeavyImpact }
+    public enum HapticTypes { LightImpact }
 
     public static class MMVibrationManager
     {

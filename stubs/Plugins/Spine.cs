@@ -31,12 +31,6 @@ namespace Spine
             return entry;
         }
 
-        // what plays on a track, or null
-        public TrackEntry GetCurrent(int trackIndex)
-        {
-            return tracks.TryGetValue(trackIndex, out var entry) ? entry : null;
-        }
-
         public void ClearTracks() { tracks.Clear(); }
     }
 }

@@ -19,7 +19,6 @@ namespace UnityEngine
             get => this is Component c && c.go != null ? c.go.name : m_name;
             set { if (this is Component c && c.go != null) c.go.name = value; else m_name = value; }
         }
-        public int GetInstanceID() => id;
         public override string ToString() => name + " (" + GetType().FullName + ")";
         public override bool Equals(object o) => o is Object u ? this == u : (o == null && destroyed);
         public override int GetHashCode() => id;
@@ -31,7 +30,6 @@ namespace UnityEngine
 
         public static void Destroy(Object obj) => Destroy(obj, 0f);
         public static void Destroy(Object obj, float t) { if (!Dead(obj)) World.pendingDestroy.Add((obj, Time.timeD + t)); }
-        public static void DestroyImmediate(Object obj) => World.DestroyNow(obj);
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target as GameObject ?? (target as Component)?.go;
@@ -39,17 +37,8 @@ namespace UnityEngine
         }
 
         public static Object FindObjectOfType(Type type) => World.FindAll(type).FirstOrDefault();
-        public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
-        public static T[] FindObjectsOfType<T>() where T : Object => World.FindAll(typeof(T)).Cast<T>().ToArray();
 
         public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Clone(original, null, true, null);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Cloner.Clone(original, parent, false, null);
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Cloner.Clone(original, parent, worldPositionStays, null);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Cloner.Clone(original, null, true, (position, rotation));
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Cloner.Clone(original, parent, true, (position, rotation));
-        public static Object Instantiate(Object original) => Cloner.Clone(original, null, true, null);
-        public static Object Instantiate(Object original, Transform parent) => Cloner.Clone(original, parent, false, null);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Cloner.Clone(original, null, true, (position, rotation));
     }
 
     public sealed class GameObject : Object
@@ -60,7 +49,6 @@ namespace UnityEngine
         public string tag { get; set; } = "Untagged";
         public int layer { get; set; }
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, true) { }
         public GameObject(string name, params Type[] components) : this(name, true) { foreach (var t in components) AddComponent(t); }
         internal GameObject(string name, bool root)
@@ -77,8 +65,6 @@ namespace UnityEngine
         public Transform transform => tr;
         public bool activeSelf => activeSelfF;
         public bool activeInHierarchy => !destroyed && !asset && activeSelfF && (tr.p == null || tr.p.go.activeInHierarchy);
-        public bool isStatic { get; set; }
-        public SceneManagement.Scene scene => SceneManagement.SceneManager.GetActiveScene();
 
         public void SetActive(bool value)
         {
@@ -92,9 +78,6 @@ namespace UnityEngine
         public Component AddComponent(Type type)
         {
             if (type == typeof(Transform) || type == typeof(RectTransform)) return tr;
-            foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (var r in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
-                    if (r != null && !r.IsAbstract && Find(r) == null) AddComponent(r);
             var c = World.Create(type, this);
             World.Sync(this, c);
             return c;
@@ -109,10 +92,7 @@ namespace UnityEngine
             if (c == null && !destroyed && World.IsPlaceholderType(t)) c = AddComponent(t);
             return c;
         }
-        public Component GetComponent(string type) => comps.FirstOrDefault(c => !c.destroyed && c.GetType().Name == type);
         public T[] GetComponents<T>() => comps.Where(c => c is T && !c.destroyed).Cast<T>().ToArray();
-        public void GetComponents<T>(List<T> results) { results.Clear(); results.AddRange(GetComponents<T>()); }
-        public T GetComponentInChildren<T>(bool includeInactive = false) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
             var list = new List<T>();
@@ -122,12 +102,7 @@ namespace UnityEngine
         }
         public T GetComponentInParent<T>() { for (Transform t = tr; t != null; t = t.p) { var c = t.go.GetComponents<T>(); if (c.Length > 0) return c[0]; } return default; }
 
-        public void SendMessage(string method, object value = null) { foreach (var c in comps.ToArray()) if (c is MonoBehaviour mb) Lifecycle.Call(mb, method, value == null ? null : new[] { value }); }
-
         public static GameObject Find(string name) => World.FindPath(name);
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
-        public static GameObject FindGameObjectWithTag(string tag) => World.SceneObjects().FirstOrDefault(g => g.activeInHierarchy && g.tag == tag);
-        public static GameObject[] FindGameObjectsWithTag(string tag) => World.SceneObjects().Where(g => g.activeInHierarchy && g.tag == tag).ToArray();
     }
 
     public class Component : Object
@@ -135,16 +110,11 @@ namespace UnityEngine
         internal GameObject go;
         public GameObject gameObject => go;
         public Transform transform => go?.tr;
-        public string tag { get => go.tag; set => go.tag = value; }
         public bool CompareTag(string t) => go.tag == t;
         public T GetComponent<T>() => go.GetComponent<T>();
-        public Component GetComponent(Type t) => go.GetComponent(t);
-        public Component GetComponent(string t) => go.GetComponent(t);
         public T[] GetComponents<T>() => go.GetComponents<T>();
-        public T GetComponentInChildren<T>(bool includeInactive = false) => go.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
         public T GetComponentInParent<T>() => go.GetComponentInParent<T>();
-        public void SendMessage(string method, object value = null) => go.SendMessage(method, value);
     }
 
     public class Behaviour : Component
@@ -158,7 +128,6 @@ namespace UnityEngine
     {
         internal bool awoken, started, onState;
         internal readonly List<Coroutine> coroutines = new List<Coroutine>();
-        public bool useGUILayout { get; set; } = true;
 
         public Coroutine StartCoroutine(IEnumerator routine) => Coroutines.Start(this, routine, null);
         public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
@@ -168,20 +137,13 @@ namespace UnityEngine
             return r == null ? null : Coroutines.Start(this, r, methodName);
         }
         public void StopCoroutine(string methodName) { foreach (var c in coroutines.ToArray()) if (c.methodName == methodName) c.Stop(); }
-        public void StopCoroutine(IEnumerator routine) { foreach (var c in coroutines.ToArray()) if (c.routine == routine) c.Stop(); }
-        public void StopCoroutine(Coroutine routine) { if (routine != null && ReferenceEquals(routine.owner, this)) routine.Stop(); }
         public void StopAllCoroutines() { foreach (var c in coroutines.ToArray()) c.Stop(); }
 
         public void Invoke(string methodName, float time) => World.invokes.Add(new World.Invocation { owner = this, method = methodName, due = Time.timeD + time, rate = -1 });
-        public void InvokeRepeating(string methodName, float time, float repeatRate) => World.invokes.Add(new World.Invocation { owner = this, method = methodName, due = Time.timeD + time, rate = repeatRate });
-        public void CancelInvoke() => World.invokes.RemoveAll(i => ReferenceEquals(i.owner, this));
         public void CancelInvoke(string methodName) => World.invokes.RemoveAll(i => ReferenceEquals(i.owner, this) && i.method == methodName);
-        public bool IsInvoking() => World.invokes.Any(i => ReferenceEquals(i.owner, this));
-        public bool IsInvoking(string methodName) => World.invokes.Any(i => ReferenceEquals(i.owner, this) && i.method == methodName);
-        public static void print(object message) => Debug.Log(message);
     }
 
-    public enum Space { World, Self }
+    public enum Space { Self }
 
     public class Transform : Component, IEnumerable
     {
@@ -191,9 +153,7 @@ namespace UnityEngine
         internal Quaternion lr = Quaternion.identity;
 
         public Transform parent { get => p; set => SetParent(value, true); }
-        public Transform root { get { var t = this; while (t.p != null) t = t.p; return t; } }
         public int childCount => kids.Count;
-        public bool hasChanged { get; set; }
 
         public Vector3 localPosition { get => lp; set => lp = value; }
         public Quaternion localRotation { get => lr; set => lr = value.Normalized(); }
@@ -203,9 +163,6 @@ namespace UnityEngine
         public Quaternion rotation { get => p == null ? lr : p.rotation * lr; set => lr = (p == null ? value : Quaternion.Inverse(p.rotation) * value).Normalized(); }
         public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
         public Vector3 lossyScale => p == null ? ls : Vector3.Scale(p.lossyScale, ls);
-        public Vector3 right { get => rotation * Vector3.right; set => rotation = Quaternion.FromToRotation(Vector3.right, value); }
-        public Vector3 up { get => rotation * Vector3.up; set => rotation = Quaternion.FromToRotation(Vector3.up, value); }
-        public Vector3 forward => rotation * Vector3.forward;
 
         public Vector3 TransformPoint(Vector3 v) => position + rotation * Vector3.Scale(lossyScale, v);
         public Vector3 InverseTransformPoint(Vector3 w)
@@ -214,21 +171,13 @@ namespace UnityEngine
             var v = Quaternion.Inverse(rotation) * (w - position);
             return new Vector3(s.x != 0 ? v.x / s.x : 0, s.y != 0 ? v.y / s.y : 0, s.z != 0 ? v.z / s.z : 0);
         }
-        public Vector3 TransformDirection(Vector3 d) => rotation * d;
-        public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
 
-        public void Translate(Vector3 t, Space relativeTo = Space.Self) => position += relativeTo == Space.Self ? TransformDirection(t) : t;
-        public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z));
         public void Rotate(Vector3 eulers, Space relativeTo = Space.Self)
         {
             var q = Quaternion.Euler(eulers);
             if (relativeTo == Space.Self) localRotation = lr * q;
             else rotation = q * rotation;
         }
-        public void Rotate(float x, float y, float z, Space relativeTo = Space.Self) => Rotate(new Vector3(x, y, z), relativeTo);
-        public void Rotate(Vector3 axis, float angle, Space relativeTo = Space.Self) { var q = Quaternion.AngleAxis(angle, axis); if (relativeTo == Space.Self) localRotation = lr * q; else rotation = q * rotation; }
-        public void LookAt(Vector3 target) { var d = target - position; if (d.sqrMagnitude > 0) rotation = Quaternion.FromToRotation(Vector3.forward, d); }
-        public void SetPositionAndRotation(Vector3 pos, Quaternion rot) { position = pos; rotation = rot; }
 
         public void SetParent(Transform parent) => SetParent(parent, true);
         public void SetParent(Transform newParent, bool worldPositionStays)
@@ -250,11 +199,6 @@ namespace UnityEngine
         }
         internal List<Transform> Siblings() => p != null ? p.kids : go.asset || destroyed ? World.none : World.roots;
         public void SetAsFirstSibling() { var s = Siblings(); s.Remove(this); s.Insert(0, this); }
-        public void SetAsLastSibling() { var s = Siblings(); s.Remove(this); s.Add(this); }
-        public void SetSiblingIndex(int i) { var s = Siblings(); s.Remove(this); s.Insert(Mathf.Clamp(i, 0, s.Count), this); }
-        public int GetSiblingIndex() => Siblings().IndexOf(this);
-        public bool IsChildOf(Transform t) { for (var x = this; x != null; x = x.p) if (x == t) return true; return false; }
-        public void DetachChildren() { foreach (var k in kids.ToArray()) k.SetParent(null); }
 
         // a child that nobody built is made blank, once, under the asked name
         public Transform Find(string path)
@@ -267,7 +211,6 @@ namespace UnityEngine
             }
             return t;
         }
-        public Transform FindChild(string path) => Find(path);
         public Transform GetChild(int index)
         {
             if (index < 0) throw new UnityException("Transform child out of bounds");
@@ -299,7 +242,6 @@ namespace UnityEngine
             get => (Vector2)lp - AnchorRef;
             set { var a = AnchorRef; lp = new Vector3(value.x + a.x, value.y + a.y, lp.z); }
         }
-        public Vector3 anchoredPosition3D { get { var a = anchoredPosition; return new Vector3(a.x, a.y, lp.z); } set { anchoredPosition = value; lp.z = value.z; } }
         public Vector2 anchorMin { get => amin; set { var a = anchoredPosition; amin = value; anchoredPosition = a; } }
         public Vector2 anchorMax { get => amax; set { var a = anchoredPosition; amax = value; anchoredPosition = a; } }
         public Rect rect
@@ -320,18 +262,10 @@ namespace UnityEngine
             get => anchoredPosition + Vector2.Scale(sizeDelta, Vector2.one - pivot);
             set { var d = value - offsetMax; sizeDelta += d; anchoredPosition += Vector2.Scale(d, pivot); }
         }
-        public enum Axis { Horizontal, Vertical }
-        public void SetSizeWithCurrentAnchors(Axis axis, float size)
-        {
-            var s = sizeDelta; var ps = ParentSize;
-            if (axis == Axis.Horizontal) s.x = size - ps.x * (amax.x - amin.x); else s.y = size - ps.y * (amax.y - amin.y);
-            sizeDelta = s;
-        }
         internal void CopyLayout(RectTransform o) { amin = o.amin; amax = o.amax; sizeDelta = o.sizeDelta; pivot = o.pivot; }
     }
 
     public class UnityException : Exception { public UnityException(string m) : base(m) { } }
-    public class MissingReferenceException : Exception { public MissingReferenceException(string m) : base(m) { } }
 
     // Finds and calls Unity's magic methods by name (private ones too), as the engine does
     static class Lifecycle
@@ -651,25 +585,9 @@ namespace UnityEngine
         }
     }
 
-    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
-    public sealed class RequireComponent : Attribute
-    {
-        public Type m_Type0, m_Type1, m_Type2;
-        public RequireComponent(Type t) { m_Type0 = t; }
-        public RequireComponent(Type t, Type t1) { m_Type0 = t; m_Type1 = t1; }
-        public RequireComponent(Type t, Type t1, Type t2) { m_Type0 = t; m_Type1 = t1; m_Type2 = t2; }
-    }
-    [AttributeUsage(AttributeTargets.Class)] public sealed class DisallowMultipleComponent : Attribute { }
-    [AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
-    [AttributeUsage(AttributeTargets.Class)] public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menu) { } }
     [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)] public class PropertyAttribute : Attribute { }
     public sealed class HeaderAttribute : PropertyAttribute { public readonly string header; public HeaderAttribute(string header) { this.header = header; } }
-    public sealed class SpaceAttribute : PropertyAttribute { public readonly float height; public SpaceAttribute() { height = 8; } public SpaceAttribute(float height) { this.height = height; } }
-    public sealed class TooltipAttribute : PropertyAttribute { public readonly string tooltip; public TooltipAttribute(string tooltip) { this.tooltip = tooltip; } }
-    public sealed class RangeAttribute : PropertyAttribute { public readonly float min, max; public RangeAttribute(float min, float max) { this.min = min; this.max = max; } }
-    public sealed class TextAreaAttribute : PropertyAttribute { public TextAreaAttribute() { } public TextAreaAttribute(int minLines, int maxLines) { } }
-    public sealed class MultilineAttribute : PropertyAttribute { public MultilineAttribute() { } public MultilineAttribute(int lines) { } }
-    [AttributeUsage(AttributeTargets.Method)] public sealed class ContextMenu : Attribute { public ContextMenu(string name) { } }
+    public sealed class SpaceAttribute : PropertyAttribute { public readonly float height; public SpaceAttribute(float height) { this.height = height; } }
 }

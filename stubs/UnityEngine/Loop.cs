@@ -151,7 +151,6 @@ namespace UnityEngine
         public static float deltaTime => inFixed ? fixedDeltaTime : dt;
         public static float unscaledDeltaTime { get; private set; }
         public static float time => (float)timeD;
-        public static float unscaledTime => (float)unscaledD;
         public static float realtimeSinceStartup => (float)unscaledD;
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float timeScale { get; set; } = 1;
@@ -161,7 +160,6 @@ namespace UnityEngine
     public class YieldInstruction { }
     public sealed class WaitForSeconds : YieldInstruction { internal float seconds; public WaitForSeconds(float seconds) { this.seconds = seconds; } }
     public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
     public abstract class CustomYieldInstruction : IEnumerator
     {
         public abstract bool keepWaiting { get; }
@@ -169,14 +167,10 @@ namespace UnityEngine
         public bool MoveNext() => keepWaiting;
         public virtual void Reset() { }
     }
-    public sealed class WaitUntil : CustomYieldInstruction { readonly Func<bool> f; public WaitUntil(Func<bool> predicate) { f = predicate; } public override bool keepWaiting => !f(); }
-    public sealed class WaitWhile : CustomYieldInstruction { readonly Func<bool> f; public WaitWhile(Func<bool> predicate) { f = predicate; } public override bool keepWaiting => f(); }
     public class AsyncOperation : YieldInstruction
     {
         internal Func<bool> done = () => true;
         public bool isDone => done();
-        public float progress => isDone ? 1 : 0;
-        public bool allowSceneActivation { get; set; } = true;
     }
 
     public sealed class Coroutine : YieldInstruction
@@ -269,46 +263,37 @@ namespace UnityEngine
         }
     }
 
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum TouchPhase { Began }
     public struct Touch
     {
         public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
         public TouchPhase phase { get; set; }
         public int tapCount { get; set; }
     }
 
     public static class Input
     {
-        static bool down, held, up, upNext;
+        static bool down;
         static Vector3 mouse;
         static Touch[] touchList = new Touch[0];
-        internal static void Clear() { down = held = up = upNext = false; mouse = Vector3.zero; touchList = new Touch[0]; }
+        internal static void Clear() { down = false; mouse = Vector3.zero; touchList = new Touch[0]; }
         internal static void Begin(Vector3? tap)
         {
-            up = upNext; upNext = false;
             if (tap == null) return;
-            down = held = true;
+            down = true;
             mouse = tap.Value;
             touchList = new[] { new Touch { fingerId = 0, position = tap.Value, phase = TouchPhase.Began, tapCount = 1 } };
         }
-        internal static void End() { if (held) upNext = true; down = held = false; touchList = new Touch[0]; }
+        internal static void End() { down = false; touchList = new Touch[0]; }
         internal static void Point(Vector3 pos) { mouse = pos; }
 
         public static bool GetMouseButtonDown(int button) => button == 0 && down;
-        public static bool GetMouseButton(int button) => button == 0 && held;
-        public static bool GetMouseButtonUp(int button) => button == 0 && up;
         public static Vector3 mousePosition => mouse;
         public static int touchCount => touchList.Length;
         public static Touch[] touches => (Touch[])touchList.Clone();
-        public static Touch GetTouch(int index) => touchList[index];
-        public static bool touchSupported => true;
-        public static bool multiTouchEnabled { get; set; } = true;
         // a phone has no keyboard: no key is ever pressed
         public static bool GetKeyDown(string name) => false;
-        public static bool GetKey(string name) => false;
-        public static bool GetKeyUp(string name) => false;
     }
 
     public abstract class Collider2D : Behaviour
@@ -401,9 +386,6 @@ namespace UnityEngine.SceneManagement
     {
         internal string n;
         public string name => n;
-        public bool isLoaded => true;
-        public bool IsValid() => n != null;
-        public GameObject[] GetRootGameObjects() => World.roots.Where(r => !r.go.dontDestroy).Select(r => r.go).ToArray();
     }
 
     public static class SceneManager

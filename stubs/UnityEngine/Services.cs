@@ -13,8 +13,7 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
-    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
+    public enum NetworkReachability { NotReachable, ReachableViaLocalAreaNetwork }
 
     public static class Application
     {
@@ -22,13 +21,9 @@ namespace UnityEngine
         public static string persistentDataPath => persistent;
         public static string dataPath => AppContext.BaseDirectory.TrimEnd('/', '\\');
         public static string streamingAssetsPath => Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
-        public static string temporaryCachePath => Path.GetTempPath();
         public static NetworkReachability internetReachability => EngineHost.reachability;
         public static int targetFrameRate { get; set; } = -1;
         public static bool runInBackground { get; set; }
-        public static RuntimePlatform platform => RuntimePlatform.Android;
-        public static bool isEditor => false;
-        public static bool isMobilePlatform => true;
         public static string version => "1.0";
         public static void OpenURL(string url) => Console.WriteLine("OpenURL " + url);
     }
@@ -37,15 +32,12 @@ namespace UnityEngine
     {
         public static int width => 1080;
         public static int height => 1920;
-        public static float dpi => 420;
         public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
     }
     public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
     public static class SystemInfo
     {
         public static string deviceModel => Environment.OSVersion.Platform + " " + Environment.MachineName;
-        public static string deviceUniqueIdentifier => Environment.MachineName;
-        public static string operatingSystem => Environment.OSVersion.ToString();
     }
 
     // kept in a JSON file in Application.persistentDataPath
@@ -65,32 +57,24 @@ namespace UnityEngine
         }
         static void Drop(string key) { s.ints.Remove(key); s.floats.Remove(key); s.strings.Remove(key); }
         public static void SetInt(string key, int value) { Drop(key); s.ints[key] = value; }
-        public static void SetFloat(string key, float value) { Drop(key); s.floats[key] = value; }
         public static void SetString(string key, string value) { Drop(key); s.strings[key] = value; }
         public static int GetInt(string key, int defaultValue = 0) => s.ints.TryGetValue(key, out var v) ? v : defaultValue;
-        public static float GetFloat(string key, float defaultValue = 0) => s.floats.TryGetValue(key, out var v) ? v : defaultValue;
         public static string GetString(string key, string defaultValue = "") => s.strings.TryGetValue(key, out var v) ? v : defaultValue;
-        public static bool HasKey(string key) => s.ints.ContainsKey(key) || s.floats.ContainsKey(key) || s.strings.ContainsKey(key);
         public static void DeleteKey(string key) => Drop(key);
-        public static void DeleteAll() { s = new Store(); }
     }
 
     public class TextAsset : Object
     {
         byte[] data;
-        public TextAsset() : this("") { }
-        public TextAsset(string text) { data = Encoding.UTF8.GetBytes(text); }
         internal TextAsset(byte[] bytes) { data = bytes; }
         public string text { get { var t = Encoding.UTF8.GetString(data); return t.Length > 0 && t[0] == '\uFEFF' ? t.Substring(1) : t; } }
-        public byte[] bytes => data;
         public override string ToString() => text;
     }
     public class Texture : Object { public int width { get; set; } public int height { get; set; } }
-    public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
+    public enum TextureFormat { RGB24 = 3 }
     public class Texture2D : Texture
     {
         readonly TextureFormat format;
-        public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
         public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain) { this.width = width; this.height = height; format = textureFormat; }
         // nothing is drawn here: what is read from the screen is blank
         public void ReadPixels(Rect source, int destX, int destY) { }
@@ -122,11 +106,9 @@ namespace UnityEngine
     }
     public class Sprite : Object
     {
-        public Texture2D texture { get; set; }
         public Rect rect { get; set; } = new Rect(0, 0, 100, 100);
     }
     public class AudioClip : Object { public float length { get; set; } }
-    public class Material : Object { public Color color { get; set; } = Color.white; }
     public class Shader : Object { public static void WarmupAllShaders() { } }
     public class AssetBundle : Object { }
 
@@ -136,7 +118,6 @@ namespace UnityEngine
         internal static void Clear() => loaded.Clear();
 
         public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
-        public static Object Load(string path) => Load(path, typeof(Object));
         public static Object Load(string path, Type type)
         {
             if (loaded.TryGetValue((path, type), out var hit) && hit) return hit;
@@ -180,19 +161,12 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) => Console.Out.WriteLine(Text(message));
-        public static void Log(object message, Object context) => Log(message);
-        public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
-        public static void LogWarning(object message) => Console.Out.WriteLine("Warning: " + Text(message));
-        public static void LogWarning(object message, Object context) => LogWarning(message);
         public static void LogError(object message) => Console.Out.WriteLine("Error: " + Text(message));
-        public static void LogError(object message, Object context) => LogError(message);
-        public static void LogErrorFormat(string format, params object[] args) => LogError(string.Format(format, args));
         public static void LogException(Exception e)
         {
             Console.Out.WriteLine("Exception: " + e.GetType().Name + ": " + e.Message);
             Console.Error.WriteLine(e);
         }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
         static string Text(object m) => m == null ? "Null" : m is Object o && !o ? "null" : m.ToString();
     }
 
@@ -231,7 +205,6 @@ namespace UnityEngine
             return url;
         }
         public bool isDone { get { task.Wait(); return true; } }
-        public float progress => isDone ? 1 : 0;
         public string error { get { task.Wait(); return err; } }
         public byte[] bytes { get { task.Wait(); return data ?? new byte[0]; } }
         public string text { get { var b = bytes; var t = Encoding.UTF8.GetString(b); return t.Length > 0 && t[0] == '\uFEFF' ? t.Substring(1) : t; } }
@@ -246,16 +219,9 @@ namespace UnityEngine
         internal object target;
         internal Type type;
         internal AndroidJavaObject() { }
-        public AndroidJavaObject(object standIn) { target = standIn; type = standIn?.GetType(); }
-        public AndroidJavaObject(string className, params object[] args)
-        {
-            type = AndroidJavaClass.Find(className);
-            if (type != null) target = Activator.CreateInstance(type, args);
-        }
         internal static AndroidJavaObject Wrap(object o) => o == null ? null : o as AndroidJavaObject ?? new AndroidJavaObject { target = o, type = o.GetType() };
 
         public void Call(string methodName, params object[] args) => Run(target, methodName, args);
-        public T Call<T>(string methodName, params object[] args) => To<T>(Run(target, methodName, args));
         public void Dispose() { }
 
         internal object Run(object on, string name, object[] args)
@@ -340,31 +306,20 @@ namespace UnityEngine
     {
         public AudioClip clip { get; set; }
         public float volume { get; set; } = 1;
-        public float pitch { get; set; } = 1;
         public bool loop { get; set; }
-        public bool mute { get; set; }
-        public bool playOnAwake { get; set; } = true;
         public bool isPlaying { get; private set; }
         public void Play() { isPlaying = true; }
         public void Pause() { isPlaying = false; }
-        public void UnPause() { isPlaying = clip != null; }
         public void Stop() { isPlaying = false; }
-        public void PlayOneShot(AudioClip c) { }
-        public void PlayOneShot(AudioClip c, float volumeScale) { }
     }
     public sealed class AudioListener : Behaviour
     {
         public static float volume { get; set; } = 1;
-        public static bool pause { get; set; }
     }
 
     public sealed class Camera : Behaviour
     {
         public float orthographicSize { get; set; } = 5;
-        public bool orthographic { get; set; } = true;
-        public float fieldOfView { get; set; } = 60;
-        public Color backgroundColor { get; set; }
-        public float depth { get; set; }
         public float aspect => (float)Screen.width / Screen.height;
         public static Camera main
         {
@@ -386,64 +341,35 @@ namespace UnityEngine
             var l = Quaternion.Inverse(transform.rotation) * (p - transform.position);
             return new Vector3(l.x / (2 * w) + 0.5f, l.y / (2 * h) + 0.5f, l.z);
         }
-        public Vector3 WorldToScreenPoint(Vector3 p) { var v = WorldToViewportPoint(p); return new Vector3(v.x * Screen.width, v.y * Screen.height, v.z); }
-        public Vector3 ScreenToViewportPoint(Vector3 p) => new Vector3(p.x / Screen.width, p.y / Screen.height, p.z);
-        public Vector3 ViewportToWorldPoint(Vector3 v) => ScreenToWorldPoint(new Vector3(v.x * Screen.width, v.y * Screen.height, v.z));
     }
 
     public class Renderer : Component
     {
         public bool enabled { get; set; } = true;
         public int sortingOrder { get; set; }
-        public string sortingLayerName { get; set; } = "Default";
-        public Material material { get; set; } = new Material();
-        public Material sharedMaterial { get => material; set => material = value; }
-        public bool isVisible => enabled && gameObject.activeInHierarchy;
     }
     public sealed class SpriteRenderer : Renderer
     {
         public Sprite sprite { get; set; }
         public Color color { get; set; } = Color.white;
         public Vector2 size { get; set; } = Vector2.one;
-        public bool flipX { get; set; }
-        public bool flipY { get; set; }
     }
     public sealed class MeshRenderer : Renderer { }
     public sealed class LineRenderer : Renderer
     {
         Vector3[] points = new Vector3[0];
-        public int positionCount { get => points.Length; set => Array.Resize(ref points, value); }
-        public float startWidth { get; set; } = 1;
-        public float endWidth { get; set; } = 1;
-        public Color startColor { get; set; } = Color.white;
-        public Color endColor { get; set; } = Color.white;
-        public bool useWorldSpace { get; set; } = true;
         public void SetPositions(Vector3[] positions) { for (int i = 0; i < positions.Length && i < points.Length; i++) points[i] = positions[i]; }
-        public void SetPosition(int index, Vector3 position) => points[index] = position;
-        public Vector3 GetPosition(int index) => points[index];
-        public int GetPositions(Vector3[] positions) { int n = Math.Min(positions.Length, points.Length); Array.Copy(points, positions, n); return n; }
     }
 
     public sealed class ParticleSystem : Component
     {
         public bool isPlaying { get; private set; }
-        public bool isStopped => !isPlaying;
         public void Play() => Play(true);
         public void Play(bool withChildren) { isPlaying = true; if (withChildren) foreach (var p in GetComponentsInChildren<ParticleSystem>()) if (p != this) p.isPlaying = true; }
-        public void Stop() => Stop(true);
-        public void Stop(bool withChildren) { isPlaying = false; if (withChildren) foreach (var p in GetComponentsInChildren<ParticleSystem>()) if (p != this) p.isPlaying = false; }
-        public void Pause() { isPlaying = false; }
-        public void Clear() { }
     }
 
     public sealed class Animator : Behaviour
     {
-        public float speed { get; set; } = 1;
-        internal string state;
-        public void Play(string stateName) { state = stateName; }
-        public void Play(string stateName, int layer) { state = stateName; }
-        public void SetTrigger(string name) { }
-        public void SetBool(string name, bool value) { }
     }
 
     public static class GUI
@@ -457,29 +383,11 @@ namespace UnityEngine
     {
         static readonly JsonSerializerOptions opts = new JsonSerializerOptions { IncludeFields = true };
         public static T FromJson<T>(string json) => JsonSerializer.Deserialize<T>(json, opts);
-        public static string ToJson(object obj) => JsonSerializer.Serialize(obj, obj.GetType(), opts);
     }
 }
 
 namespace UnityEngine.Networking
 {
-    public class UnityWebRequest : IDisposable
-    {
-        WWW www;
-        public string url { get; set; }
-        public DownloadHandler downloadHandler { get; } = new DownloadHandler();
-        public static UnityWebRequest Get(string uri) => new UnityWebRequest { url = uri };
-        public AsyncOperation SendWebRequest()
-        {
-            www = new WWW(url);
-            downloadHandler.req = this;
-            return new AsyncOperation { done = () => www.isDone };
-        }
-        public bool isDone => www != null && www.isDone;
-        public string error => www?.error;
-        public bool isNetworkError => error != null;
-        internal byte[] Data => www?.bytes;
-        public void Dispose() { }
-        public class DownloadHandler { internal UnityWebRequest req; public byte[] data => req?.Data; public string text => req?.www?.text; }
-    }
+    // only the namespace is imported by the scripts; nothing of the class is called
+    public class UnityWebRequest { }
 }
