@@ -108,10 +108,7 @@ public static partial class Scene
         Wire(row, "GetImage/AwardButton", amb.GetButtonEvent);
         Path(row, "GetImage/AwardButton/Text").AddComponent<Text>();
         Title(row);
-        Child(Path(row, "Image"), "CompletedSlider", typeof(Slider));
-        Child(Path(row, "Image/ScheduleText"), "CurrentScheduleText", typeof(Text));
-        Child(Path(row, "Image/ScheduleText"), "SumScheduleText", typeof(Text));
-        Child(Path(row, "Image"), "ExplainText", typeof(Text));
+        Progress(row);
         amb.achimentRowObj = row;
 
         GameObject mine = Child(placeholders, "achimentRowMineObj", typeof(Image));
@@ -127,11 +124,17 @@ public static partial class Scene
         GameObject item = Child(placeholders, "newAchimentObj");
         Child(item, "BonusText", typeof(Text));
         Title(item);
-        Child(Path(item, "Image"), "CompletedSlider", typeof(Slider));
-        Child(Path(item, "Image/ScheduleText"), "CurrentScheduleText", typeof(Text));
-        Child(Path(item, "Image/ScheduleText"), "SumScheduleText", typeof(Text));
-        Child(Path(item, "Image"), "ExplainText", typeof(Text));
+        Progress(item);
         amb.newAchimentObj = item;
+    }
+
+    // A stage's progress: Image with CompletedSlider, ScheduleText (current/sum) and ExplainText.
+    static void Progress(GameObject parent)
+    {
+        Child(Path(parent, "Image"), "CompletedSlider", typeof(Slider));
+        Child(Path(parent, "Image/ScheduleText"), "CurrentScheduleText", typeof(Text));
+        Child(Path(parent, "Image/ScheduleText"), "SumScheduleText", typeof(Text));
+        Child(Path(parent, "Image"), "ExplainText", typeof(Text));
     }
 
     // A title: IconImage (the cj_<id> sprite) with its name Text as #0, NameText and NewImage.
