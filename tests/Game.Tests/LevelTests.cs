@@ -228,6 +228,9 @@ public class LevelTests
         Assert.Equal(coins + Global.Singleton.configManager.gameConfig.video_coin.value, Coins);
         Click("DefeatedMenuPanel/WeaponMenuButton");
         Assert.True(Active("WeaponBarMenuPanel") && Active("DefeatedMenuPanel"));   // opened on top
+        coins = Coins;
+        Click("WeaponBarMenuPanel/BtnPanel1/Ordinary/ADAwardButton");   // the weapon menu's video pays once, not the defeat screen's too
+        Assert.Equal(coins + Global.Singleton.configManager.gameConfig.video_coin.value, Coins);
         Click("DefeatedMenuPanel/GoHomeButton");
         Assert.True(Active("MainMenuPanel"));
         Host.Run("quit");

@@ -106,7 +106,10 @@ public class ServiceTests
         foreach (string r in new[] { "OnApplicationStart", "OpenSignIn", "OnFirstSignIn", "OnEnterMainMenu", "OnFirstPlayGame",
             "OnEnterGame", "OnStatsStartPiece 1", "OnFirstKnife", "OnCustomEvent SDKInitSucc", "AdjustEvent tk0009" })
             Assert.Contains(r, records);
+        Assert.Single(records, "OnFirstKnife");
         Host.Start(data);
+        Host.Run("wait 1", "click Canvas/BasePanel/Panel/SingInMenuPanel/OKButton", "wait 2", "tap", "wait 1", "tap", "wait 1");
+        Assert.DoesNotContain(Global.Singleton.socialAndStats.records, r => r.StartsWith("OnFirst"));
         Assert.Equal(new[] { 1, 1, 1, 1, 1, 0 }, new[] { Host.Data.firstOpenSignIn, Host.Data.firstOpenMainMenu, Host.Data.firstPlayGame,
             Host.Data.firstOpenGameScene, Host.Data.firstFlyKnife, Host.Data.firstKnifeMiss });
     }

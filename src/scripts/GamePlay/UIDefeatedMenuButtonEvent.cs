@@ -24,6 +24,9 @@ public class UIDefeatedMenuButtonEvent : MonoBehaviour
 
     private bool isTryWeapon;
 
+    //本页面的视频按钮请求了视频
+    private bool isVideoAsked;
+
     private float IntervalNum=3.5f;
 
     //按下了重玩按钮
@@ -91,6 +94,7 @@ public class UIDefeatedMenuButtonEvent : MonoBehaviour
     private void OnEnable()
     {
         isTryWeapon = false;
+        isVideoAsked = false;
 
         #region 游戏分数相关
         currentScore.text = TSingleton<Global>.Singleton.gameManager.GetScore().ToString();
@@ -201,6 +205,7 @@ public class UIDefeatedMenuButtonEvent : MonoBehaviour
     {
         if(TSingleton<Global>.Singleton.adManager.CheckAdAvailable())
         {
+            isVideoAsked = true;
             TSingleton<Global>.Singleton.adManager.ShowRewardedAd("rev4");
 
             if(isTryWeapon)
@@ -218,6 +223,11 @@ public class UIDefeatedMenuButtonEvent : MonoBehaviour
     //试玩视频结束时触发的方法
     private void PlayFinishViewAd(object pram)
     {
+        if (!isVideoAsked)
+        {
+            return;
+        }
+        isVideoAsked = false;
         DOVirtual.DelayedCall(0.1f, () =>
         {
             if (isTryWeapon)
@@ -289,6 +299,7 @@ public class UIDefeatedMenuButtonEvent : MonoBehaviour
     public void WeaponMenuSwitch()
     {
         UIPanelSwitch.instan.OpenMenu(transform.name, UITool.WeaponBarMenuPanel);
+        isVideoAsked = false;
 
         //Button_Defeat按钮点击事件
         TSingleton<Global>.Singleton.socialAndStats.OnButtonClick("Defeat_Weapon");

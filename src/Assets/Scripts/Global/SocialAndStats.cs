@@ -54,6 +54,16 @@ public class SocialAndStats
         }
     }
 
+    // 首次事件只在标记还是 0 时记一次
+    void RecordFirst(string line, ref int flag)
+    {
+        if (flag == 0)
+        {
+            Record(line);
+            SetFirst(ref flag);
+        }
+    }
+
     public void AdjustEvent(string eventName)
     {
         Record("AdjustEvent " + AdjustTrackName.GetAdjustTrackName(eventName));
@@ -97,26 +107,22 @@ public class SocialAndStats
 
     public void OnFirstPlayGame()
     {
-        Record("OnFirstPlayGame");
-        SetFirst(ref Global.Singleton.saveManager.playerData.firstPlayGame);
+        RecordFirst("OnFirstPlayGame", ref Global.Singleton.saveManager.playerData.firstPlayGame);
     }
 
     public void OnFirstKnife()
     {
-        Record("OnFirstKnife");
-        SetFirst(ref Global.Singleton.saveManager.playerData.firstFlyKnife);
+        RecordFirst("OnFirstKnife", ref Global.Singleton.saveManager.playerData.firstFlyKnife);
     }
 
     public void OnFirstKnifeMiss()
     {
-        Record("OnFirstKnifeMiss");
-        SetFirst(ref Global.Singleton.saveManager.playerData.firstKnifeMiss);
+        RecordFirst("OnFirstKnifeMiss", ref Global.Singleton.saveManager.playerData.firstKnifeMiss);
     }
 
     public void OnFirstDefeated()
     {
-        Record("OnFirstDefeated");
-        SetFirst(ref Global.Singleton.saveManager.playerData.firstFail);
+        RecordFirst("OnFirstDefeated", ref Global.Singleton.saveManager.playerData.firstFail);
     }
 
     // 记录游戏天数：新的一天 playday + 1
