@@ -1,4 +1,4 @@
-// The host's commands over the engine stand-in: wait, tap, click, show, quit.
+// The host's commands over the engine stand-in: wait, tap, click, drag, pause, resume, show, quit.
 using System;
 using System.Collections;
 using System.Globalization;
@@ -13,8 +13,8 @@ public static class HostGame
 {
     public static bool quitted;
 
-    // Builds the scene "Game" on a fresh engine world, with the save data and PlayerPrefs in dataDir.
-    public static void Start(string dataDir, int seed)
+    // Builds the scene (the game's, "Game", or an SDK demo) on a fresh engine world, with the save data and PlayerPrefs in dataDir.
+    public static void Start(string dataDir, int seed, string scene = "Game")
     {
         Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
         CultureInfo.DefaultThreadCurrentCulture = CultureInfo.InvariantCulture;
@@ -31,7 +31,7 @@ public static class HostGame
         HippoAndroid.HippoAds.Register();
         EngineHost.resourceProvider = Prefabs.Load;
         EngineHost.sceneBuilder = Scene.Build;
-        EngineHost.LoadScene("Game");
+        EngineHost.LoadScene(scene);
         EngineHost.Frame();
     }
 
@@ -56,11 +56,27 @@ public static class HostGame
                 EngineHost.Frame();
                 return "";
             case "click":
-                GameObject target = FindPath(words.Length > 1 ? words[1] : "");
-                if (target == null) return "no object " + (words.Length > 1 ? words[1] : "");
-                bool handled = EngineHost.Click(target);
+                string path = words.Length > 1 ? words[1] : "";
+                GameObject target = FindPath(path);
+                if (target == null || !EngineHost.Click(target))   // else an immediate-mode GUI button of that label
+                    return EngineHost.PressGUI(path) ? "" : target == null ? "no object " + path : "nothing to click on " + path;
                 EngineHost.Frame();
-                return handled ? "" : "nothing to click on " + words[1];
+                return "";
+            case "drag":
+                int space = words.Length > 1 ? words[1].LastIndexOf(' ') : -1;
+                GameObject dragged = space > 0 ? FindPath(words[1].Substring(0, space)) : null;
+                if (dragged == null) return "no object " + (space > 0 ? words[1].Substring(0, space) : "");
+                bool dragHandled = EngineHost.Drag(dragged, new Vector2(float.Parse(words[1].Substring(space + 1), CultureInfo.InvariantCulture), 0));
+                EngineHost.Frame();
+                return dragHandled ? "" : "nothing to drag " + words[1].Substring(0, space);
+            case "pause":
+                EngineHost.Focus(false);
+                EngineHost.Pause(true);
+                return "";
+            case "resume":
+                EngineHost.Pause(false);
+                EngineHost.Focus(true);
+                return "";
             case "show":
                 return Show();
             case "quit":
@@ -68,7 +84,7 @@ public static class HostGame
                 quitted = true;
                 return "";
             default:
-                return "commands: wait S | tap | click PATH | show | quit";
+                return "commands: wait S | tap | click PATH | drag PATH DX | pause | resume | show | quit";
         }
     }
 

@@ -7,14 +7,16 @@ public static class Program
     public static int Main(string[] args)
     {
         int seed = 1;
+        string scene = "Game";
         string data = Path.Combine(Directory.GetCurrentDirectory(), "data");
         for (int i = 0; i + 1 < args.Length; i += 2)
         {
             if (args[i] == "--seed") seed = int.Parse(args[i + 1]);
             else if (args[i] == "--data") data = Path.GetFullPath(args[i + 1]);
-            else { Console.Error.WriteLine("usage: host [--seed N] [--data DIR]"); return 2; }
+            else if (args[i] == "--scene") scene = args[i + 1];
+            else { Console.Error.WriteLine("usage: host [--seed N] [--data DIR] [--scene Game|SimpletonDemo|ObsoleteDemo]"); return 2; }
         }
-        HostGame.Start(data, seed);
+        HostGame.Start(data, seed, scene);
         string line;
         while ((line = Console.ReadLine()) != null)
         {

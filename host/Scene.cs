@@ -22,6 +22,11 @@ public static partial class Scene
     {
         roots.Clear();
         placeholders = Root("[inspector]");
+        if (name != "Game")
+        {
+            BuildDemo(name);
+            return;
+        }
         var cameraObj = Root("Main Camera");
         cameraObj.tag = "MainCamera";
         cameraObj.AddComponent<Camera>().orthographicSize = 9.6f;
@@ -83,6 +88,7 @@ public static partial class Scene
     static partial void BuildSettingMenus();
     static partial void BuildChallenge();
     static partial void BuildServices();
+    static partial void BuildDemo(string name);
 
     public static GameObject Root(string name, params Type[] components)
     {

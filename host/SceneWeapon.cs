@@ -25,6 +25,10 @@ public static partial class Scene
         scroll.GetComponent<ScrollRect>().content = (RectTransform)content.transform;
         UIWeaponScrollView sv = scroll.AddComponent<UIWeaponScrollView>();
         sv.sb = Child(scroll, "Scrollbar Horizontal", typeof(Scrollbar)).GetComponent<Scrollbar>();
+        scroll.GetComponent<ScrollRect>().horizontalScrollbar = sv.sb;
+        // a page is the screen's width: the view shows one, the content holds the seven
+        ((RectTransform)scroll.transform).sizeDelta = new Vector2(Screen.width, 800);
+        ((RectTransform)content.transform).sizeDelta = new Vector2(7 * Screen.width, 800);
         sv.typeNameText = Child(menu, "TypeNameText", typeof(Text)).GetComponent<Text>();
         GameObject dots = Child(menu, "Dots");
         for (int i = 0; i < 7; i++)

@@ -411,23 +411,7 @@ namespace UnityEngine
         internal static void DestroyNow(Object obj)
         {
             if (obj is null || obj.destroyed) return;
-            if (obj is GameObject go)
-            {
-                var list = new List<GameObject>();
-                void Collect(Transform t) { list.Add(t.go); foreach (var k in t.kids) Collect(k); }
-                Collect(go.tr);
-                foreach (var g in list) foreach (var b in g.comps.OfType<MonoBehaviour>().ToArray())
-                        if (b.onState) { b.onState = false; Lifecycle.Call(b, "OnDisable", null); }
-                foreach (var g in list) foreach (var b in g.comps.OfType<MonoBehaviour>().ToArray())
-                        if (b.awoken && !b.destroyed) Lifecycle.Call(b, "OnDestroy", null);
-                go.tr.Siblings().Remove(go.tr);
-                foreach (var g in list)
-                {
-                    foreach (var c in g.comps.ToArray()) Forget(c);
-                    g.destroyed = true;
-                    all.Remove(g);
-                }
-            }
+            if (obj is GameObject go) DestroyTrees(new[] { go });
             else if (obj is Transform) Debug.LogError("Destroying the transform component is not permitted.");
             else if (obj is Component c)
             {
@@ -440,6 +424,25 @@ namespace UnityEngine
                 Forget(c);
             }
             else obj.destroyed = true;
+        }
+
+        // every script of the trees is disabled, then every one destroyed, as in a scene's unload
+        internal static void DestroyTrees(GameObject[] tops)
+        {
+            var list = new List<GameObject>();
+            void Collect(Transform t) { list.Add(t.go); foreach (var k in t.kids) Collect(k); }
+            foreach (var top in tops) Collect(top.tr);
+            foreach (var g in list) foreach (var b in g.comps.OfType<MonoBehaviour>().ToArray())
+                    if (b.onState) { b.onState = false; Lifecycle.Call(b, "OnDisable", null); }
+            foreach (var g in list) foreach (var b in g.comps.OfType<MonoBehaviour>().ToArray())
+                    if (b.awoken && !b.destroyed) Lifecycle.Call(b, "OnDestroy", null);
+            foreach (var top in tops) top.tr.Siblings().Remove(top.tr);
+            foreach (var g in list)
+            {
+                foreach (var c in g.comps.ToArray()) Forget(c);
+                g.destroyed = true;
+                all.Remove(g);
+            }
         }
 
         static void Forget(Component c)

@@ -19,6 +19,7 @@ namespace UnityEngine
         internal static bool inFrame, atEnd;
         static Vector3? pendingTap;
         static GameObject pendingClick;
+        static (GameObject target, Vector2 delta) pendingDrag;
         static string pendingGui;
         const float Step = 1f / 60f;
 
@@ -30,7 +31,7 @@ namespace UnityEngine
             Physics2DSim.contacts.Clear();
             EventSystem.current = null;
             EventSystem.selected = null;
-            activeScene = ""; pendingScene = null; pendingTap = null; pendingClick = null;
+            activeScene = ""; pendingScene = null; pendingTap = null; pendingClick = null; pendingDrag = default;
             inFrame = atEnd = false;
             Application.persistent = dataDir;
             Directory.CreateDirectory(dataDir);
@@ -63,6 +64,8 @@ namespace UnityEngine
             pendingTap = null;
             var click = pendingClick;
             pendingClick = null;
+            var drag = pendingDrag;
+            pendingDrag = default;
             EventSystem.selected = click;
 
             foreach (var b in World.behaviours.ToArray())
@@ -76,11 +79,13 @@ namespace UnityEngine
                 try { Each("FixedUpdate"); } finally { Time.inFixed = false; }
             }
             if (click != null) EventSystem.Dispatch(click, true);
+            if (drag.target != null) EventSystem.Drag(drag.target, drag.delta, true);
             RunInvokes();
             Each("Update");
             Coroutines.Tick();
             Each("LateUpdate");
             GUI.pressed = pendingGui;
+            GUI.hit = false;
             pendingGui = null;
             try { Each("OnGUI"); } finally { GUI.pressed = null; }
             Physics2DSim.Step();
@@ -118,8 +123,13 @@ namespace UnityEngine
         }
 
         public static void Tap(Vector3 screenPos) { pendingTap = screenPos; }
-        // the immediate-mode GUI button with this label is pressed in the next frame's OnGUI
-        public static void PressGUI(string label) { pendingGui = label; }
+        // the immediate-mode GUI button with this label is pressed in a frame's OnGUI; false if no button has it
+        public static bool PressGUI(string label)
+        {
+            pendingGui = label;
+            Frame();
+            return GUI.hit;
+        }
 
         public static bool Click(GameObject target)
         {
@@ -127,9 +137,17 @@ namespace UnityEngine
             return EventSystem.Dispatch(target, false);
         }
 
+        // a drag of the object by delta screen pixels, in the next frame
+        public static bool Drag(GameObject target, Vector2 delta)
+        {
+            pendingDrag = (target, delta);
+            return EventSystem.Drag(target, delta, false);
+        }
+
         public static void Quit()
         {
             Send("OnApplicationQuit", null);
+            World.DestroyTrees(World.roots.Select(r => r.go).ToArray());
             PlayerPrefs.Save();
         }
         public static void Pause(bool paused) { Send("OnApplicationPause", new object[] { paused }); if (paused) PlayerPrefs.Save(); }

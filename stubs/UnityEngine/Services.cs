@@ -376,7 +376,13 @@ namespace UnityEngine
     {
         // nothing draws an immediate-mode GUI here: a button is pressed only when the host says so (EngineHost.PressGUI)
         internal static string pressed;
-        public static bool Button(Rect position, string text) => text == pressed;
+        internal static bool hit;
+        public static bool Button(Rect position, string text)
+        {
+            if (text != pressed) return false;
+            hit = true;
+            return true;
+        }
     }
 
     public static class JsonUtility

@@ -50,9 +50,9 @@ namespace UnityEngine.EventSystems
 {
     public interface IEventSystemHandler { }
     public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
-    public interface IBeginDragHandler : IEventSystemHandler { }
-    public interface IDragHandler : IEventSystemHandler { }
-    public interface IEndDragHandler : IEventSystemHandler { }
+    public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
+    public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
+    public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
 
     public abstract class UIBehaviour : MonoBehaviour
     {
@@ -71,6 +71,7 @@ namespace UnityEngine.EventSystems
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
         public Vector2 position { get; set; }
         public Vector2 pressPosition { get; set; }
+        public Vector2 delta { get; set; }
         public GameObject pointerEnter { get; set; }
         public GameObject pointerPress { get; set; }
         public GameObject rawPointerPress { get; set; }
@@ -123,6 +124,37 @@ namespace UnityEngine.EventSystems
                     catch (Exception e) { Debug.LogException(e); }
                 }
                 return acted;
+            }
+            return false;
+        }
+
+        // a drag by delta: begin, drag and end each go to the nearest object (the target or above) that handles them
+        internal static bool Drag(GameObject target, Vector2 delta, bool run)
+        {
+            if (!target || !target.activeInHierarchy) return false;
+            if (!run) return Send<IDragHandler>(target, null);
+            Vector2 at = target.transform.position;
+            var data = new PointerEventData(current) { position = at, pressPosition = at, pointerPress = target, rawPointerPress = target };
+            Send<IBeginDragHandler>(target, h => h.OnBeginDrag(data));
+            data.position = at + delta;
+            data.delta = delta;
+            Send<IDragHandler>(target, h => h.OnDrag(data));
+            data.delta = Vector2.zero;
+            return Send<IEndDragHandler>(target, h => h.OnEndDrag(data));
+        }
+
+        static bool Send<T>(GameObject target, Action<T> call)
+        {
+            for (var t = target.transform; t != null; t = t.parent)
+            {
+                var handlers = t.gameObject.comps.OfType<T>().Where(h => h is Behaviour b && b.isActiveAndEnabled).ToList();
+                if (handlers.Count == 0) continue;
+                foreach (var h in call == null ? new List<T>() : handlers)
+                {
+                    try { call(h); }
+                    catch (Exception e) { Debug.LogException(e); }
+                }
+                return true;
             }
             return false;
         }
@@ -192,12 +224,22 @@ namespace UnityEngine.UI
         [Serializable] public class ScrollEvent : UnityEvent<float> { }
         float v;
         public ScrollEvent onValueChanged { get; set; } = new ScrollEvent();
-        public float value { get => v; set { var x = Mathf.Clamp01(value); if (x == v) return; v = x; onValueChanged.Invoke(v); } }
+        // not clamped when set, as in Unity: a drag may take the bar past its ends
+        public float value { get => v; set { if (value == v) return; v = value; onValueChanged.Invoke(v); } }
     }
 
-    public class ScrollRect : UIBehaviour
+    public class ScrollRect : UIBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler
     {
         public RectTransform content { get; set; }
+        public Scrollbar horizontalScrollbar { get; set; }
+        public virtual void OnBeginDrag(PointerEventData eventData) { }
+        // the bar moves by the drag's share of the width that can scroll (the content's beyond the view's)
+        public virtual void OnDrag(PointerEventData eventData)
+        {
+            float width = content.rect.width - ((RectTransform)transform).rect.width;
+            if (horizontalScrollbar != null && width > 0) horizontalScrollbar.value -= eventData.delta.x / width;
+        }
+        public virtual void OnEndDrag(PointerEventData eventData) { }
     }
 
     public class InputField : Selectable

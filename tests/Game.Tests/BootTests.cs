@@ -24,6 +24,17 @@ public class BootTests
         Assert.Contains("coin: 123", Host.Run("show"));
     }
 
+    // Quitting unloads the scene: UIPanelSwitch.OnDisable turns four stored juices into 5 coins and saves.
+    [Fact]
+    public void QuitTurnsFourStoredJuicesIntoCoins()
+    {
+        string data = Host.Start();
+        Host.Data.juices.AddRange(new[] { 1, 2, 3, 4 });
+        Host.Run("quit");
+        Host.Start(data);
+        Assert.Equal((0, 5), (Host.Data.juices.Count, Host.Save.GetCoin()));
+    }
+
     [Fact]
     public void SaveManagerChangesFireTheirEvents()
     {

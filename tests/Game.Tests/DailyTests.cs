@@ -140,12 +140,11 @@ public class DailyTests
         Host.Start(data);
         Host.Run("click " + P + "SingInMenuPanel/OKButton", "wait 2");
         NotificationManager.CancelAll();
-        EngineHost.Pause(true);
-        EngineHost.Pause(true);
+        Host.Run("pause", "pause");
         var sent = Assert.Single(NotificationManager.Scheduled);
         Assert.Equal("Today's free Spin is here!", sent.Message);
         Assert.InRange(sent.Delay.TotalHours, 18.99, 19.01);
-        EngineHost.Focus(true);
+        Host.Run("resume");
         Assert.Empty(NotificationManager.Scheduled);
         Host.Run("quit");
         Assert.Single(NotificationManager.Scheduled);

@@ -10,10 +10,10 @@ public static class Host
 {
     public static string NewData() => Path.Combine(Path.GetTempPath(), "juice-tests", Guid.NewGuid().ToString("N"));
 
-    public static string Start(string data = null, int seed = 1)
+    public static string Start(string data = null, int seed = 1, string scene = "Game")
     {
         data ??= NewData();
-        HostGame.Start(data, seed);
+        HostGame.Start(data, seed, scene);
         return data;
     }
 

@@ -2,7 +2,6 @@ using System.IO;
 using System.Linq;
 using HippoAndroid;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.UI;
 using Xunit;
 
@@ -152,33 +151,16 @@ public class ServiceTests
     [Fact]
     public void DemosInitTheSdkAndShowEachKindOfAd()
     {
-        Host.Start();
-        var demo = new GameObject("SimpletonDemo").AddComponent<SimpletonDemo>();
-        Button Make(string name, UnityAction handler)
-        {
-            var button = Prefabs.Child(demo.gameObject, name, typeof(Image), typeof(Button)).GetComponent<Button>();
-            button.onClick.AddListener(handler);
-            return button;
-        }
-        demo.mInitSDKBtn = Make("Init", demo.InitHippoSDK);
-        demo.mShowBannerBtn = Make("ShowBanner", demo.ShowBannerAd);
-        demo.mHideBannerBtn = Make("HideBanner", demo.HideBannerAd);
-        demo.mShowInterstitialBtn = Make("ShowInterstitial", demo.ShowInterstitialAd);
-        demo.mShowRewardvideoBtn = Make("ShowVideo", demo.ShowRewardvideoAd);
-        HippoAds.Shown.Clear();
+        Host.Start(scene: "SimpletonDemo");
         foreach (string button in new[] { "Init", "HideBanner", "ShowBanner", "ShowInterstitial", "ShowVideo" })
             Assert.Equal("", Host.Run("wait 0.1", "click SimpletonDemo/" + button).Trim());
         Assert.Equal(new[] { "banner", "interest", "reward" }, HippoAds.Shown.Select(a => a.Kind));
         Assert.All(HippoAds.Shown, a => Assert.StartsWith("YOUR_", a.PlacementId));
 
-        new GameObject("ObsoleteDemo").AddComponent<ObsoleteDemo>();
+        Host.Start(scene: "ObsoleteDemo");
         foreach (string button in new[] { "loadBanner", "showBanner", "loadInterstitial", "showInterstitial", "loadVideo", "showVideo" })
-        {
-            Host.Run("wait 0.1");
-            EngineHost.PressGUI(button);
-        }
-        Host.Run("wait 0.1");
-        Assert.Equal(new[] { "test_banner", "test_interest", "test_reward" }, HippoAds.Shown.Skip(3).Select(a => a.PlacementId));
+            Assert.Equal("", Host.Run("wait 0.1", "click " + button).Trim());
+        Assert.Equal(new[] { "test_banner", "test_interest", "test_reward" }, HippoAds.Shown.Select(a => a.PlacementId));
     }
 
     [Fact]

@@ -241,4 +241,20 @@ public class WeaponTests
         Assert.False(HostGame.FindPath(item).activeSelf);
         Assert.True(HostGame.FindPath(C + "Panel_1_7/76/p2").activeSelf);
     }
+
+    // A swipe to the left turns one page: its box button and type name; a drag too short leaves it; the last page holds.
+    [Fact]
+    public void SwipingTurnsTheWeaponPages()
+    {
+        Open();
+        bool Page(int n) => HostGame.FindPath(W + "BtnPanel" + n).activeSelf && Text(W + "TypeNameText") == Tr("catalog_" + n);
+        Assert.True(Page(1));
+        Host.Run("drag " + W + "WeaponScrollView -300", "wait 1");
+        Assert.True(Page(2) && !HostGame.FindPath(W + "BtnPanel1").activeSelf);
+        Assert.Equal("", Host.Run("click " + BuyButton(2)).Trim());
+        Host.Run("drag " + W + "WeaponScrollView -50", "wait 1");
+        Assert.True(Page(2));
+        for (int i = 0; i < 6; i++) Host.Run("drag " + W + "WeaponScrollView -300", "wait 1");
+        Assert.True(Page(7));
+    }
 }
