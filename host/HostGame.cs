@@ -64,11 +64,12 @@ public static class HostGame
                 return "";
             case "drag":
                 int space = words.Length > 1 ? words[1].LastIndexOf(' ') : -1;
-                GameObject dragged = space > 0 ? FindPath(words[1].Substring(0, space)) : null;
-                if (dragged == null) return "no object " + (space > 0 ? words[1].Substring(0, space) : "");
+                string dragPath = space > 0 ? words[1].Substring(0, space) : "";
+                GameObject dragged = space > 0 ? FindPath(dragPath) : null;
+                if (dragged == null) return "no object " + dragPath;
                 bool dragHandled = EngineHost.Drag(dragged, new Vector2(float.Parse(words[1].Substring(space + 1), CultureInfo.InvariantCulture), 0));
                 EngineHost.Frame();
-                return dragHandled ? "" : "nothing to drag " + words[1].Substring(0, space);
+                return dragHandled ? "" : "nothing to drag " + dragPath;
             case "pause":
                 EngineHost.Focus(false);
                 EngineHost.Pause(true);

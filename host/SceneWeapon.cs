@@ -22,10 +22,11 @@ public static partial class Scene
         GameObject scroll = Child(menu, "WeaponScrollView", typeof(ScrollRect));
         GameObject content = Path(scroll, "Viewport/Content");
         content.AddComponent<GridLayoutGroup>();
-        scroll.GetComponent<ScrollRect>().content = (RectTransform)content.transform;
+        ScrollRect scrollRect = scroll.GetComponent<ScrollRect>();
+        scrollRect.content = (RectTransform)content.transform;
         UIWeaponScrollView sv = scroll.AddComponent<UIWeaponScrollView>();
         sv.sb = Child(scroll, "Scrollbar Horizontal", typeof(Scrollbar)).GetComponent<Scrollbar>();
-        scroll.GetComponent<ScrollRect>().horizontalScrollbar = sv.sb;
+        scrollRect.horizontalScrollbar = sv.sb;
         // a page is the screen's width: the view shows one, the content holds the seven
         ((RectTransform)scroll.transform).sizeDelta = new Vector2(Screen.width, 800);
         ((RectTransform)content.transform).sizeDelta = new Vector2(7 * Screen.width, 800);

@@ -106,57 +106,54 @@ namespace UnityEngine.EventSystems
         internal static bool Dispatch(GameObject target, bool run)
         {
             if (!target || !target.activeInHierarchy) return false;
-            for (var t = target.transform; t != null; t = t.parent)
+            var (holder, handlers) = Nearest<IPointerClickHandler>(target);
+            bool acted = handlers.Any(h => !(h is UI.Button b) || b.IsInteractable());
+            if (!run || holder == null) return acted;
+            Input.Point(target.transform.position);
+            var data = new PointerEventData(current)
             {
-                var handlers = t.gameObject.comps.OfType<IPointerClickHandler>().Where(h => h is Behaviour b && b.isActiveAndEnabled).ToList();
-                if (handlers.Count == 0) continue;
-                bool acted = handlers.Any(h => !(h is UI.Button b) || b.IsInteractable());
-                if (!run) return acted;
-                Input.Point(target.transform.position);
-                var data = new PointerEventData(current)
-                {
-                    position = target.transform.position, pressPosition = target.transform.position,
-                    pointerEnter = target, pointerPress = t.gameObject, rawPointerPress = target, clickCount = 1
-                };
-                foreach (var h in handlers)
-                {
-                    try { h.OnPointerClick(data); }
-                    catch (Exception e) { Debug.LogException(e); }
-                }
-                return acted;
-            }
-            return false;
+                position = target.transform.position, pressPosition = target.transform.position,
+                pointerEnter = target, pointerPress = holder, rawPointerPress = target, clickCount = 1
+            };
+            Send(handlers, h => h.OnPointerClick(data));
+            return acted;
         }
 
         // a drag by delta: begin, drag and end each go to the nearest object (the target or above) that handles them
         internal static bool Drag(GameObject target, Vector2 delta, bool run)
         {
             if (!target || !target.activeInHierarchy) return false;
-            if (!run) return Send<IDragHandler>(target, null);
+            if (!run) return Nearest<IDragHandler>(target).holder != null;
             Vector2 at = target.transform.position;
             var data = new PointerEventData(current) { position = at, pressPosition = at, pointerPress = target, rawPointerPress = target };
-            Send<IBeginDragHandler>(target, h => h.OnBeginDrag(data));
+            Send(Nearest<IBeginDragHandler>(target).handlers, h => h.OnBeginDrag(data));
             data.position = at + delta;
             data.delta = delta;
-            Send<IDragHandler>(target, h => h.OnDrag(data));
+            Send(Nearest<IDragHandler>(target).handlers, h => h.OnDrag(data));
             data.delta = Vector2.zero;
-            return Send<IEndDragHandler>(target, h => h.OnEndDrag(data));
+            var end = Nearest<IEndDragHandler>(target).handlers;
+            Send(end, h => h.OnEndDrag(data));
+            return end.Count > 0;
         }
 
-        static bool Send<T>(GameObject target, Action<T> call)
+        // the nearest object (the target or above) with active handlers of type T, and those handlers
+        static (GameObject holder, List<T> handlers) Nearest<T>(GameObject target)
         {
             for (var t = target.transform; t != null; t = t.parent)
             {
                 var handlers = t.gameObject.comps.OfType<T>().Where(h => h is Behaviour b && b.isActiveAndEnabled).ToList();
-                if (handlers.Count == 0) continue;
-                foreach (var h in call == null ? new List<T>() : handlers)
-                {
-                    try { call(h); }
-                    catch (Exception e) { Debug.LogException(e); }
-                }
-                return true;
+                if (handlers.Count > 0) return (t.gameObject, handlers);
             }
-            return false;
+            return (null, new List<T>());
+        }
+
+        static void Send<T>(List<T> handlers, Action<T> call)
+        {
+            foreach (var h in handlers)
+            {
+                try { call(h); }
+                catch (Exception e) { Debug.LogException(e); }
+            }
         }
     }
 }
