@@ -48,7 +48,7 @@ public static class HostGame
         if (words.Length == 0) return "";
         switch (words[0])
         {
-            case "wait":
+            case "wait" when words.Length > 1:
                 EngineHost.Wait(float.Parse(words[1], CultureInfo.InvariantCulture));
                 return "";
             case "tap":

@@ -1,5 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
+using MoreMountains.NiceVibrations;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 public class BootTests
@@ -22,6 +24,10 @@ public class BootTests
         Host.Start(data);
         Assert.Equal(123, Host.Save.GetCoin());
         Assert.Contains("coin: 123", Host.Run("show"));
+        // a later scene with its own ClientApp: the duplicate destroys itself and leaves the haptics on
+        SceneManager.LoadScene("Game");
+        Host.Run("wait 0.1");
+        Assert.True(MMVibrationManager.iOSHapticsInitialized);
     }
 
     // Quitting unloads the scene: UIPanelSwitch.OnDisable turns four stored juices into 5 coins and saves.

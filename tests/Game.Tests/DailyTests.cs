@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using Assets.SimpleAndroidNotifications;
 using UnityEngine;
@@ -12,6 +13,12 @@ public class DailyTests
     static string Click(string path) => Host.Run("click " + P + path).Trim();
     static string Day(int daysAgo) => DateTime.Now.AddDays(-daysAgo).ToShortDateString();
     static string SpinTime(double hoursAgo) => DateTime.Now.AddHours(-hoursAgo).ToString("d/M/yyyy/H/m/s");
+    static CultureInfo ShortDates(string pattern)
+    {
+        var culture = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+        culture.DateTimeFormat.ShortDatePattern = pattern;
+        return culture;
+    }
     static bool Rewarded() => HippoAndroid.HippoAds.Shown.Last() is { Kind: "reward", Rewarded: true };
 
     [Fact]
@@ -121,11 +128,14 @@ public class DailyTests
     [InlineData(5, false, 19 * 3600)]
     [InlineData(23.99, false, 36)]
     [InlineData(24.01, true, 0)]
-    public void DailySpinIsFreeAfter24Hours(double hoursAgo, bool free, int secondsLeft)
+    [InlineData(5, false, 19 * 3600, "dd.MM.yyyy")]   // a device whose dates read day.month.year
+    public void DailySpinIsFreeAfter24Hours(double hoursAgo, bool free, int secondsLeft, string shortDate = null)
     {
         Host.Start();
         Host.Data.last_freeLottery_date = SpinTime(hoursAgo);
+        if (shortDate != null) CultureInfo.CurrentCulture = ShortDates(shortDate);
         UIPanelSwitch.instan.TI.GetFreeDailyLotteryTime();
+        CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
         Assert.Equal(free, UIPanelSwitch.instan.TI.isDailyFreeLottery);
         if (!free) Assert.InRange(UIPanelSwitch.instan.DailyFreeLotteryCD, secondsLeft - 3, secondsLeft + 3);
     }

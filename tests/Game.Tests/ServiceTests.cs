@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Linq;
 using HippoAndroid;
@@ -169,5 +170,26 @@ public class ServiceTests
         Host.Start();
         Host.Run("wait 0.1", "click CheatToolkit/RestoreButton");
         Assert.Equal(Enumerable.Range(1, 80), Host.Data.weapons.OrderBy(w => w));
+    }
+
+    // The UTC time: from the clock server's reply (an afternoon one too), else from the local clock; the caller hears back either way.
+    [Theory]
+    [InlineData(null, null)]
+    [InlineData("{\"serviceResponse\":null}", null)]
+    [InlineData("{\"currentDateTime\":\"2017-09-04T16:46Z\"}", "2017-09-04T16:46Z")]
+    public void UtcTimeAnswersFromTheReplyOrTheLocalClock(string reply, string utc)
+    {
+        Host.Start();
+        string folder = Host.NewData();
+        Directory.CreateDirectory(folder + "/api/json/utc");
+        if (reply != null) File.WriteAllText(folder + "/api/json/utc/now", reply);
+        using var clock = new HotfixServer(folder);
+        EngineHost.urlRewrites["http://worldclockapi.com/"] = clock.url;
+        bool answered = false;
+        UIPanelSwitch.instan.StartCoroutine(Global.Singleton.GetUtcTime(() => answered = true));
+        Host.Run("wait 0.1");
+        Assert.True(answered);
+        long expected = (utc == null ? DateTimeOffset.UtcNow : DateTimeOffset.Parse(utc)).ToUnixTimeMilliseconds();
+        Assert.InRange(Global.Singleton.utcTime, expected - 5000, expected);
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using HippoAndroid;
 using Store;
@@ -132,12 +133,23 @@ public class WeaponTests
     [Theory]
     [InlineData(6, false)]
     [InlineData(7, true)]
-    public void AVipPlayersDiamondBoxIsFreeAWeekAfterTheLastFreeOne(int daysAgo, bool free)
+    [InlineData(7, true, "dd.MM.yyyy")]
+    public void AVipPlayersDiamondBoxIsFreeAWeekAfterTheLastFreeOne(int daysAgo, bool free, string shortDate = null)
     {
         string data = Host.Start();
         Host.Save.SetLastWeaponLotteryDate(DateTime.Today.AddDays(-daysAgo).ToString("d/M/yyyy"));
         Host.Run("quit");
         Open(s => { UIPanelSwitch.instan.isVip = true; s.SetWeaponUnlock(33); s.SetWeaponEquiped(33); s.RemoveNewWeapon(33); }, data);
+        if (shortDate != null)   // the check again, the time server unreachable, on a device whose dates read day.month.year
+        {
+            var culture = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+            culture.DateTimeFormat.ShortDatePattern = shortDate;
+            CultureInfo.CurrentCulture = culture;
+            UIPanelSwitch.instan.TI.isFreeLottery = !free;
+            UIPanelSwitch.instan.TI.GetFreeWeaponLotteryTime();
+            Host.Run("wait 0.1");
+            CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+        }
         Host.Run("click " + BuyButton(3), "wait 0.1");
         Assert.Equal(free, HostGame.FindPath(P + "WeaponLotteryPanel").activeSelf);
         Assert.Equal(!free, HintShown);

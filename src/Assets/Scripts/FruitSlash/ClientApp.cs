@@ -8,6 +8,7 @@ using UnityEngine.SceneManagement;
 public class ClientApp : MonoBehaviour
 {
     private int frame_count;
+    private bool hapticsInited;
 
     void Awake()
     {
@@ -58,6 +59,7 @@ public class ClientApp : MonoBehaviour
         FakeLoading();
 
         MMVibrationManager.iOSInitializeHaptics();
+        hapticsInited = true;
         if (SceneManager.GetActiveScene().name == "Splash")
         {
             UnityEngine.SceneManagement.SceneManager.LoadScene("Game");
@@ -74,7 +76,9 @@ public class ClientApp : MonoBehaviour
 
     void OnDisable()
     {
-        MMVibrationManager.iOSReleaseHaptics();
+        // a duplicate destroyed in Awake never initialised the haptics, so it leaves them to the first ClientApp
+        if (hapticsInited)
+            MMVibrationManager.iOSReleaseHaptics();
     }
 
     void FakeLoading()

@@ -88,6 +88,7 @@ public class Global : TSingleton<Global>
             {
                 utcTime = GetTimestamp(DateTime.Now);
                 yield return null;
+                callback();
             }
             else
             {
@@ -100,8 +101,13 @@ public class Global : TSingleton<Global>
                     currentDateTime = currentDateTime.Replace("Z", string.Empty);
                     DateTimeFormatInfo myDTFI = new DateTimeFormatInfo();
                     myDTFI.ShortDatePattern = "yyyy-MM-dd-HH:mm";
-                    DateTime dateTime = Convert.ToDateTime(currentDateTime, myDTFI);
+                    DateTime dateTime = DateTime.ParseExact(currentDateTime, "d", myDTFI, DateTimeStyles.AssumeUniversal | DateTimeStyles.AdjustToUniversal);
                     utcTime = GetTimestamp(dateTime);
+                    callback();
+                }
+                else
+                {
+                    utcTime = GetTimestamp(DateTime.Now);
                     callback();
                 }
             }
@@ -131,6 +137,10 @@ public class Global : TSingleton<Global>
         Image image = noticeObj.transform.Find("Image").GetComponent<Image>();
         Text textComponent = noticeObj.transform.Find("Image/Text").GetComponent<Text>();
         textComponent.text = text;
+        // the previous notice's tweens (its delayed fade-out too) would hide this one early
+        rect.DOKill();
+        image.DOKill();
+        textComponent.DOKill();
 
         rect.anchoredPosition = new Vector3(0, -150);
         image.color = new Color(image.color.r, image.color.g, image.color.b, 0);

@@ -169,6 +169,10 @@ public class AbHotFix : MonoBehaviour
         for (int i = 0; i < version.items.Count; ++i)
         {
             string path = Application.persistentDataPath + "/levels/" + version.items[i].file;
+            if (!Path.GetFullPath(path).StartsWith(Path.GetFullPath(Application.persistentDataPath + "/levels/"), StringComparison.Ordinal))
+            {
+                continue;
+            }
             string serverhash = version.items[i].md5;
             if (File.Exists(path))
             {

@@ -13,6 +13,7 @@ public class LocalNotification : MonoBehaviour
     private static DateTime juiceHintDate;
     void Awake()
     {
+        AddList(dateList, Notification_Type.DailyLottery, Notification_Type.levelHint);
     }
 
     void Start()

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.Networking;
 using UnityEngine.UI;
@@ -44,7 +45,7 @@ public class TimeIntercept : MonoBehaviour
     /// </summary>
     public void GetFreeDailyLotteryTime()
     {
-        GetLocalDailyTime(DateTime.Now.ToString(), ref currentHoursTime);
+        GetLocalDailyTime(DateTime.Now.ToString(CultureInfo.InvariantCulture), ref currentHoursTime);
         DailyFreeLottery();
     }
     /// <summary>
@@ -65,12 +66,13 @@ public class TimeIntercept : MonoBehaviour
         yield return www;
         if (www.error != null)
         {
-            GetLocalTime(DateTime.Today.ToShortDateString(), ref currentDateTime);
+            GetLocalTime(DateTime.Today.ToString("d", CultureInfo.InvariantCulture), ref currentDateTime);
         }
         else
         {
             SplitTime(www.text, ref currentDateTime);
         }
+        www.Dispose();
         IsFreeLottery();
         
     }
@@ -242,13 +244,14 @@ public class TimeIntercept : MonoBehaviour
         yield return www;
         if (www.error != null)
         {
-            GetLocalDailyTime(DateTime.Now.ToString(), ref currentHoursTime);
+            GetLocalDailyTime(DateTime.Now.ToString(CultureInfo.InvariantCulture), ref currentHoursTime);
 
         }
         else
         {
             SplitDailyTime(www.text, ref currentHoursTime);
         }
+        www.Dispose();
         DailyFreeLottery();
     }
 
@@ -267,13 +270,14 @@ public class TimeIntercept : MonoBehaviour
         yield return www;
         if (www.error != null)
         {
-            GetLocalDailyTime(DateTime.Now.ToString(), ref currentHoursTime);
+            GetLocalDailyTime(DateTime.Now.ToString(CultureInfo.InvariantCulture), ref currentHoursTime);
 
         }
         else
         {
             SplitDailyTime(www.text, ref currentHoursTime);
         }
+        www.Dispose();
         Global.Singleton.saveManager.SetLastFreeLotteryDate(currentHoursTime);
 
         DailyFreeLottery();
