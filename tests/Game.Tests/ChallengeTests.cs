@@ -85,6 +85,10 @@ public class ChallengeTests
 
         Host.Run("click " + Home + "BackButton", "wait 1.5");
         Assert.True(Scene.game.activeSelf && HostGame.FindPath(P + "MainMenuPanel").activeSelf && !Scene.challenge.activeSelf);
+        // the button counts down to the next top ten (Thursday or Sunday 0:00), as the challenge home does
+        DateTime now = DateTime.Now, end = now.Date.AddDays(((int)now.DayOfWeek > 3 ? 7 : 4) - (int)now.DayOfWeek);
+        string timer = HostGame.FindPath(P + "MainMenuPanel/ClickButtonPlane/ChallengeMainButton").GetComponent<ChallengeMainButton>().timer.text;
+        Assert.Equal((int)(end - now).TotalHours, timer.Contains('h') ? int.Parse(timer.Split('h')[0]) : 0);
         Assert.Equal(new[] { "dao_1(Clone)" }, Scene.game.transform.Find("knives").Cast<Transform>().Where(k => k.gameObject.activeSelf).Select(k => k.name));
     }
 
@@ -122,6 +126,7 @@ public class ChallengeTests
     [Theory]
     [InlineData(100, 71, true)]
     [InlineData(100, 70, false)]
+    [InlineData(100, 0, false)]
     public void ContinueOnceARun_OnlyAboveSeventyPercentOfTheBest(int best, int score, bool offered)
     {
         Enter();
@@ -132,7 +137,12 @@ public class ChallengeTests
         PlayToTheEnd(() => gm.AddScore(score - gm.GetScore()));
         Assert.Equal(offered, On(UI.uiContinue));
         Assert.Equal(!offered, On(UI.uiResult));
-        if (!offered) return;
+        if (!offered)
+        {
+            Host.Run("wait 2");   // the home counts up to the run's score, 0 too
+            Assert.Equal(score.ToString(), UI.uiHome.score.text);
+            return;
+        }
 
         Host.Run("click " + P + "ChallengeContinuePanel/ContinueButton", "wait 4");   // rewarded ad: a skill weapon not in the team, one more life
         Assert.Contains(HippoAndroid.HippoAds.Shown, a => a.Kind == "reward");
@@ -158,5 +168,27 @@ public class ChallengeTests
         UI.toptenManager.OnDefeated();
         Host.Run("click " + P + "ChallengeResultPanel/GetButton", "wait 1.5");
         Assert.Equal((coins, diamonds), (Host.Save.GetCoin(), Host.Save.GetDiamond()));
+    }
+
+    // Hits only: each cleared piece is followed by one from the next challenge_list row, the last row too, then again from the first repeat row.
+    [Fact]
+    public void PiecesFollowTheChallengeListToItsLastRowThenRepeat()
+    {
+        Enter();
+        Host.Run("click " + Home + "StartButton", "wait 6");
+        var gm = (ChallengeGameManager)Global.Singleton.gameManager;
+        string[] rows = Global.Singleton.configManager.challengeJson.pieces;
+        var seen = new List<int>();
+        Piece last = null;
+        for (int n = 0; n < 100 && seen.Count < 6 && gm.GetGameStatus != GAME_STATUS.FAIL; n++)
+        {
+            for (int i = 0; i < 600 && gm.GetGameStatus != GAME_STATUS.START; i++) EngineHost.Frame();
+            Piece piece = gm.pieceManager.GetCurrentPiece();
+            if (piece != last) seen.Add(Array.FindIndex(rows, r => r.Split(',').Contains(piece.name.Replace("(Clone)", ""))));
+            last = piece;
+            for (int i = 0; i < 600 && !piece.GetAllFruits().Any(f => !f.IsRemove() && Mathf.Abs(f.transform.position.x) < 0.3f); i++) EngineHost.Frame();
+            Host.Run("tap", "wait 0.5");
+        }
+        Assert.Equal(new[] { 0, 1, 2, 3, 4, 1 }, seen);
     }
 }

@@ -15,6 +15,7 @@ public class ChallengeUIHomeScore : MonoBehaviour {
 
 	void OnEnable(){
 		targetScore = Global.Singleton.gameManager.GetScore();
+		scoreText.text = "0";
 	}
 
 	void Update () {

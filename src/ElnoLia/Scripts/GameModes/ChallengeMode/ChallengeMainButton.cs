@@ -51,7 +51,7 @@ public class ChallengeMainButton : MonoBehaviour
         }
 
         DateTime today = DateTime.Now;
-        DateTime untilDate = today.AddDays(((int)today.DayOfWeek) > 3 ? 7 : (4 - (int)today.DayOfWeek));
+        DateTime untilDate = today.AddDays((((int)today.DayOfWeek) > 3 ? 7 : 4) - (int)today.DayOfWeek);
         untilDate = new DateTime(untilDate.Year, untilDate.Month, untilDate.Day, 0, 0, 0);
 
         if ((untilDate - today).TotalSeconds > 0)

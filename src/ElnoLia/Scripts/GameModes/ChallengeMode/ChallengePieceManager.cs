@@ -74,7 +74,7 @@ public class ChallengePieceManager : PieceManager
     private void PreloadNextLevel()
     {
         ++level_index;
-        if (level_index >= challenge_levels.Count - 1)
+        if (level_index >= challenge_levels.Count)
         {
             level_index = repeat_start;
         }
