@@ -72,7 +72,7 @@ public class SkillGunBase : SkillBase
 		for (int i = 0; i < bulletCount; i++)
 		{
 			int shotIndex = i;
-			sequence.Append( DOVirtual.DelayedCall(i * shootDelay + 0.05f,()=>{
+			sequence.Insert( 0, DOVirtual.DelayedCall(i * shootDelay + 0.05f,()=>{
 				CreateBullet(knife,shotIndex);
 				if ( fireEffect != null )
 				{

@@ -119,9 +119,11 @@ public class SkillTests
         Assert.IsType<SkillLegendLightning>(Bar.skill);
         Assert.Equal(4, Dots.Length);
         Assert.Equal("dao_34(Clone)", Knives.Single().name);
+        Host.Save.SetWeaponEquiped(37);                    // the machine gun brings its fire effect, a weapon without skill puts it away
         Host.Save.SetWeaponEquiped(1);
         Host.Run("wait 0.2");
         Assert.Equal(typeof(SkillBase), Bar.skill.GetType());
+        Assert.DoesNotContain(Game.knifeRoot.Cast<Transform>(), t => t.name.StartsWith("kaihuo") && t.gameObject.activeSelf);
         Assert.Empty(Dots);
         Assert.Equal("dao_1(Clone)", Knives.Single().name);
 
@@ -196,7 +198,16 @@ public class SkillTests
         for (int taps = 1; taps <= 4; taps++)
         {
             float top = -99;
-            var (ends, cuts) = Throw(frame: () => top = Math.Max(top, Knives.Select(k => k.transform.position.y).DefaultIfEmpty(-99).Max()));
+            var shots = new List<float>();                 // when each volley's bullets come (the machine gun's two: 0.08 s apart)
+            var was = new List<Transform>();
+            var (ends, cuts) = Throw(frame: () =>
+            {
+                top = Math.Max(top, Knives.Select(k => k.transform.position.y).DefaultIfEmpty(-99).Max());
+                var now = Game.knifeRoot.Cast<Transform>().Where(t => t.name.StartsWith("bullet(") && t.gameObject.activeSelf).ToList();
+                if (now.Except(was).Any()) shots.Add(Time.time);
+                was = now;
+            });
+            if (weapon == 37) Assert.InRange(shots[1] - shots[0], 0.06f, 0.1f);
             Assert.True(cuts >= 1 && ends.Single().hit);   // the bullets or the bolt cut
             Assert.True(top <= -4.5f);                     // while the weapon stays at the bottom
             Assert.Equal(taps == 4, Bar.CheckSKillReady());

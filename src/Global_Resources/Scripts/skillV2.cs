@@ -40,7 +40,11 @@ public class Skill {
         else {
             enabled = false;
             max = new FakeInt();
+            if (lastSkill != null) {
+                lastSkill.OnUnquiped();
+            }
             skill = new SkillBase();
+            lastSkill = skill;
             Global.Singleton.gameManager.skillUI.Init(0);
         }
     }
