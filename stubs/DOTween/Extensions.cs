@@ -235,5 +235,11 @@ namespace DG.Tweening
         {
             if (t != null && !t.killed) { t.backwards = true; t.playing = true; }
         }
+
+        // Back to the start (the tweened values too), paused.
+        public static void Rewind(this Tween t, bool includeDelay = true)
+        {
+            if (t != null && !t.killed && t.parent == null) { if (t.pos > 0) t.Goto(0); t.backwards = false; t.playing = false; }
+        }
     }
 }

@@ -102,7 +102,7 @@ public class Piece : MonoBehaviour {
 		float percent = currentTime / animations[animationIndex].time;
 
 		for (int i = 0; i < fruits.Count; i++) {
-			if (animations[0].isDistanceMode) {
+			if (animations[animationIndex].isDistanceMode) {
 				currentSpeed = 0.1f * animations[animationIndex].curve.Evaluate(fruits[i].angle);
 				fruits[i].angle += currentSpeed;
 				if (Mathf.Abs(fruits[i].angle - 2 * Mathf.PI) < 0.02f){

@@ -389,6 +389,7 @@ public class ConfigManager
         levelJson = JsonMapper.ToObject<LevelJson>(levelJsonStr);
 
         levelConfigs.Clear();
+        lastLevels.Clear();
 
         GetLastLevelPiece();
 

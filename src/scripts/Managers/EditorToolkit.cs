@@ -60,8 +60,8 @@ public class EditorToolkit : MonoBehaviour
 			else if (lastKey3 == "w" && Input.GetKeyDown("y"))
 			{ lastKey3 = "y"; }
 			else if (lastKey3 == "y" && Input.GetKeyDown("w"))
-			{ lastKey3 = "w"; }
-			else if (lastKey3 == "w" && Input.GetKeyDown("q"))
+			{ lastKey3 = "w2"; }
+			else if (lastKey3 == "w2" && Input.GetKeyDown("q"))
 			{
 				Debug.Log("给你给你");
 				for (int i = 1; i < 81; i++)

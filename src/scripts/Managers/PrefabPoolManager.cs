@@ -171,6 +171,15 @@ public class PrefabPoolManager : TSingleton<PrefabPoolManager>
             pair.Value.Destroy(false);
         }
         typePools.Clear();
+        // 清掉的池里的对象不再记着：在用的回收时照旧销毁
+        List<GameObject> objs = new List<GameObject>(owners.Keys);
+        foreach (GameObject obj in objs)
+        {
+            if (owners[obj].IsDestroyed())
+            {
+                owners.Remove(obj);
+            }
+        }
     }
 
     GameObject LoadPrefab(string name, PREFAB_TYPE type)

@@ -34,6 +34,7 @@ public class CommonAnimations
 		transform.DOKill();
 		if (sequences.ContainsKey(transform))
 		{
+			sequences[transform].Rewind();
 			sequences[transform].Kill();
 			sequences.Remove(transform);
 		}

@@ -141,6 +141,8 @@ public class GameManager : MonoBehaviour
             EventManager.TriggerEvent(EVENT_TYPE.OnStatsStartPiece, 1);
             DG.Tweening.DOVirtual.DelayedCall(0.5f, () =>
             {
+                if (gameStatus != GAME_STATUS.WAIT_TO_START)
+                    return;
                 SetGameStatus(GAME_STATUS.START);
                 if (!bonusLevel.IsBonus())
                 {
@@ -198,8 +200,10 @@ public class GameManager : MonoBehaviour
         }
         if (tutorial != null)
             tutorial.SetActive(false);
-        if (tutorialTip != null)
+        if (tutorialTip != null) {
             PrefabPoolManager.Singleton.DespawnObject(tutorialTip, PREFAB_TYPE.EFFECT);
+            tutorialTip = null;
+        }
     }
 
     public virtual void OnKnifeMiss()
@@ -400,8 +404,10 @@ public class GameManager : MonoBehaviour
             seq2.Append(tutorialTip.transform.DOScale(0, 0.2f).SetEase(Ease.InQuad));
             DOVirtual.DelayedCall(5, () =>
             {
-                if(tutorialTip != null)
+                if(tutorialTip != null) {
                     PrefabPoolManager.Singleton.DespawnObject(tutorialTip, PREFAB_TYPE.EFFECT);
+                    tutorialTip = null;
+                }
             });
         }
     }

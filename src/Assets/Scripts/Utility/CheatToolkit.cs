@@ -28,6 +28,7 @@ public class CheatToolkit : MonoBehaviour
     {
         foreach (Touch touch in Input.touches)
         {
+            if (touch.phase == TouchPhase.Began)
                 HandleTouch(touch);
         }
     }
