@@ -52,6 +52,13 @@ public class BootTests
         Assert.Contains(heard, h => h.StartsWith("OnCoinChanged"));
         Assert.Contains(heard, h => h.StartsWith("OnDiamondChanged"));
         Assert.Equal(new[] { 1, 7 }, Host.Data.weapons);
+
+        // the wallet counts to a change of thousands in about a second, after its second's pause
+        Host.Save.ChangeCoin(3000);
+        Host.Save.ChangeDiamond(1000);
+        Host.Run("wait 2.2");
+        string Wallet(string kind) => HostGame.FindPath("Canvas/BasePanel/Panel/GoldPanel/" + kind).GetComponent<UnityEngine.UI.InputField>().text;
+        Assert.Equal(("2980", "1005"), (Wallet("Coin"), Wallet("Diamond")));
     }
 
     [Fact]

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using DG.Tweening;
 using HippoAndroid;
 using UnityEngine;
 using UnityEngine.UI;
@@ -160,6 +161,7 @@ public class LevelTests
         Assert.Equal((GAME_STATUS.START, piece, left, score), (Game.GetGameStatus, Game.pieceManager.GetPieceIndex,
             Game.pieceManager.GetCurrentPiece().GetFruitRemainCount(), Game.GetScore()));
         if (vip) Fail();                                                    // free once until a level is won
+        if (vip) Assert.Equal(1, HostGame.FindPath(M + "ContinuedLifeMenuPanel/ContinueButton").transform.DOKill());   // one button pulse, not one a showing
         Assert.Equal(vip, Active("ContinuedLifeMenuPanel/ContinueButton/Ordinary"));
         while (!vip && Game.pieceManager.GetPieceIndex == piece) Throw(true);
         Assert.Equal(vip ? piece : piece + 1, Game.pieceManager.GetPieceIndex);
@@ -262,7 +264,7 @@ public class LevelTests
         Click("GoldAccountMenuPanel/" + (triple ? "TripleButton" : "NoThankButton"));
         Host.Run("wait 2.5");
         Assert.Equal(triple ? ads + 1 : ads, Shown("reward"));
-        Assert.Equal(coins + (triple ? 2 : 1) * cuts, Coins);   // the ad pays N×2 as the code has it (the screen shows 3N)
+        Assert.Equal(coins + (triple ? 3 : 1) * cuts, Coins);   // the ad pays the 3N that the screen shows
         Assert.True(Active("GameMenuPanel"));
         Assert.True(Game.pieceManager.GetCurrentPiece().gameObject.activeSelf);
         Win();

@@ -92,6 +92,7 @@ public class WeaponTests
             if (pay == "vip") { UIPanelSwitch.instan.isVip = true; UIPanelSwitch.instan.VipBtnSwitch(); }
         });
         int achievement = Host.Data.achievements[15];
+        HostGame.FindPath("Canvas").transform.position = new Vector3(Screen.width / 2f, Screen.height / 2f);   // a screen canvas sits at the screen's centre
         GameObject freeHint = HostGame.FindPath(BuyButton(1) + "/FreeGetWeaponHint");
         Assert.Equal(pay == "free", freeHint.activeSelf);
         Host.Run("click " + (pay == "vip" ? W + "BtnPanel3/VIP/DiamondBuyButton" : BuyButton(box)), "wait 0.1");
@@ -107,6 +108,7 @@ public class WeaponTests
         Assert.Equal(achievement + 1, Host.Data.achievements[15]);
         Host.Run("click " + Card + "EquipButton", "wait 1");
         Assert.Equal(id, Host.Save.GetWeaponEquiped());
+        Assert.Equal(0f, HostGame.FindPath(P + "WeaponLotteryPanel/AwardImage").transform.localPosition.x);   // back in place for the next draw
         Assert.DoesNotContain("WeaponLotteryPanel", Host.Run("show"));
         Assert.Equal(pay != "vip", HippoAds.Shown.Any(a => a.Kind == "interest"));   // the forced "ins5", none for a VIP
         if (pay == "free") Assert.False(Host.Save.IsFreeWeaponLottery() || freeHint.activeSelf);
@@ -256,5 +258,20 @@ public class WeaponTests
         Assert.True(Page(2));
         for (int i = 0; i < 6; i++) Host.Run("drag " + W + "WeaponScrollView -300", "wait 1");
         Assert.True(Page(7));
+    }
+
+    // A type's weapons past the sixteenth go to its next page, where the menu finds the equipped one.
+    [Fact]
+    public void ASeventeenthWeaponOfATypeIsOnItsSecondPage()
+    {
+        Host.Start();
+        Global.Singleton.configManager.weaponConfigs.Add(81, new WeaponConfig { id = 81, type = 1, image = Weapon(16).image, desc = Weapon(16).desc });
+        Host.Save.SetWeaponUnlock(81);
+        Host.Save.SetWeaponEquiped(81);
+        EngineHost.LoadScene("Game");   // the menus are built again from the tables
+        Host.Run("wait 1", "click " + P + "SingInMenuPanel/OKButton", "wait 2", "click " + P + "MainMenuPanel/ClickButtonPlane/WeaponButton", "wait 1");
+        Assert.Equal(16, HostGame.FindPath(C + "Panel_1_1").transform.childCount);
+        Assert.True(HostGame.FindPath(C + "Panel_2_1/81/PichImage").activeSelf);
+        Assert.Equal(Tr(Weapon(16).desc), Text(W + "WeaponNameText"));
     }
 }

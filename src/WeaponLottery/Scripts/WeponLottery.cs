@@ -285,7 +285,7 @@ public class WeponLottery : MonoBehaviour
         weaponAniTwe.Kill(false);
         effect.SetActive(false);
         weaponGetEffect.SetActive(false);
-        awardImage.transform.localPosition = awardImagePosition;
+        awardImage.transform.position = awardImagePosition;
 
 
         transform.parent.parent.gameObject.SetActive(false);

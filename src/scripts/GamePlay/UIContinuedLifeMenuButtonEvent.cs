@@ -136,6 +136,7 @@ Debug.Log("1");
             tweenersBGList[i].Kill();
         }
         CDImage.localScale = Vector3.one;
+        continueButton.DOKill();
         tweenersBGList.Clear();
         tweenersList.Clear();
         EventManager.StopListening(EVENT_TYPE.OnRewardAdFinish, OnFinishAd);

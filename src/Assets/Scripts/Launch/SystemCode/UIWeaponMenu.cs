@@ -65,7 +65,7 @@ public class UIWeaponMenu : MonoBehaviour, IPointerClickHandler
         {
             sameTypeCount++;
             int type = weaponInitial[i].type;
-            if (sameTypeCount > 16 && type == lastType)
+            if (sameTypeCount >= 16 && type == lastType)
             {
                 sameTypeCount = 0;
                 count++;
@@ -343,7 +343,7 @@ public class UIWeaponMenu : MonoBehaviour, IPointerClickHandler
 
     public int GetNumType(int id, int type)
     {
-        return Mathf.CeilToInt(id / (type * 16f));
+        return weaponInitial.FindAll(w => w.type == type).FindIndex(w => w.id == id) / 16 + 1;
     }
 
     void ShowCurrentEquipInfo(WeaponConfig wc)

@@ -51,7 +51,7 @@ public class UIGoldAccountMenu : MonoBehaviour
         DOVirtual.DelayedCall(0.1f, () =>
         {
             btnThanks.SetActive(false);
-            Global.Singleton.saveManager.ChangeCoin(UIPanelSwitch.instan.coinCountGoldLevel * 2,"unknown");
+            Global.Singleton.saveManager.ChangeCoin(UIPanelSwitch.instan.coinCountGoldLevel * 3,"unknown");
             UIPanelSwitch.instan.goldObj.GetComponent<UIGoldPanel>().CoinProdution(UIPanelSwitch.instan.coinCountGoldLevel * 3, coinText.transform.position);
 
         });

@@ -306,6 +306,7 @@ public class UIPanelSwitch : MonoBehaviour
         if (Input.touchCount <= 0 && this.item != null)
         {
             BtnAnimBack(this.item);
+            isBackPlay = false;
             this.item = null;
         }
     }

@@ -175,6 +175,7 @@ public class UIPigBank : MonoBehaviour
             tipInGameText.text = Global.Singleton.saveManager.playerData.bank.GetString();
             UIPanelSwitch.instan.goldObj.GetComponent<UIGoldPanel>().DiamondProdution(2, freesliceTemp.transform.position);
 
+            tipInGame.DOKill(true);
             tipInGame.gameObject.SetActive(true);
             Vector3 pos = tipInGame.localPosition;
             tipInGame.DOLocalMove(pos + new Vector3(0, -234), 0.5f, true).SetEase(Ease.OutQuad);
@@ -417,10 +418,10 @@ public class UIPigBank : MonoBehaviour
         int indexx = index % 3;
         int indexy = index / 3;
 
-        int totalIndexxy = total / 3;
+        int totalIndexxy = (total - 1) / 3;
 
         bool last = indexy == totalIndexxy;
-        int lastRowTotal = last ? total % 3 : 3;
+        int lastRowTotal = last ? (total - 1) % 3 + 1 : 3;
         if (lastRowTotal == 1)
         {
             return new Vector2(0, GetJuicePositionY(indexy, totalIndexxy));

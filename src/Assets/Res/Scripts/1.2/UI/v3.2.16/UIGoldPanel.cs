@@ -40,7 +40,7 @@ public class UIGoldPanel : MonoBehaviour
         while (Need_rendering_coin_count > 1)
         {
             Need_rendering_coin_count = Mathf.Abs(int.Parse(coinInputField.text) - Global.Singleton.saveManager.GetCoin());
-            coinInputField.text = (int.Parse(coinInputField.text) + Mathf.Sign(Global.Singleton.saveManager.GetCoin() - int.Parse(coinInputField.text)) * 1).ToString();
+            coinInputField.text = (int.Parse(coinInputField.text) + Mathf.Sign(Global.Singleton.saveManager.GetCoin() - int.Parse(coinInputField.text)) * Mathf.Min(Need_rendering_coin_count, Mathf.CeilToInt(timeLegth * Time.deltaTime))).ToString();
             yield return new WaitForSeconds(1f / timeLegth);
         }
         coinInputField.text = Global.Singleton.saveManager.GetCoin().ToString();
@@ -153,7 +153,7 @@ public class UIGoldPanel : MonoBehaviour
         while (Need_rendering_diamond_count > 1)
         {
             Need_rendering_diamond_count = Mathf.Abs(int.Parse(diamondInputField.text) - Global.Singleton.saveManager.GetDiamond());
-            diamondInputField.text = (int.Parse(diamondInputField.text) + Mathf.Sign(Global.Singleton.saveManager.GetDiamond() - int.Parse(diamondInputField.text)) * 1).ToString();
+            diamondInputField.text = (int.Parse(diamondInputField.text) + Mathf.Sign(Global.Singleton.saveManager.GetDiamond() - int.Parse(diamondInputField.text)) * Mathf.Min(Need_rendering_diamond_count, Mathf.CeilToInt(timeLegth * Time.deltaTime))).ToString();
             yield return new WaitForSeconds(1f / timeLegth);
         }
         diamondInputField.text = Global.Singleton.saveManager.GetDiamond().ToString();
