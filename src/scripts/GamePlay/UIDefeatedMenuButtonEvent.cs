@@ -37,6 +37,7 @@ public class UIDefeatedMenuButtonEvent : MonoBehaviour
             TSingleton<Global>.Singleton.adManager.ShowInterstitialAd("ins2");
         }
         GoBackGameMenu();
+        TSingleton<Global>.Singleton.audioManager.PlaySFX(AUDIO_SFX.CLICK);
         TSingleton<Global>.Singleton.socialAndStats.OnButtonClick("Defeat_Retry");
     }
     //返回主菜单
