@@ -101,10 +101,10 @@ public class UIAchimentMenuButtonEvent : MonoBehaviour, IPointerClickHandler, IE
 								{
 										kindList.Add(TSingleton<Global>.Singleton.configManager.achievementConfigs[i]);
 								}
-								if (i == TSingleton<Global>.Singleton.configManager.achievementConfigs.Count - 1)
-								{
-										sumKindList.Add(kindList);
-								}
+						}
+						if (i == TSingleton<Global>.Singleton.configManager.achievementConfigs.Count - 1)
+						{
+								sumKindList.Add(kindList);
 						}
 				}
 				for (int k = 0; k < sumKindList.Count; k++)
@@ -178,7 +178,7 @@ public class UIAchimentMenuButtonEvent : MonoBehaviour, IPointerClickHandler, IE
 				for (int k = 0; k < allObjList.Count; k++)
 				{
 						Slider component = allObjList[k].transform.Find("Image").Find("CompletedSlider").GetComponent<Slider>();
-						if (component.value >= component.maxValue)
+						if (allObjList[k].activeSelf && component.value >= component.maxValue)
 						{
 								return true;
 						}
@@ -217,9 +217,9 @@ public class UIAchimentMenuButtonEvent : MonoBehaviour, IPointerClickHandler, IE
 				{
 						if (theGameAchimetList[i] != -1)
 						{
-								for (int j = theGameAchimetList[i]; j < sumKindList[i].Count; j++)
+								for (int j = theGameAchimetList[i]; j <= sumKindList[i].Count; j++)
 								{
-										if (TSingleton<Global>.Singleton.saveManager.GetAchievementCount(sumKindList[i][j].id) >= TSingleton<Global>.Singleton.configManager.achievementConfigs[sumKindList[i][j].id - 1].target)
+										if (j < sumKindList[i].Count && TSingleton<Global>.Singleton.saveManager.GetAchievementCount(sumKindList[i][j].id) >= TSingleton<Global>.Singleton.configManager.achievementConfigs[sumKindList[i][j].id - 1].target)
 										{
 												continue;
 										}
@@ -301,6 +301,7 @@ public class UIAchimentMenuButtonEvent : MonoBehaviour, IPointerClickHandler, IE
 		{
 				if (sumKindList[id].Count == 0 || sumKindList[id] == null)
 				{
+						obj.transform.SetParent(AllContent);
 						obj.SetActive(false);
 						return;
 				}
@@ -475,7 +476,7 @@ public class UIAchimentMenuButtonEvent : MonoBehaviour, IPointerClickHandler, IE
 				for (int j = 0; j < allObjList.Count; j++)
 				{
 						Slider component = allObjList[j].transform.Find("Image").Find("CompletedSlider").GetComponent<Slider>();
-						if (component.value >= component.maxValue)
+						if (allObjList[j].activeSelf && component.value >= component.maxValue)
 						{
 								allNewImage.SetActive(true);
 								break;

@@ -63,13 +63,17 @@ public class DailyTests
         if (ad) Assert.True(Rewarded());
     }
 
-    // Seed 1 wins coins first (then the extra spin by ad), seed 3 a weapon (then equip it).
+    // Seed 1 wins coins first (then the extra spin by ad), seed 3 a weapon (then equip it); with every weapon of the
+    // lucky-spin page owned, the weapon is left out of the free spin (seed 17) and of the spin by ad (seed 6).
     [Theory]
     [InlineData(1)]
     [InlineData(3)]
-    public void DailyWheelFreeSpinExtraSpinByAdThenRefusedUntilTomorrow(int seed)
+    [InlineData(17, true)]
+    [InlineData(6, true)]
+    public void DailyWheelFreeSpinExtraSpinByAdThenRefusedUntilTomorrow(int seed, bool allOwned = false)
     {
         Host.Start(null, seed);
+        if (allOwned) Host.Data.weapons.AddRange(Enumerable.Range(49, 8));
         Host.Run("click " + P + "SingInMenuPanel/OKButton", "wait 2");
         Assert.True(HostGame.FindPath(P + "MainMenuPanel/ClickButtonPlane/DailyLottery/DotImage").activeSelf);
         Assert.Equal("", Click("MainMenuPanel/ClickButtonPlane/DailyLottery"));
@@ -100,6 +104,7 @@ public class DailyTests
         Host.Run("wait 3");
         Assert.StartsWith("panels: MainMenuPanel", Host.Run("show"));
         Assert.False(HostGame.FindPath(P + "MainMenuPanel/ClickButtonPlane/DailyLottery/DotImage").activeSelf);
+        Assert.Matches("^23:5[89]:[0-5][0-9]$", HostGame.FindPath(P + "MainMenuPanel/ClickButtonPlane/DailyLottery/Text").GetComponent<Text>().text);
 
         Host.Run("click " + P + "MainMenuPanel/ClickButtonPlane/DailyLottery", "wait 1.5");
         Assert.StartsWith("nothing to click", Click("DailyLotteryMenuPanel/SpinButton"));
@@ -243,5 +248,29 @@ public class DailyTests
         Assert.Contains(53, Host.Data.achievement_finished);
         Host.Run("wait 1");
         Assert.StartsWith("panels: GameMenuPanel", Host.Run("show"));
+    }
+
+    // Every count reached, apples (1, a group of one stage) and the table's last row (57) claimed: the All tab still
+    // shows the juices' next stage, and its last row claims its stage, the list opened twice.
+    [Fact]
+    public void AchievementsListEveryGroupLeftWhenTheFirstGroupAndTheLastRowAreClaimed()
+    {
+        string data = Host.Start();
+        foreach (int id in Host.Data.achievements.Keys.ToList()) Host.Data.achievements[id] = 1000000;
+        Host.Data.achievement_finished.AddRange(new[] { 1, 57 });
+        Host.Save.SaveData();
+        Host.Run("quit");
+        Host.Start(data);
+        Host.Run("click " + P + "SingInMenuPanel/OKButton", "wait 2");
+        Transform rows = HostGame.FindPath(P + "AchimentMenuPanel/AllAchimentScroll View/Viewport/Content").transform;
+        for (int open = 0; open < 2; open++)
+        {
+            Assert.Equal("", Click("MainMenuPanel/AchievementButton"));
+            Assert.Contains(rows.Cast<Transform>(), r => r.gameObject.activeSelf && r.Find("IconImage/NameText").GetComponent<Text>().text == "Juicer 1");
+            int diamonds = Host.Save.GetDiamond();
+            Assert.Equal("", Click("AchimentMenuPanel/AllAchimentScroll View/Viewport/Content/" + rows.GetChild(rows.childCount - 1).name + "/GetImage/AwardButton"));
+            Assert.True(Host.Save.GetDiamond() > diamonds);
+            Assert.Equal("", Click("AchimentMenuPanel/GoBackButton"));
+        }
     }
 }
