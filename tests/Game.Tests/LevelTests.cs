@@ -76,8 +76,12 @@ public class LevelTests
         Host.Data.juices.AddRange(new[] { 5, 6, 7 });
         Win();
         Assert.True(Active("SucceedMenuPanel/FruitFrame/Slot3/Juice"));
+        HostGame.FindPath(M + "SucceedMenuPanel/FruitFrame").transform.localPosition = new Vector3(0, -300, 0);   // the frames' place on the screen
         Click("SucceedMenuPanel/FruitJuiceButton");
         Assert.True(Active("JuiceLotteryMenuPanel"));
+        // each juice starts in its frame where the success screen had it
+        Assert.Equal(HostGame.FindPath(M + "SucceedMenuPanel/FruitFrame/Slot0/Frame").transform.localPosition,
+            HostGame.FindPath(M + "JuiceLotteryMenuPanel/FruitFramePanel/Frame0/Juice").transform.localPosition);
         Assert.Empty(Host.Data.juices);
         Host.Run("wait 3.5");
     }
@@ -86,16 +90,19 @@ public class LevelTests
         .ForEach(row => { row.four_weight = four(row.troop); row.three_weight = three?.Invoke(row.troop) ?? row.three_weight; });
 
     // The free spin pays its prize (troop 1 coins, troop 3 a locked weapon of the lucky-spin page, equipped on demand);
-    // close goes on through the forced interstitial, which a no-ads player still doesn't get.
+    // close goes on through the forced interstitial, which a no-ads player still doesn't get. With every weapon of that
+    // page owned the weapon troop is left out, however heavy.
     [Theory]
     [InlineData(1, 0)]
     [InlineData(1, 1)]
     [InlineData(3, 0)]
-    public void FourJuicesOpenTheLotteryWhoseFreeSpinPays(int troop, int noAd)
+    [InlineData(1, 0, true)]
+    public void FourJuicesOpenTheLotteryWhoseFreeSpinPays(int troop, int noAd, bool allOwned = false)
     {
         StartLevel(1, true);
         Host.Data.noAd = noAd;
-        Weigh(t => t == troop ? 1 : 0);
+        if (allOwned) Host.Data.weapons.AddRange(Enumerable.Range(49, 8));
+        Weigh(t => t == troop ? 1 : allOwned && t == 3 ? 99 : 0);
         ToLottery();
         int coins = Coins, interstitials = Shown("interest");
         Assert.Equal("", Click("JuiceLotteryMenuPanel/SpinButton"));

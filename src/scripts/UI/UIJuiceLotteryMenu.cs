@@ -153,9 +153,10 @@ public class UIJuiceLotteryMenu : MonoBehaviour
             j++;
         }
         //四抽中Image表现的数目按照权重分布
+        bool hasLockedWeapon = UIPanelSwitch.instan.wbe.AllowLockUnequalZero(videoWeaponPanel, new List<int>());
         for (int i = 1; i <= troopDic.Count; i++)
         {
-            for (int j1 = 0; j1 < troopDic[i][0].four_weight; j1++)
+            for (int j1 = 0; (hasLockedWeapon || troopDic[i][0].type != 3) && j1 < troopDic[i][0].four_weight; j1++)   // no weapon left to win: the weapon troop is left out
             {
                 fourWeightSum.Add(i);
             }
@@ -193,7 +194,7 @@ public class UIJuiceLotteryMenu : MonoBehaviour
             imageList[i].position = UIPanelSwitch.instan.usm.imageList[i].position;
 
             Transform child = imageList[i].GetChild(0);
-            child.localPosition = UIPanelSwitch.instan.usm.imageList[i].GetChild(0).position;
+            child.localPosition = UIPanelSwitch.instan.usm.imageList[i].GetChild(0).localPosition;
             child.localRotation = UIPanelSwitch.instan.usm.imageList[i].GetChild(0).localRotation;
             child.gameObject.SetActive(true);
             child.GetComponent<Image>().sprite = ResourceHelper.LoadSprite(UIPanelSwitch.instan.usm.imageList[i].GetChild(1).GetComponent<Image>().sprite.name);
@@ -375,9 +376,10 @@ public class UIJuiceLotteryMenu : MonoBehaviour
         currentAngleTurn = map * 90 - 45 + UnityEngine.Random.Range(4f, 86f);
         Tweener = dial1.DORotate(new Vector3(0, 0, 360 * turnNum + currentAngleTurn), turnTime, RotateMode.FastBeyond360).SetEase(Ease.InOutQuad);
         //三抽中Image表现的数目按照权重分布
+        bool hasLockedWeapon = UIPanelSwitch.instan.wbe.AllowLockUnequalZero(videoWeaponPanel, new List<int>());
         for (int k = 1; k <= troopDic.Count; k++)
         {
-            for (int l = 0; k != number && l < troopDic[k][0].three_weight; l++)   // the troop just won is left out
+            for (int l = 0; k != number && (hasLockedWeapon || troopDic[k][0].type != 3) && l < troopDic[k][0].three_weight; l++)   // the troop just won is left out, and the weapon troop with no weapon left
             {
                 threeWeightSum.Add(k);
             }
@@ -526,7 +528,6 @@ public class UIJuiceLotteryMenu : MonoBehaviour
             {
                 OverAniDelay = 1.0f;
                 EndThreePickOneAni(OverAniDelay);
-                StartCoroutine(SwitchMenuCoroutine());
             }
         }
     }

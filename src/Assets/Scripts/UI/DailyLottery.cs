@@ -217,9 +217,10 @@ public class DailyLottery : MonoBehaviour
             imageIndex++;
         }
 
+        bool hasLockedWeapon = UIPanelSwitch.instan.wbe.AllowLockUnequalZero(videoWeaponPanel, new List<int>());
         for (int i = 1; i <= troopDic.Count; i++)
         {
-            for (int j = 0; j < troopDic[i][0].four_weight; j++)
+            for (int j = 0; (hasLockedWeapon || troopDic[i][0].type != 3) && j < troopDic[i][0].four_weight; j++)   // no weapon left to win: the weapon troop is left out
             {
                 fourWeightSum.Add(i);
             }
@@ -332,9 +333,10 @@ public class DailyLottery : MonoBehaviour
 
         Tweener = dial1.DORotate(new Vector3(0, 0, 360 * turnNum + currentAngleTurn), turnTime, RotateMode.FastBeyond360).SetEase(Ease.InOutQuad);
 
+        bool hasLockedWeapon = UIPanelSwitch.instan.wbe.AllowLockUnequalZero(videoWeaponPanel, new List<int>());
         for (int i = 1; i <= troopDic.Count; i++)
         {
-            for (int j = 0; i != number && j < troopDic[i][0].three_weight; j++)
+            for (int j = 0; i != number && (hasLockedWeapon || troopDic[i][0].type != 3) && j < troopDic[i][0].three_weight; j++)   // the weapon troop is left out with no weapon left
             {
                 threeWeightSum.Add(i);
             }
@@ -432,6 +434,7 @@ public class DailyLottery : MonoBehaviour
         }
         else
         {
+            skillDes.gameObject.SetActive(true);
             skillDes.text = TSingleton<Global>.Singleton.langManager.GetTranslation(TSingleton<Global>.Singleton.configManager.skillConfigs[weaponConfig.skill].desc);
         }
 
@@ -497,7 +500,6 @@ public class DailyLottery : MonoBehaviour
         { 
             OverAniDelay = 1f;
             EndThreePickOneAni(OverAniDelay);
-            StartCoroutine(SwitchMenuCoroutine());
         }
     }
     /// <summary>
