@@ -95,6 +95,7 @@ public class UIMainMenuButtonEvent : MonoBehaviour, IPointerClickHandler
             gear.Rotate(new Vector3(0f, 0f, -5f));
         }
         UIPanelSwitch.instan.DailyFreeLotteryCD -= Time.deltaTime;
+        ShowDialyTime(freeLotteryCDText, UIPanelSwitch.instan.DailyFreeLotteryCD);
         times += Time.deltaTime;
     }
 

@@ -275,7 +275,7 @@ public class UISIngInMenu : MonoBehaviour
         dailyReward.GetChild(index).Find("DayText").gameObject.SetActive(false);
         dailyReward.GetChild(index).Find("TodayText").gameObject.SetActive(true);
         dailyReward.GetChild(index).GetComponent<Image>().sprite = ResourceHelper.LoadSprite("giftblock_1");
-        for (int i = 0; i < index - 1; i++)
+        for (int i = 0; i < index; i++)
         {
             dailyReward.GetChild(i).GetComponent<Image>().sprite = ResourceHelper.LoadSprite("giftblock_0");
         }
