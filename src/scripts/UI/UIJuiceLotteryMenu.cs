@@ -528,6 +528,7 @@ public class UIJuiceLotteryMenu : MonoBehaviour
             {
                 OverAniDelay = 1.0f;
                 EndThreePickOneAni(OverAniDelay);
+                StartCoroutine(SwitchMenuCoroutine());
             }
         }
     }

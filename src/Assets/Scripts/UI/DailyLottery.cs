@@ -500,6 +500,7 @@ public class DailyLottery : MonoBehaviour
         { 
             OverAniDelay = 1f;
             EndThreePickOneAni(OverAniDelay);
+            StartCoroutine(SwitchMenuCoroutine());
         }
     }
     /// <summary>
