@@ -13,12 +13,6 @@ public class DailyTests
     static string Click(string path) => Host.Run("click " + P + path).Trim();
     static string Day(int daysAgo) => DateTime.Now.AddDays(-daysAgo).ToShortDateString();
     static string SpinTime(double hoursAgo) => DateTime.Now.AddHours(-hoursAgo).ToString("d/M/yyyy/H/m/s");
-    static CultureInfo ShortDates(string pattern)
-    {
-        var culture = (CultureInfo)CultureInfo.InvariantCulture.Clone();
-        culture.DateTimeFormat.ShortDatePattern = pattern;
-        return culture;
-    }
     static bool Rewarded() => HippoAndroid.HippoAds.Shown.Last() is { Kind: "reward", Rewarded: true };
 
     [Fact]
@@ -138,7 +132,7 @@ public class DailyTests
     {
         Host.Start();
         Host.Data.last_freeLottery_date = SpinTime(hoursAgo);
-        if (shortDate != null) CultureInfo.CurrentCulture = ShortDates(shortDate);
+        if (shortDate != null) CultureInfo.CurrentCulture = Host.ShortDates(shortDate);
         UIPanelSwitch.instan.TI.GetFreeDailyLotteryTime();
         CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
         Assert.Equal(free, UIPanelSwitch.instan.TI.isDailyFreeLottery);

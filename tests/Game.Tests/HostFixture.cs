@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -22,6 +23,14 @@ public static class Host
         string output = "";
         foreach (string c in commands) output += HostGame.Command(c) + "\n";
         return output;
+    }
+
+    // The invariant culture with another short date order, as a device's culture may have (the build has no culture data).
+    public static CultureInfo ShortDates(string pattern)
+    {
+        var culture = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+        culture.DateTimeFormat.ShortDatePattern = pattern;
+        return culture;
     }
 
     public static SaveManager Save => Global.Singleton.saveManager;

@@ -144,9 +144,7 @@ public class WeaponTests
         Open(s => { UIPanelSwitch.instan.isVip = true; s.SetWeaponUnlock(33); s.SetWeaponEquiped(33); s.RemoveNewWeapon(33); }, data);
         if (shortDate != null)   // the check again, the time server unreachable, on a device whose dates read day.month.year
         {
-            var culture = (CultureInfo)CultureInfo.InvariantCulture.Clone();
-            culture.DateTimeFormat.ShortDatePattern = shortDate;
-            CultureInfo.CurrentCulture = culture;
+            CultureInfo.CurrentCulture = Host.ShortDates(shortDate);
             UIPanelSwitch.instan.TI.isFreeLottery = !free;
             UIPanelSwitch.instan.TI.GetFreeWeaponLotteryTime();
             Host.Run("wait 0.1");
