@@ -22,7 +22,8 @@ public static partial class Prefabs
         return prefab;
     }
 
-    // The prefabs of each area, written beside the jobs that use them; each makes its own paths while prefab is null.
+    // The prefabs of each area, in its own file (Prefabs<Area>.cs; an area without prefabs of its own has none); each
+    // makes its own paths while prefab is null.
     static partial void MakeSkill(string path, ref GameObject prefab);
     static partial void MakeLevel(string path, ref GameObject prefab);
     static partial void MakeWeapon(string path, ref GameObject prefab);

@@ -79,7 +79,7 @@ public static partial class Scene
         foreach (GameObject root in roots) Fill(root);
     }
 
-    // The areas of the scene; each is written beside the jobs that use it.
+    // The areas of the scene, each built in its own file (Scene<Area>.cs).
     static partial void BuildGame(GameObject game);
     static partial void BuildMenus();
     static partial void BuildLevelMenus();
