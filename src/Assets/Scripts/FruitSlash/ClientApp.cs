@@ -89,11 +89,11 @@ public class ClientApp : MonoBehaviour
             //animation
             if (Global.Singleton.configManager.fruitConfigs[i].isboss == 0)
             {
-                GameObject goFruitBossAnim = PrefabPoolManager.Singleton.SpawnObject(Global.Singleton.configManager.fruitConfigs[i].name, PREFAB_TYPE.ANIMATION, 1);
-                CutAnimation cutAnimationBoss = goFruitBossAnim.GetComponent<CutAnimation>();
-                cutAnimationBoss.Play(FRUIT_TYPE.NONE);
-                goFruitBossAnim.transform.DOKill(false);
-                PrefabPoolManager.Singleton.DespawnObject(goFruitBossAnim, PREFAB_TYPE.ANIMATION);
+                GameObject goFruitAnim = PrefabPoolManager.Singleton.SpawnObject(Global.Singleton.configManager.fruitConfigs[i].name, PREFAB_TYPE.ANIMATION, 1);
+                CutAnimation cutAnimation = goFruitAnim.GetComponent<CutAnimation>();
+                cutAnimation.Play(FRUIT_TYPE.NONE);
+                goFruitAnim.transform.DOKill(false);
+                PrefabPoolManager.Singleton.DespawnObject(goFruitAnim, PREFAB_TYPE.ANIMATION);
             }
 
             //fruit
