@@ -58,12 +58,12 @@ public class Global : TSingleton<Global>
         return timeMinute;
     }
 
-    public long GetTimeStamp(bool bflag)
+    public long GetTimeStamp(bool inSeconds)
     {
         DateTime currentTime = DateTime.UtcNow;
         TimeSpan span = currentTime - new DateTime(1970, 1, 1, 0, 0, 0, 0);
         long timeStamp = 0;
-        if (bflag)
+        if (inSeconds)
             timeStamp = System.Convert.ToInt64(span.TotalSeconds);
         else
             timeStamp = System.Convert.ToInt64(span.TotalMilliseconds);
