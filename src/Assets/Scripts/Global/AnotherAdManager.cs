@@ -8,7 +8,7 @@ public class AnotherAdManager
     private ClientApp clientApp;
 
     bool interstitial_lock;
-    Tween intersitial_lock_tween;
+    Tween interstitial_lock_tween;
     int interstitial_counter;
 
     public AD_REWARD_STATUS rewarded = AD_REWARD_STATUS.IDLE;
@@ -56,7 +56,7 @@ public class AnotherAdManager
         Debug.Log("hippo_sdk : adRewarded|" + hippoPlacementId);
         rewarded = AD_REWARD_STATUS.FINISH;
         EventManager.TriggerEvent(EVENT_TYPE.OnRewardAdFinish, null);
-        LockIntersitial(TSingleton<Global>.Singleton.configManager.interstitialDelay);
+        LockInterstitial(TSingleton<Global>.Singleton.configManager.interstitialDelay);
         TSingleton<Global>.Singleton.socialAndStats.AdjustEvent("video_show");
         TSingleton<Global>.Singleton.socialAndStats.AdjustEvent("RewardAdFinish");
         TSingleton<Global>.Singleton.socialAndStats.OnCustomEvent("video_show", null);
@@ -152,7 +152,7 @@ public class AnotherAdManager
 
     string ad_origin = string.Empty;
 
-    public void ShowInterstitialAd(string origin, bool noProbabily = false)
+    public void ShowInterstitialAd(string origin, bool noProbability = false)
     {
         ad_origin = origin;
         Debug.Log("Request show interstitial");
@@ -162,14 +162,14 @@ public class AnotherAdManager
             return;
         }
 
-        if (noProbabily == false && !CanShowInterstitialAd())
+        if (noProbability == false && !CanShowInterstitialAd())
         {
             Debug.Log("Checking CD...Not Ready");
             return;
         }
         Debug.Log("Checking CD...Pass");
 
-        LockIntersitial(TSingleton<Global>.Singleton.configManager.interstitialDelay);
+        LockInterstitial(TSingleton<Global>.Singleton.configManager.interstitialDelay);
         if (CheckNetworkConnection())
         {
             TSingleton<Global>.Singleton.socialAndStats.OnCustomEvent("RequestIntersitialAd", null);
@@ -184,14 +184,14 @@ public class AnotherAdManager
         Simpleton.showInterstitialAd(interIds[0]);
     }
 
-    public void LockIntersitial(float time = 25f)
+    public void LockInterstitial(float time = 25f)
     {
         interstitial_lock = true;
-        if (intersitial_lock_tween != null)
+        if (interstitial_lock_tween != null)
         {
-            intersitial_lock_tween.Kill();
+            interstitial_lock_tween.Kill();
         }
-        intersitial_lock_tween = DOVirtual.DelayedCall(time, () => { interstitial_lock = false; });
+        interstitial_lock_tween = DOVirtual.DelayedCall(time, () => { interstitial_lock = false; });
     }
 
     bool rewarded_loaded;
