@@ -79,7 +79,7 @@ public class UIPanelSwitch : MonoBehaviour
 
     private RectTransform panelRoot;
 
-    private List<RaycastResult> resu = new List<RaycastResult>();
+    private List<RaycastResult> raycastResults = new List<RaycastResult>();
 
     private List<GameObject> openObjs = new List<GameObject>();
 
@@ -338,15 +338,15 @@ public class UIPanelSwitch : MonoBehaviour
         PointerEventData data = new PointerEventData(EventSystem.current);
         data.position = Input.mousePosition;
 
-        resu.Clear();
+        raycastResults.Clear();
 
-        EventSystem.current.RaycastAll(data, resu);
+        EventSystem.current.RaycastAll(data, raycastResults);
         
-        for (int i = 0; i < resu.Count; i++)
+        for (int i = 0; i < raycastResults.Count; i++)
         {
-            if (resu[i].gameObject.CompareTag("ButtonTag"))
+            if (raycastResults[i].gameObject.CompareTag("ButtonTag"))
             {
-                return resu[i].gameObject.transform;
+                return raycastResults[i].gameObject.transform;
             }
         }
 
