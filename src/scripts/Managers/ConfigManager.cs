@@ -422,7 +422,6 @@ public class ConfigManager
     {
         var challengeStr = ResourceHelper.LoadConfigString("challenge_list");
 
-        var challenge = JsonMapper.ToObject<ChallengeListJson>(challengeStr);
-        challengeJson = challenge;
+        challengeJson = JsonMapper.ToObject<ChallengeListJson>(challengeStr);
     }
 }
