@@ -67,7 +67,7 @@ public class WeaponTests
     {
         UIWeaponMenu wm = Open(s =>
         {
-            if (state == "free") s.SetFinishaFirstLevel();
+            if (state == "free") s.SetFinishFirstLevel();
             if (state == "new") s.SetWeaponUnlock(58);
             if (state == "diamonds") s.ChangeDiamond(100);
             if (state.StartsWith("coins")) s.ChangeCoin(int.Parse(state.Substring(5)));
@@ -87,7 +87,7 @@ public class WeaponTests
     {
         Open(s =>
         {
-            if (pay == "free") s.SetFinishaFirstLevel();
+            if (pay == "free") s.SetFinishFirstLevel();
             if (pay == "coins") s.ChangeCoin(price);
             if (pay == "diamonds") s.ChangeDiamond(price);
             if (pay == "vip") { UIPanelSwitch.instan.isVip = true; UIPanelSwitch.instan.VipBtnSwitch(); }

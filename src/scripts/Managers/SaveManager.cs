@@ -230,7 +230,7 @@ public class SaveManager
         return playerData.finishFirstLevel == 1;
     }
 
-    public void SetFinishaFirstLevel()
+    public void SetFinishFirstLevel()
     {
         playerData.finishFirstLevel = 1;
         SaveData();

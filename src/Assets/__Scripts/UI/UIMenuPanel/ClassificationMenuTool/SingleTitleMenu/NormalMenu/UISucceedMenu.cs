@@ -95,7 +95,7 @@ public class UISucceedMenu : MonoBehaviour
             nextButton.transform.GetChild(0).gameObject.SetActive(true);
             nextButton.GetComponent<Image>().sprite = ResourceHelper.LoadSprite("btnB");
         }
-        Global.Singleton.saveManager.SetFinishaFirstLevel();
+        Global.Singleton.saveManager.SetFinishFirstLevel();
         Global.Singleton.audioManager.PlaySFX(AUDIO_SFX.WIN);
     }
 
