@@ -28,7 +28,7 @@ public class SkillGunBase : SkillBase
 	public SkillGunBase( int id ) : base()
 	{
 		this.id = id;
-		skilCreateKnife = true;
+		skillCreateKnife = true;
 	}
 
 	virtual public void PreloadBullets()
@@ -136,7 +136,7 @@ public class SkillGunBase : SkillBase
         return bulletCountPerShoot;
     }
 
-    public override void OnUnquiped()
+    public override void OnUnequipped()
     {
         if( fireEffect != null )
         {

@@ -17,7 +17,7 @@ public class SkillLegendLightning : SkillBase
 	{
 		this.id = id;
 		next_knife_delay = 0.5f;
-		skilCreateKnife = true;
+		skillCreateKnife = true;
         InitEffects();
 	}
 
@@ -57,7 +57,7 @@ public class SkillLegendLightning : SkillBase
 
     public override bool OnWeaponCreate(Knife knife)
     {
-        if ( TSingleton<Global>.Singleton.gameManager.skill.CheckSKillReady() )
+        if ( TSingleton<Global>.Singleton.gameManager.skill.CheckSkillReady() )
         {
             effect_stay.SetActive(true);
         }

@@ -54,15 +54,15 @@ public class SkillTests
 
     static void Fill()
     {
-        for (int i = 0; i < 8 && !Bar.CheckSKillReady(); i++) Throw();
-        Assert.True(Bar.CheckSKillReady());
+        for (int i = 0; i < 8 && !Bar.CheckSkillReady(); i++) Throw();
+        Assert.True(Bar.CheckSkillReady());
     }
 
     // Fires the full bar: the bar is empty after, and the game goes on.
     static (List<End> ends, int cuts) Fire(Func<Vector3, bool> onPath = null, float seconds = 2f, Action frame = null)
     {
         var shot = Throw(onPath, seconds, frame);
-        Assert.False(Bar.CheckSKillReady());
+        Assert.False(Bar.CheckSkillReady());
         Assert.NotEqual(GAME_STATUS.FAIL, Game.GetGameStatus);
         return shot;
     }
@@ -92,7 +92,7 @@ public class SkillTests
         {
             Throw();
             Settle();
-            Assert.Equal(hits == 3, Bar.CheckSKillReady());
+            Assert.Equal(hits == 3, Bar.CheckSkillReady());
             Assert.Equal(hits == 3, ui.skillEffect.activeSelf);
             Assert.Equal(hits == 3 ? 3 : hits, Dots.Count(d => d.sprite == (hits == 3 ? ui.dotFull : ui.dotNroaml)));
             Assert.Equal(hits == 3 ? 1.5f : 1f, Knives.Single().transform.localScale.x, 2);   // the waiting knife grows when the bar fills
@@ -130,7 +130,7 @@ public class SkillTests
         Host.Run("tap", "wait 1");
         for (int i = 0; i < 5; i++) Throw();
         Assert.True(Game.GetScore() >= 5);
-        Assert.False(Bar.CheckSKillReady());
+        Assert.False(Bar.CheckSkillReady());
         Assert.False(Game.skillUI.skillEffect.activeSelf);
     }
 
@@ -210,7 +210,7 @@ public class SkillTests
             if (weapon == 37) Assert.InRange(shots[1] - shots[0], 0.06f, 0.1f);
             Assert.True(cuts >= 1 && ends.Single().hit);   // the bullets or the bolt cut
             Assert.True(top <= -4.5f);                     // while the weapon stays at the bottom
-            Assert.Equal(taps == 4, Bar.CheckSKillReady());
+            Assert.Equal(taps == 4, Bar.CheckSkillReady());
         }
         // the wand's bolt: one fruit in its column, first on the piece; the others beside it, in reach of the chain or not
         if (weapon == 34) Assert.True(Place(new[] { 0, Mathf.PI / 2, -Mathf.PI / 2, 2.4f, -2.4f }, new[] { 1.6f, 1.6f, 1.6f, 2.6f, 2.6f }).Count >= 2);

@@ -41,7 +41,7 @@ public class Skill {
             enabled = false;
             max = new FakeInt();
             if (lastSkill != null) {
-                lastSkill.OnUnquiped();
+                lastSkill.OnUnequipped();
             }
             skill = new SkillBase();
             lastSkill = skill;
@@ -72,7 +72,7 @@ public class Skill {
         energy.Add(1);
         RefreshBlocks();
 
-        if (CheckSKillReady()) {
+        if (CheckSkillReady()) {
             Global.Singleton.gameManager.skillUI.skillEffect.SetActive(true);
             EventManager.TriggerEvent(EVENT_TYPE.OnSkillReady, null);
         }
@@ -82,7 +82,7 @@ public class Skill {
         Global.Singleton.gameManager.skillUI.Refresh(energy.GetValue());
     }
 
-    public bool CheckSKillReady(){
+    public bool CheckSkillReady(){
         if(!enabled) return false;
         if (max.GetValue() > 0 && energy.GetValue() >= max.GetValue())
             return true;
@@ -101,7 +101,7 @@ public class Skill {
 
     private void InitSkillClass(int id){
         if (lastSkill != null) {
-            lastSkill.OnUnquiped();
+            lastSkill.OnUnequipped();
         }
 
         int skillId = Global.Singleton.configManager.weaponConfigs[id].skill;

@@ -196,7 +196,7 @@ public class GameManager : MonoBehaviour
         knifeManager.ClearKnifies();
         bottom.SetActive(false);
         if(skill.skill != null) {
-            skill.skill.OnClearKnifives();
+            skill.skill.OnClearKnives();
         }
         if (tutorial != null)
             tutorial.SetActive(false);

@@ -7,7 +7,7 @@ public class SkillBase
     public bool onCreateFired;
     public bool onGoFired;
     public float next_knife_delay;
-    public bool skilCreateKnife;
+    public bool skillCreateKnife;
     public Vector3 originPosEnd = new Vector3(0f, 12f);
     public Vector3 originPosStart = new Vector3(0f, -5f);
 
@@ -34,11 +34,11 @@ public class SkillBase
         onCreateFired = false;
     }
 
-    public virtual void OnUnquiped(){
+    public virtual void OnUnequipped(){
 
     }
 
-    public virtual void OnClearKnifives(){
+    public virtual void OnClearKnives(){
 
     }
 }

@@ -71,7 +71,7 @@ public class SkillParallel : SkillBase
         others.Clear();
     }
 
-    public override void OnClearKnifives()
+    public override void OnClearKnives()
     {
         if(others.Count > 0)
         {

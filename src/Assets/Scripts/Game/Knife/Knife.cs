@@ -195,7 +195,7 @@ public class Knife : MonoBehaviour
                 skill.hit = skill.hit || hit;
             }
         }
-        if (skill == null || (skill != null && !skill.skilCreateKnife))
+        if (skill == null || (skill != null && !skill.skillCreateKnife))
         {
             Disappear();
         }

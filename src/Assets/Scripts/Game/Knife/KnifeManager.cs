@@ -105,8 +105,8 @@ public class KnifeManager
         }
         float delay = 0f;
         bool result = false;
-        bool skilCreateKnife = false;
-        if (gameManager.skill.CheckSKillReady())
+        bool skillCreateKnife = false;
+        if (gameManager.skill.CheckSkillReady())
         {
             result = gameManager.skill.skill.OnWeaponSkillGo(currentKnife);
             gameManager.skill.UseSkill();
@@ -117,7 +117,7 @@ public class KnifeManager
             result = gameManager.skill.skill.OnWeaponNormalGo(currentKnife);
             delay = gameManager.skill.skill.next_knife_delay;
         }
-        skilCreateKnife = gameManager.skill.skill.skilCreateKnife;
+        skillCreateKnife = gameManager.skill.skill.skillCreateKnife;
         if (!result)
         {
             if (currentKnife.skill == null)
@@ -130,7 +130,7 @@ public class KnifeManager
         }
 
         // 技能创建的刀不计入正常刀的序列
-        if (!skilCreateKnife || !result) // a skill that left the throw to the knife (a gun thrown) needs the next one too
+        if (!skillCreateKnife || !result) // a skill that left the throw to the knife (a gun thrown) needs the next one too
         {
             flyingKnifies.Add(currentKnife);
             currentKnife = null;
@@ -177,7 +177,7 @@ public class KnifeManager
         }
 
         currentKnife = currentKnifeNew;
-        if (gameManager.skill.CheckSKillReady())
+        if (gameManager.skill.CheckSkillReady())
         {
             gameManager.skill.skill.OnWeaponCreate(currentKnifeNew);
             gameManager.skillUI.skillEffect.SetActive(true);
