@@ -178,7 +178,7 @@ public class GameManager : MonoBehaviour
 
         if (pieceManager.CheckCurrentPieceFinished())
         {
-            knifeManager.ClearKnifies();
+            knifeManager.ClearKnives();
         }
         if (pieceManager.CheckNextPiece())
         {
@@ -193,7 +193,7 @@ public class GameManager : MonoBehaviour
 
     public void ClearGameBoard()
     {
-        knifeManager.ClearKnifies();
+        knifeManager.ClearKnives();
         bottom.SetActive(false);
         if(skill.skill != null) {
             skill.skill.OnClearKnives();

@@ -11,7 +11,7 @@ public class KnifeManager
     protected Knife currentKnife;
     private GameManager gameManager;
 
-    private List<Knife> flyingKnifies = new List<Knife>();
+    private List<Knife> flyingKnives = new List<Knife>();
 
     public void Init(GameManager _gameManager)
     {
@@ -34,7 +34,7 @@ public class KnifeManager
         EventManager.StopListening(EVENT_TYPE.OnGameStart, OnStartGame);
         if (currentKnife != null)
         {
-            ClearKnifies();
+            ClearKnives();
         }
     }
 
@@ -53,8 +53,7 @@ public class KnifeManager
         for (int i = 0; i < 12; i++)
         {
             GameObject knife = TSingleton<PrefabPoolManager>.Singleton.SpawnObject(GetKnifePrefabName(), PREFAB_TYPE.KNIFE, 12);
-            Knife obj2 = knife.GetComponent<Knife>();
-            obj2.Init();
+            knife.GetComponent<Knife>().Init();
             TSingleton<PrefabPoolManager>.Singleton.DespawnObject(knife, PREFAB_TYPE.KNIFE);
         }
     }
@@ -77,8 +76,7 @@ public class KnifeManager
         {
             var knifeNew = TSingleton<PrefabPoolManager>.Singleton.SpawnObject(GetKnifePrefabName(), PREFAB_TYPE.KNIFE);
             knifeNew.transform.SetParent(gameManager.knifeRoot);
-            var knifeNewObj2 = knifeNew.GetComponent<Knife>();
-            currentKnife = knifeNewObj2;
+            currentKnife = knifeNew.GetComponent<Knife>();
         }
 
         currentKnife.Reset(false);
@@ -132,7 +130,7 @@ public class KnifeManager
         // 技能创建的刀不计入正常刀的序列
         if (!skillCreateKnife || !result) // a skill that left the throw to the knife (a gun thrown) needs the next one too
         {
-            flyingKnifies.Add(currentKnife);
+            flyingKnives.Add(currentKnife);
             currentKnife = null;
             DOVirtual.DelayedCall(TSingleton<Global>.Singleton.configManager.gameConfig.knife_create_delay.value + delay, () =>
             {
@@ -184,18 +182,18 @@ public class KnifeManager
         }
     }
 
-    public void ClearKnifies()
+    public void ClearKnives()
     {
         if (currentKnife != null)
         {
-            flyingKnifies.Add(currentKnife);
+            flyingKnives.Add(currentKnife);
         }
-        for (int i = 0; i < flyingKnifies.Count; i++)
+        for (int i = 0; i < flyingKnives.Count; i++)
         {
-            flyingKnifies[i].Disappear();
+            flyingKnives[i].Disappear();
         }
         currentKnife = null;
-        flyingKnifies.Clear();
+        flyingKnives.Clear();
     }
 
     public bool OnKnifeReachEnd(Knife knife)
@@ -207,9 +205,9 @@ public class KnifeManager
                 return true;
             }
         }
-        if (flyingKnifies.Contains(knife))
+        if (flyingKnives.Contains(knife))
         {
-            flyingKnifies.Remove(knife);
+            flyingKnives.Remove(knife);
         }
         return false;
     }

@@ -196,7 +196,7 @@ public class ChallengeGameManager : GameManager
     private void SwitchToNextKnife()
     {
         gameStatus = GAME_STATUS.WAIT_TO_START;
-        knifeManager.ClearKnifies();
+        knifeManager.ClearKnives();
         DOVirtual.DelayedCall(0.6f, () =>
         {
             PlayStartAnimation(() =>

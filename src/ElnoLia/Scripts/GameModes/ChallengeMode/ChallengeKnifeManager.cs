@@ -28,8 +28,7 @@ public class ChallengeKnifeManager : KnifeManager
             GameObject knife = TSingleton<PrefabPoolManager>.Singleton.SpawnObject(GetKnifePrefabName(), PREFAB_TYPE.KNIFE);
             knife.transform.SetParent(TSingleton<Global>.Singleton.gameManager.knifeRoot);
 
-            Knife component = knife.GetComponent<Knife>();
-            currentKnife = component;
+            currentKnife = knife.GetComponent<Knife>();
         }
         currentKnife.Reset(false);
         currentKnife.Resize();
