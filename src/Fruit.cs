@@ -52,8 +52,7 @@ public class Fruit : MonoBehaviour
 
         if (transform.Find("dot"))
         {
-            Transform tr = transform.Find("dot");
-            tr.localScale = Vector3.one;
+            transform.Find("dot").localScale = Vector3.one;
             this.dot = transform.Find("dot").GetComponent<SpriteRenderer>();
             this.dot.color = Color.white;
             this.dot.enabled = false;
@@ -76,7 +75,7 @@ public class Fruit : MonoBehaviour
         });
     }
 
-    public void CalculatR()
+    public void CalculateR()
     {
         r = base.transform.localPosition.magnitude;
 
@@ -84,7 +83,7 @@ public class Fruit : MonoBehaviour
         {
             if( this.transform.localPosition.y >= 0 )
             {
-                this.angle = (float)(0);
+                this.angle = 0;
                 return;
             }
         }
@@ -98,7 +97,7 @@ public class Fruit : MonoBehaviour
             }
         }
 
-       this.angle = (float)(Mathf.Atan2(this.transform.localPosition.x, this.transform.localPosition.y));
+       this.angle = Mathf.Atan2(this.transform.localPosition.x, this.transform.localPosition.y);
     }
 
     private void OnTriggerEnter2D(Collider2D other)
@@ -215,7 +214,7 @@ public class Fruit : MonoBehaviour
 
     private void PlayCutAnimation()
     {
-        if ((int)(type) < 17)
+        if (type < FRUIT_TYPE.COIN)
         {
             GameObject cutAnimation = TSingleton<PrefabPoolManager>.Singleton.SpawnObject(TSingleton<Global>.Singleton.configManager.fruitConfigs[(int)(type)].name, PREFAB_TYPE.ANIMATION, 1);
             cutAnimation.transform.SetParent(transform.parent.parent);
@@ -228,7 +227,7 @@ public class Fruit : MonoBehaviour
 
     private void PlayCutEffect()
     {
-        if ((int)(type) < 17)
+        if (type < FRUIT_TYPE.COIN)
         {
             GameObject effect = TSingleton<PrefabPoolManager>.Singleton.SpawnObject(TSingleton<Global>.Singleton.configManager.fruitConfigs[(int)type].effect, PREFAB_TYPE.EFFECT, 1);
             effect.transform.SetParent(transform.parent.parent);

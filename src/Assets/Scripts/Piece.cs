@@ -48,11 +48,11 @@ public class Piece : MonoBehaviour {
 		foreach (Transform t in transform) {
 			if (t.GetComponent<SecondFruit>()) {
 				SecondFruit sf = t.GetComponent<SecondFruit>();
-				sf.CalculatR();
+				sf.CalculateR();
 				seconds.Add(sf);
 			} else if (t.GetComponent<Fruit>()) {
 				Fruit fruit = t.GetComponent<Fruit>();
-				fruit.CalculatR();
+				fruit.CalculateR();
 				fruit.piece = this;
 				fruits.Add(fruit);
 			}
@@ -161,7 +161,7 @@ public class Piece : MonoBehaviour {
 	public void OnFruitMoveToSecondPos(Fruit fruit) {
 		fruit.removeLock = false;
 		fruit.SetCircleColliderEnable(true);
-		fruit.CalculatR();
+		fruit.CalculateR();
 		fruits.Add(fruit);
 	}
 
