@@ -57,9 +57,9 @@ public class GameManager : MonoBehaviour
     }
 
     void PreloadEffects() {
-        for (int i = 0; i < 17; i++) {
+        for (int i = 0; i < (int)FRUIT_TYPE.COIN; i++) {
             for (int j = 0; j < 1; j++) {
-                GameObject go = PrefabPoolManager.Singleton.SpawnObject(Global.Singleton.configManager.fruitConfigs[i].effect, PREFAB_TYPE.EFFECT, 5);
+                PrefabPoolManager.Singleton.SpawnObject(Global.Singleton.configManager.fruitConfigs[i].effect, PREFAB_TYPE.EFFECT, 5);
                 DG.Tweening.DOVirtual.DelayedCall(0.5f, () => {
                 });
             }
@@ -81,9 +81,9 @@ public class GameManager : MonoBehaviour
     {
         Global.Singleton.socialAndStats.OnRecordStartTime(false);
         Global.Singleton.socialAndStats.OnEnterMainMenu();
-        for (int i = 0; i < 17; i++) {
+        for (int i = 0; i < (int)FRUIT_TYPE.COIN; i++) {
             for (int j = 0; j < 1; j++) {
-                GameObject go = PrefabPoolManager.Singleton.SpawnObject(Global.Singleton.configManager.fruitConfigs[i].effect, PREFAB_TYPE.EFFECT, 1);
+                PrefabPoolManager.Singleton.SpawnObject(Global.Singleton.configManager.fruitConfigs[i].effect, PREFAB_TYPE.EFFECT, 1);
             }
         }
     }
