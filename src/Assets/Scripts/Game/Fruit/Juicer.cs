@@ -61,8 +61,8 @@ public class Juicer : MonoBehaviour
             obj.transform.localPosition = new Vector3(0.146f, -0.874f);
             juice_bonus = obj.GetComponent<SpriteRenderer>();
         }
-        juice_bonus.color = bonusColors[(int)TSingleton<Global>.Singleton.gameManager.bonusLevel.GetBonusLevel()];
-        juice_bonus.size = new Vector2(1.5f, 1f * TSingleton<Global>.Singleton.gameManager.bonusLevel.cutCount.GetValue() / 80 * 4.48f);
+        juice_bonus.color = bonusColors[TSingleton<Global>.Singleton.gameManager.bonusLevel.GetBonusLevel()];
+        juice_bonus.size = new Vector2(1.5f, 1f * TSingleton<Global>.Singleton.gameManager.bonusLevel.cutCount.GetValue() / BonusLevel.MAX_CUT * 4.48f);
         PlayJuiceEffect(type, juice_bonus.transform.position);
     }
 
@@ -109,12 +109,12 @@ public class Juicer : MonoBehaviour
 
     private void PlayFruitInAnimation()
     {
-        var K2 = DOTween.Sequence();
-        K2.Append(transform.DOScale(new Vector3(1.15f, 0.949f), 0.06f));
-        K2.Append(transform.DOScale(new Vector3(1f, 1f), 0.15f).SetEase(Ease.OutBack));
-        var K1 = DOTween.Sequence();
-        K1.Append(transform.DOMove(juicer_pos + new Vector3(0f, -0.084f), 0.060f));
-        K1.Append(transform.DOMove(juicer_pos, 0.15f).SetEase(Ease.OutBack));
+        var scaleSequence = DOTween.Sequence();
+        scaleSequence.Append(transform.DOScale(new Vector3(1.15f, 0.949f), 0.06f));
+        scaleSequence.Append(transform.DOScale(new Vector3(1f, 1f), 0.15f).SetEase(Ease.OutBack));
+        var moveSequence = DOTween.Sequence();
+        moveSequence.Append(transform.DOMove(juicer_pos + new Vector3(0f, -0.084f), 0.060f));
+        moveSequence.Append(transform.DOMove(juicer_pos, 0.15f).SetEase(Ease.OutBack));
     }
 
     private void JuicerIdleAnimation()
@@ -255,7 +255,7 @@ public class Juicer : MonoBehaviour
     {
         if (TSingleton<Global>.Singleton.gameManager.bonusLevel.IsBonus())
         {
-            return bonus_list[(int)TSingleton<Global>.Singleton.gameManager.bonusLevel.GetBonusLevel()];
+            return bonus_list[TSingleton<Global>.Singleton.gameManager.bonusLevel.GetBonusLevel()];
         }
         if (ingame)
         {
