@@ -15,8 +15,8 @@ public class CutAnimation : MonoBehaviour
     private Vector3 leftPos;
     private Vector3 rightPos;
 
-    private Vector3 leftConner = new Vector3(-2.6f, -1.8f);
-    private Vector3 rightConner = new Vector3(1.8f, -1.8f);
+    private Vector3 leftCorner = new Vector3(-2.6f, -1.8f);
+    private Vector3 rightCorner = new Vector3(1.8f, -1.8f);
 
     void Awake()
     {
@@ -43,8 +43,8 @@ public class CutAnimation : MonoBehaviour
         left.transform.DORotate(new Vector3(0, 0, 180), 0);
         right.transform.DORotate(new Vector3(180, 0, 0), 0);
 
-        leftConner = new Vector3(-3.2f, -1.8f);
-        rightConner = new Vector3(2.0f, -1.8f);
+        leftCorner = new Vector3(-3.2f, -1.8f);
+        rightCorner = new Vector3(2.0f, -1.8f);
     }
 
     public void Play(FRUIT_TYPE type)
@@ -63,8 +63,8 @@ public class CutAnimation : MonoBehaviour
             left_time = 0.30f;
             right_time = 0.15f;
 
-            leftConner = new Vector3(-2f, -1.8f);
-            rightConner = new Vector3(3.2f, -1.8f);
+            leftCorner = new Vector3(-2f, -1.8f);
+            rightCorner = new Vector3(3.2f, -1.8f);
 
             left_animation.GetComponent<MeshRenderer>().sortingOrder = 2;
             right_animation.GetComponent<MeshRenderer>().sortingOrder = 0;
@@ -72,8 +72,8 @@ public class CutAnimation : MonoBehaviour
         }
 
 
-        left.transform.DOLocalMove(leftConner, left_time).SetEase(Ease.OutCubic);
-        right.transform.DOLocalMove(rightConner, right_time).SetEase(Ease.OutCubic);
+        left.transform.DOLocalMove(leftCorner, left_time).SetEase(Ease.OutCubic);
+        right.transform.DOLocalMove(rightCorner, right_time).SetEase(Ease.OutCubic);
 
         float dis = (transform.position - endPos).magnitude;
         float time = dis / 24.0f;
