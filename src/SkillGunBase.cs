@@ -82,7 +82,7 @@ public class SkillGunBase : SkillBase
 			}));
 		}
 		//on single hit end
-		var seq = DOVirtual.DelayedCall( bulletCount * shootDelay + bulletSpeed * 2,()=>{
+		DOVirtual.DelayedCall( bulletCount * shootDelay + bulletSpeed * 2,()=>{
 			knife.OnReachEndPos();
 			knife.IsReady = true;
 			if ( hit )
@@ -125,8 +125,8 @@ public class SkillGunBase : SkillBase
 
 			float d = UnityEngine.Random.Range( 0, 0.05f );
 			
-			var tempTrail = trail.transform.DOMove(pos, bulletSpeed / 2f).SetDelay(d);
-			var temp = item.transform.DOMove(item.transform.position, bulletSpeed)
+			trail.transform.DOMove(pos, bulletSpeed / 2f).SetDelay(d);
+			item.transform.DOMove(item.transform.position, bulletSpeed)
 				.SetDelay(d)
 				.OnComplete(()=>{
 					PrefabPoolManager.Singleton.DespawnObject( item, PREFAB_TYPE.EFFECT );

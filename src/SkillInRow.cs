@@ -37,7 +37,7 @@ public class SkillInRow : SkillBase
 				{
 					knife.isSkill = true;
 				}
-				var seq = DOVirtual.DelayedCall(i * 0.06f, () =>
+				DOVirtual.DelayedCall(i * 0.06f, () =>
 				{
 					knife.Go();
 				});

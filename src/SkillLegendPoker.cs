@@ -28,7 +28,7 @@ public class SkillLegendPoker : SkillBase
 
 	public override bool OnWeaponCreate(Knife knife)
 	{
-        GetRandomPokerSprite(knife);
+        SetRandomPokerSprite(knife);
 		for (int i = 0; i < count; i++)
 		{
 			if ( i == 1 )
@@ -45,7 +45,7 @@ public class SkillLegendPoker : SkillBase
 				others.Add(other);
 				other.transform.position += new Vector3( (i-1) * gap_3 ,0);
 				other.transform.Rotate(new Vector3(0,0,GetRotate(i)));
-				GetRandomPokerSprite(other);
+				SetRandomPokerSprite(other);
 			}
 		}
         base.OnWeaponCreate(knife);
@@ -63,7 +63,6 @@ public class SkillLegendPoker : SkillBase
 	public override bool OnWeaponSkillGo(Knife _knife)
 	{
 		next_knife_delay = 0.8f;
-		GameManager gm = TSingleton<Global>.Singleton.gameManager;
 		for (int i = 0; i < count; i++)
 		{
 			if ( i == 0 )
@@ -99,7 +98,7 @@ public class SkillLegendPoker : SkillBase
 			else
 			{
 				int batch = i;
-				var seq = DOVirtual.DelayedCall(i * 0.02f, () =>
+				DOVirtual.DelayedCall(i * 0.02f, () =>
 				{
 					for (int j = 0; j < count; j++)
 					{
@@ -114,7 +113,7 @@ public class SkillLegendPoker : SkillBase
 						knife.isSkill = true;
 						knife.skill = this;
                         knife.endPos.x = GetEndX(j);
-						GetRandomPokerSprite(knife);
+						SetRandomPokerSprite(knife);
 						knife.Go();
 
 						CreateTail(knife.transform.position + new Vector3(0,-1.6f),knife.endPos,knife.flyTime);
@@ -165,7 +164,7 @@ public class SkillLegendPoker : SkillBase
 		return (index - 1) * tan10 * (originPosEnd.y - originPosStart.y);
 	}
 
-    private void GetRandomPokerSprite(Knife knife)
+    private void SetRandomPokerSprite(Knife knife)
 	{
 		knife.spriteRenderer.sprite = ResourceHelper.LoadSprite("dao_19_" + UnityEngine.Random.Range(2,13));
 	}

@@ -49,7 +49,6 @@ public class SkillFan:SkillBase{
 	}
 
     public override bool OnWeaponSkillGo(Knife _knife){
-        GameManager gameManager = Global.Singleton.gameManager;
         _knife.skill = this;
 		_knife.endPos.x = GetEndX(0);
         hit = false;

@@ -45,7 +45,6 @@ public class SkillParallel : SkillBase
 
     public override bool OnWeaponSkillGo(Knife _knife)
     {
-        GameManager gameManager = Global.Singleton.gameManager;
         _knife.skill = this;
         _knife.isSkill = false;
         hit = false;
