@@ -14,8 +14,6 @@ public class ChallengeUIContinue : MonoBehaviour
 
 	void Start ()
 	{
-		Vector3 pos1 = weapon.transform.position + new Vector3 (0, 1f);
-		Vector3 pos2 = weapon.transform.position;
 		CommonAnimations.UpAndDownAnimation (weapon.transform);
 	}
 		

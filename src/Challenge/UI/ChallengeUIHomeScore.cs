@@ -26,7 +26,7 @@ public class ChallengeUIHomeScore : MonoBehaviour {
 				targetScore = 0;
 				textChangeTimer = 0;
 			}else{
-				scoreText.text = Mathf.Floor(Mathf.Lerp(0,(float)targetScore,textChangeTimer*1.0f/textChangeTime)).ToString();
+				scoreText.text = Mathf.Floor(Mathf.Lerp(0,targetScore,textChangeTimer*1.0f/textChangeTime)).ToString();
 			}
 		}
 		

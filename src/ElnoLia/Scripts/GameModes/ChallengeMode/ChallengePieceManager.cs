@@ -25,7 +25,7 @@ public class ChallengePieceManager : PieceManager
         // This level is fixed
         string wood = challenge_levels[level_index].pieces[Random.Range(0, challenge_levels[level_index].pieces.Count)];
 
-        GameObject go = (GameObject)Instantiate(ResourceHelper.LoadPiecePrefab(wood));
+        GameObject go = Instantiate(ResourceHelper.LoadPiecePrefab(wood));
         go.transform.SetParent(pieceRoot);
         go.transform.localScale = Vector3.one;
         go.transform.localPosition = Vector3.zero;
@@ -81,7 +81,7 @@ public class ChallengePieceManager : PieceManager
 
         string newPiece = challenge_levels[level_index].pieces[Random.Range(0, challenge_levels[level_index].pieces.Count)];
 
-        GameObject go = (GameObject)Instantiate(ResourceHelper.LoadPiecePrefab(newPiece));
+        GameObject go = Instantiate(ResourceHelper.LoadPiecePrefab(newPiece));
         go.transform.SetParent(pieceRoot);
         go.transform.localScale = Vector3.one;
         go.transform.localPosition = Vector3.zero;
@@ -93,12 +93,12 @@ public class ChallengePieceManager : PieceManager
     {
         for (int i = 0; i < TSingleton<Global>.Singleton.configManager.challengeJson.id.Length; i++)
         {
-            string[] strALL = TSingleton<Global>.Singleton.configManager.challengeJson.pieces[i].Split(',');
+            string[] pieceNames = TSingleton<Global>.Singleton.configManager.challengeJson.pieces[i].Split(',');
             LevelConfig level = new LevelConfig();
-            level.pieces = new List<string>(strALL.Length);
-            for (int j = 0; j < strALL.Length; j++)
+            level.pieces = new List<string>(pieceNames.Length);
+            for (int j = 0; j < pieceNames.Length; j++)
             {
-                level.pieces.Add(strALL[j]);
+                level.pieces.Add(pieceNames[j]);
             }
             level.type = TSingleton<Global>.Singleton.configManager.challengeJson.repeat[i];
             if (repeat_start == 0 && level.type == 1)
