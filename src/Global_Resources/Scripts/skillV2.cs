@@ -28,13 +28,13 @@ public class Skill {
     }
 
     private void InitWeapon(object pram){
-        int i =(int)pram;
+        int weaponId =(int)pram;
 
         energy = new FakeInt();
-        if (i > 0 && Global.Singleton.configManager.weaponConfigs[i].skill > 0) {
+        if (weaponId > 0 && Global.Singleton.configManager.weaponConfigs[weaponId].skill > 0) {
             enabled = true;
-            max = new FakeInt(Global.Singleton.configManager.skillConfigs[Global.Singleton.configManager.weaponConfigs[i].skill].energy);
-            InitSkillClass(i);
+            max = new FakeInt(Global.Singleton.configManager.skillConfigs[Global.Singleton.configManager.weaponConfigs[weaponId].skill].energy);
+            InitSkillClass(weaponId);
             InitSkillUI();
         }
         else {
