@@ -37,7 +37,7 @@ public class PieceManager : MonoBehaviour {
 		}
 	}
 
-	public void PreoloadLevel() {
+	public void PreloadLevel() {
 	}
 
 	public void StartGame () {
