@@ -28,20 +28,20 @@ public class Skill {
     }
 
     private void InitWeapon(object pram){
-        int i =(int)pram;
+        int weaponId =(int)pram;
 
         energy = new FakeInt();
-        if (i > 0 && Global.Singleton.configManager.weaponConfigs[i].skill > 0) {
+        if (weaponId > 0 && Global.Singleton.configManager.weaponConfigs[weaponId].skill > 0) {
             enabled = true;
-            max = new FakeInt(Global.Singleton.configManager.skillConfigs[Global.Singleton.configManager.weaponConfigs[i].skill].energy);
-            InitSkillClass(i);
+            max = new FakeInt(Global.Singleton.configManager.skillConfigs[Global.Singleton.configManager.weaponConfigs[weaponId].skill].energy);
+            InitSkillClass(weaponId);
             InitSkillUI();
         }
         else {
             enabled = false;
             max = new FakeInt();
             if (lastSkill != null) {
-                lastSkill.OnUnquiped();
+                lastSkill.OnUnequipped();
             }
             skill = new SkillBase();
             lastSkill = skill;
@@ -72,7 +72,7 @@ public class Skill {
         energy.Add(1);
         RefreshBlocks();
 
-        if (CheckSKillReady()) {
+        if (CheckSkillReady()) {
             Global.Singleton.gameManager.skillUI.skillEffect.SetActive(true);
             EventManager.TriggerEvent(EVENT_TYPE.OnSkillReady, null);
         }
@@ -82,7 +82,7 @@ public class Skill {
         Global.Singleton.gameManager.skillUI.Refresh(energy.GetValue());
     }
 
-    public bool CheckSKillReady(){
+    public bool CheckSkillReady(){
         if(!enabled) return false;
         if (max.GetValue() > 0 && energy.GetValue() >= max.GetValue())
             return true;
@@ -101,7 +101,7 @@ public class Skill {
 
     private void InitSkillClass(int id){
         if (lastSkill != null) {
-            lastSkill.OnUnquiped();
+            lastSkill.OnUnequipped();
         }
 
         int skillId = Global.Singleton.configManager.weaponConfigs[id].skill;

@@ -45,7 +45,6 @@ public class SkillParallel : SkillBase
 
     public override bool OnWeaponSkillGo(Knife _knife)
     {
-        GameManager gameManager = Global.Singleton.gameManager;
         _knife.skill = this;
         _knife.isSkill = false;
         hit = false;
@@ -71,7 +70,7 @@ public class SkillParallel : SkillBase
         others.Clear();
     }
 
-    public override void OnClearKnifives()
+    public override void OnClearKnives()
     {
         if(others.Count > 0)
         {

@@ -11,7 +11,7 @@ public class KnifeManager
     protected Knife currentKnife;
     private GameManager gameManager;
 
-    private List<Knife> flyingKnifies = new List<Knife>();
+    private List<Knife> flyingKnives = new List<Knife>();
 
     public void Init(GameManager _gameManager)
     {
@@ -34,7 +34,7 @@ public class KnifeManager
         EventManager.StopListening(EVENT_TYPE.OnGameStart, OnStartGame);
         if (currentKnife != null)
         {
-            ClearKnifies();
+            ClearKnives();
         }
     }
 
@@ -53,8 +53,7 @@ public class KnifeManager
         for (int i = 0; i < 12; i++)
         {
             GameObject knife = TSingleton<PrefabPoolManager>.Singleton.SpawnObject(GetKnifePrefabName(), PREFAB_TYPE.KNIFE, 12);
-            Knife obj2 = knife.GetComponent<Knife>();
-            obj2.Init();
+            knife.GetComponent<Knife>().Init();
             TSingleton<PrefabPoolManager>.Singleton.DespawnObject(knife, PREFAB_TYPE.KNIFE);
         }
     }
@@ -77,8 +76,7 @@ public class KnifeManager
         {
             var knifeNew = TSingleton<PrefabPoolManager>.Singleton.SpawnObject(GetKnifePrefabName(), PREFAB_TYPE.KNIFE);
             knifeNew.transform.SetParent(gameManager.knifeRoot);
-            var knifeNewObj2 = knifeNew.GetComponent<Knife>();
-            currentKnife = knifeNewObj2;
+            currentKnife = knifeNew.GetComponent<Knife>();
         }
 
         currentKnife.Reset(false);
@@ -105,8 +103,8 @@ public class KnifeManager
         }
         float delay = 0f;
         bool result = false;
-        bool skilCreateKnife = false;
-        if (gameManager.skill.CheckSKillReady())
+        bool skillCreateKnife = false;
+        if (gameManager.skill.CheckSkillReady())
         {
             result = gameManager.skill.skill.OnWeaponSkillGo(currentKnife);
             gameManager.skill.UseSkill();
@@ -117,7 +115,7 @@ public class KnifeManager
             result = gameManager.skill.skill.OnWeaponNormalGo(currentKnife);
             delay = gameManager.skill.skill.next_knife_delay;
         }
-        skilCreateKnife = gameManager.skill.skill.skilCreateKnife;
+        skillCreateKnife = gameManager.skill.skill.skillCreateKnife;
         if (!result)
         {
             if (currentKnife.skill == null)
@@ -130,9 +128,9 @@ public class KnifeManager
         }
 
         // 技能创建的刀不计入正常刀的序列
-        if (!skilCreateKnife || !result) // a skill that left the throw to the knife (a gun thrown) needs the next one too
+        if (!skillCreateKnife || !result) // a skill that left the throw to the knife (a gun thrown) needs the next one too
         {
-            flyingKnifies.Add(currentKnife);
+            flyingKnives.Add(currentKnife);
             currentKnife = null;
             DOVirtual.DelayedCall(TSingleton<Global>.Singleton.configManager.gameConfig.knife_create_delay.value + delay, () =>
             {
@@ -177,25 +175,25 @@ public class KnifeManager
         }
 
         currentKnife = currentKnifeNew;
-        if (gameManager.skill.CheckSKillReady())
+        if (gameManager.skill.CheckSkillReady())
         {
             gameManager.skill.skill.OnWeaponCreate(currentKnifeNew);
             gameManager.skillUI.skillEffect.SetActive(true);
         }
     }
 
-    public void ClearKnifies()
+    public void ClearKnives()
     {
         if (currentKnife != null)
         {
-            flyingKnifies.Add(currentKnife);
+            flyingKnives.Add(currentKnife);
         }
-        for (int i = 0; i < flyingKnifies.Count; i++)
+        for (int i = 0; i < flyingKnives.Count; i++)
         {
-            flyingKnifies[i].Disappear();
+            flyingKnives[i].Disappear();
         }
         currentKnife = null;
-        flyingKnifies.Clear();
+        flyingKnives.Clear();
     }
 
     public bool OnKnifeReachEnd(Knife knife)
@@ -207,9 +205,9 @@ public class KnifeManager
                 return true;
             }
         }
-        if (flyingKnifies.Contains(knife))
+        if (flyingKnives.Contains(knife))
         {
-            flyingKnifies.Remove(knife);
+            flyingKnives.Remove(knife);
         }
         return false;
     }
