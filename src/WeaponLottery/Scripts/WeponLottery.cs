@@ -119,7 +119,7 @@ public class WeponLottery : MonoBehaviour
         thirdTweener.Kill(false);
         if (!TSingleton<Global>.Singleton.saveManager.IsWeaponUnlocked(UIPanelSwitch.instan.wbe.weaponId))
         {
-            UIPanelSwitch.instan.wbe.WeaponLock(UIPanelSwitch.instan.wbe.weaponId);
+            UIPanelSwitch.instan.wbe.WeaponUnlock(UIPanelSwitch.instan.wbe.weaponId);
             TSingleton<Global>.Singleton.saveManager.playerData.weapons.Add(UIPanelSwitch.instan.wbe.weaponId);
             TSingleton<Global>.Singleton.achievementCollector.OnWeaponCount(null);
             TSingleton<Global>.Singleton.saveManager.SaveData();
@@ -281,7 +281,7 @@ public class WeponLottery : MonoBehaviour
         turnPanel.localPosition = Vector3.zero;
         getWeaponImage.SetActive(false);
         List<int> listTemp = new List<int>();
-        UIPanelSwitch.instan.wbe.CloseButton(UIPanelSwitch.instan.wbe.currentWeaponPanel, UIPanelSwitch.instan.wbe.AllowLockUnequalZero(UIPanelSwitch.instan.wbe.currentWeaponPanel, listTemp));
+        UIPanelSwitch.instan.wbe.CloseButton(UIPanelSwitch.instan.wbe.currentWeaponPanel, UIPanelSwitch.instan.wbe.HasLockedWeapon(UIPanelSwitch.instan.wbe.currentWeaponPanel, listTemp));
         weaponAniTwe.Kill(false);
         effect.SetActive(false);
         weaponGetEffect.SetActive(false);

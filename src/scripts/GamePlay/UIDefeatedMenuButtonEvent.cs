@@ -142,7 +142,7 @@ public class UIDefeatedMenuButtonEvent : MonoBehaviour
             weaponMenuButtonDot.SetActive(true);
         }
         //已经满足了抽卡条件
-        else if (UIPanelSwitch.instan.wm.IsMeetLotteryConditionsery())
+        else if (UIPanelSwitch.instan.wm.IsMeetLotteryConditions())
         {
             //升级界面变为激活状态
             weaponMenuButtonDot.SetActive(true);
@@ -281,7 +281,7 @@ public class UIDefeatedMenuButtonEvent : MonoBehaviour
             weaponMenuButtonDot.SetActive(false);
         }
         //已经满足了抽卡条件
-        else if (UIPanelSwitch.instan.wm.IsMeetLotteryConditionsery())
+        else if (UIPanelSwitch.instan.wm.IsMeetLotteryConditions())
         {
             //新武器图标变为关闭状态
             weaponMenuNewImage.SetActive(false);

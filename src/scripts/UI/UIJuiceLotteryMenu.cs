@@ -153,7 +153,7 @@ public class UIJuiceLotteryMenu : MonoBehaviour
             j++;
         }
         //四抽中Image表现的数目按照权重分布
-        bool hasLockedWeapon = UIPanelSwitch.instan.wbe.AllowLockUnequalZero(videoWeaponPanel, new List<int>());
+        bool hasLockedWeapon = UIPanelSwitch.instan.wbe.HasLockedWeapon(videoWeaponPanel, new List<int>());
         for (int i = 1; i <= troopDic.Count; i++)
         {
             for (int j1 = 0; (hasLockedWeapon || troopDic[i][0].type != 3) && j1 < troopDic[i][0].four_weight; j1++)   // no weapon left to win: the weapon troop is left out
@@ -376,7 +376,7 @@ public class UIJuiceLotteryMenu : MonoBehaviour
         currentAngleTurn = map * 90 - 45 + UnityEngine.Random.Range(4f, 86f);
         Tweener = dial1.DORotate(new Vector3(0, 0, 360 * turnNum + currentAngleTurn), turnTime, RotateMode.FastBeyond360).SetEase(Ease.InOutQuad);
         //三抽中Image表现的数目按照权重分布
-        bool hasLockedWeapon = UIPanelSwitch.instan.wbe.AllowLockUnequalZero(videoWeaponPanel, new List<int>());
+        bool hasLockedWeapon = UIPanelSwitch.instan.wbe.HasLockedWeapon(videoWeaponPanel, new List<int>());
         for (int k = 1; k <= troopDic.Count; k++)
         {
             for (int l = 0; k != number && (hasLockedWeapon || troopDic[k][0].type != 3) && l < troopDic[k][0].three_weight; l++)   // the troop just won is left out, and the weapon troop with no weapon left
@@ -408,7 +408,7 @@ public class UIJuiceLotteryMenu : MonoBehaviour
             isAwardWeapon = true;
         }
         List<int> list = new List<int>();
-        if (!UIPanelSwitch.instan.wbe.AllowLockUnequalZero(videoWeaponPanel, list))
+        if (!UIPanelSwitch.instan.wbe.HasLockedWeapon(videoWeaponPanel, list))
         {
             isAwardWeapon = false;
         }
@@ -442,7 +442,7 @@ public class UIJuiceLotteryMenu : MonoBehaviour
     private void ShowWeaponAward()
     {
         List<int> wepaonNoHaveList = new List<int>();
-        UIPanelSwitch.instan.wbe.IsLockList(videoWeaponPanel, wepaonNoHaveList);
+        UIPanelSwitch.instan.wbe.GetLockList(videoWeaponPanel, wepaonNoHaveList);
         if (wepaonNoHaveList.Count <= 0) return;
         int num = UnityEngine.Random.Range(0, wepaonNoHaveList.Count);
         weaponConfig = Global.Singleton.configManager.weaponConfigs[wepaonNoHaveList[num]];

@@ -217,7 +217,7 @@ public class DailyLottery : MonoBehaviour
             imageIndex++;
         }
 
-        bool hasLockedWeapon = UIPanelSwitch.instan.wbe.AllowLockUnequalZero(videoWeaponPanel, new List<int>());
+        bool hasLockedWeapon = UIPanelSwitch.instan.wbe.HasLockedWeapon(videoWeaponPanel, new List<int>());
         for (int i = 1; i <= troopDic.Count; i++)
         {
             for (int j = 0; (hasLockedWeapon || troopDic[i][0].type != 3) && j < troopDic[i][0].four_weight; j++)   // no weapon left to win: the weapon troop is left out
@@ -333,7 +333,7 @@ public class DailyLottery : MonoBehaviour
 
         Tweener = dial1.DORotate(new Vector3(0, 0, 360 * turnNum + currentAngleTurn), turnTime, RotateMode.FastBeyond360).SetEase(Ease.InOutQuad);
 
-        bool hasLockedWeapon = UIPanelSwitch.instan.wbe.AllowLockUnequalZero(videoWeaponPanel, new List<int>());
+        bool hasLockedWeapon = UIPanelSwitch.instan.wbe.HasLockedWeapon(videoWeaponPanel, new List<int>());
         for (int i = 1; i <= troopDic.Count; i++)
         {
             for (int j = 0; i != number && (hasLockedWeapon || troopDic[i][0].type != 3) && j < troopDic[i][0].three_weight; j++)   // the weapon troop is left out with no weapon left
@@ -365,7 +365,7 @@ public class DailyLottery : MonoBehaviour
 
         List<int> weaponIdList = new List<int>();
 
-        if (!UIPanelSwitch.instan.wbe.AllowLockUnequalZero(videoWeaponPanel,weaponIdList))
+        if (!UIPanelSwitch.instan.wbe.HasLockedWeapon(videoWeaponPanel,weaponIdList))
         {
             isAwardWeapon = false;
         }
@@ -408,7 +408,7 @@ public class DailyLottery : MonoBehaviour
     private void ShowWeaponAward()
     {
         List<int> weaponIdList = new List<int>();
-        UIPanelSwitch.instan.wbe.IsLockList(videoWeaponPanel,weaponIdList);
+        UIPanelSwitch.instan.wbe.GetLockList(videoWeaponPanel,weaponIdList);
         if (weaponIdList.Count <= 0)
         {
             return;

@@ -118,7 +118,7 @@ public class UIWeaponMenu : MonoBehaviour, IPointerClickHandler
         explainImage = explainText.transform.GetChild(0);
         WeaponNameText = transform.Find("WeaponNameText").GetComponent<Text>();
         sb = transform.Find("WeaponScrollView").GetComponent<UIWeaponScrollView>();
-        EventManager.StartListening(EVENT_TYPE.OnUnlockWeapon, UIPanelSwitch.instan.wbe.WeaponLock);
+        EventManager.StartListening(EVENT_TYPE.OnUnlockWeapon, UIPanelSwitch.instan.wbe.WeaponUnlock);
 
         InsWeaponFunc();
 
@@ -147,7 +147,7 @@ public class UIWeaponMenu : MonoBehaviour, IPointerClickHandler
     public void BtnPanelChanged(object parm)
     {
         List<int> vipList = new List<int>();
-        if (Global.Singleton.saveManager.GetDiamond() >= Global.Singleton.configManager.weaponCatalogConfigs[3].price && UIPanelSwitch.instan.wbe.AllowLockUnequalZero(content.GetChild(2), vipList))
+        if (Global.Singleton.saveManager.GetDiamond() >= Global.Singleton.configManager.weaponCatalogConfigs[3].price && UIPanelSwitch.instan.wbe.HasLockedWeapon(content.GetChild(2), vipList))
         {           
             sb.BtnList[2].transform.Find("VIP").Find("DiamondBuyButton").Find("UsuallyImage").Find("DotImage").gameObject.SetActive(true);
             sb.BtnList[2].transform.Find("Ordinary").Find("DiamondBuyButton").Find("DotImage").gameObject.SetActive(true);
@@ -167,7 +167,7 @@ public class UIWeaponMenu : MonoBehaviour, IPointerClickHandler
         }
 
         List<int> rareList = new List<int>();
-        if (Global.Singleton.saveManager.GetCoin() >= Global.Singleton.configManager.weaponCatalogConfigs[2].price && UIPanelSwitch.instan.wbe.AllowLockUnequalZero(content.GetChild(1), rareList))
+        if (Global.Singleton.saveManager.GetCoin() >= Global.Singleton.configManager.weaponCatalogConfigs[2].price && UIPanelSwitch.instan.wbe.HasLockedWeapon(content.GetChild(1), rareList))
         {
             sb.BtnList[1].transform.Find("Ordinary").Find("GoldBuyButton").Find("DotImage").gameObject.SetActive(true);
             CommonAnimations.BubbleAnimation(sb.BtnList[1].transform.Find("Ordinary").Find("GoldBuyButton"));
@@ -182,7 +182,7 @@ public class UIWeaponMenu : MonoBehaviour, IPointerClickHandler
         }
 
         List<int> simpleList = new List<int>();
-        if (Global.Singleton.saveManager.GetCoin() >= Global.Singleton.configManager.weaponCatalogConfigs[1].price && UIPanelSwitch.instan.wbe.AllowLockUnequalZero(content.GetChild(0), simpleList))
+        if (Global.Singleton.saveManager.GetCoin() >= Global.Singleton.configManager.weaponCatalogConfigs[1].price && UIPanelSwitch.instan.wbe.HasLockedWeapon(content.GetChild(0), simpleList))
         {
             sb.BtnList[0].transform.Find("Ordinary").Find("GoldBuyButton").Find("DotImage").gameObject.SetActive(true);
             CommonAnimations.BubbleAnimation(sb.BtnList[0].transform.Find("Ordinary").Find("GoldBuyButton"));
@@ -289,7 +289,7 @@ public class UIWeaponMenu : MonoBehaviour, IPointerClickHandler
         {
             SwitchNewWeaponPanel();
         }
-        else if (IsMeetLotteryConditionsery())
+        else if (IsMeetLotteryConditions())
         {
             if (Global.Singleton.saveManager.GetDiamond() >= Global.Singleton.configManager.weaponCatalogConfigs[3].price || (UIPanelSwitch.instan.TI.isFreeLottery && UIPanelSwitch.instan.isVip))
             {
@@ -310,14 +310,14 @@ public class UIWeaponMenu : MonoBehaviour, IPointerClickHandler
         }
     }
 
-    public bool IsMeetLotteryConditionsery()
+    public bool IsMeetLotteryConditions()
     {
         List<int> simpleList = new List<int>();
         List<int> rareList = new List<int>();
         List<int> vipList = new List<int>();
-        return ((Global.Singleton.saveManager.GetCoin() >= Global.Singleton.configManager.weaponCatalogConfigs[1].price && UIPanelSwitch.instan.wbe.AllowLockUnequalZero(content.GetChild(0), simpleList)) ||
-            (Global.Singleton.saveManager.GetCoin() >= Global.Singleton.configManager.weaponCatalogConfigs[2].price && UIPanelSwitch.instan.wbe.AllowLockUnequalZero(content.GetChild(1), rareList)) ||
-           ((Global.Singleton.saveManager.GetDiamond() >= Global.Singleton.configManager.weaponCatalogConfigs[3].price || (UIPanelSwitch.instan.TI.isFreeLottery && UIPanelSwitch.instan.isVip)) && UIPanelSwitch.instan.wbe.AllowLockUnequalZero(content.GetChild(2), vipList)));
+        return ((Global.Singleton.saveManager.GetCoin() >= Global.Singleton.configManager.weaponCatalogConfigs[1].price && UIPanelSwitch.instan.wbe.HasLockedWeapon(content.GetChild(0), simpleList)) ||
+            (Global.Singleton.saveManager.GetCoin() >= Global.Singleton.configManager.weaponCatalogConfigs[2].price && UIPanelSwitch.instan.wbe.HasLockedWeapon(content.GetChild(1), rareList)) ||
+           ((Global.Singleton.saveManager.GetDiamond() >= Global.Singleton.configManager.weaponCatalogConfigs[3].price || (UIPanelSwitch.instan.TI.isFreeLottery && UIPanelSwitch.instan.isVip)) && UIPanelSwitch.instan.wbe.HasLockedWeapon(content.GetChild(2), vipList)));
     }
 
     void CloseNewImage()

@@ -44,7 +44,7 @@ public class UIWeaponMenuButtonEvent : MonoBehaviour
         for (int i = 0;i<UIPanelSwitch.instan.wm.content.childCount;i++)
         {
             List<int> lockedIndex = new List<int>();
-            if (AllowLockUnequalZero(UIPanelSwitch.instan.wm.content.GetChild(i), lockedIndex) == false)
+            if (HasLockedWeapon(UIPanelSwitch.instan.wm.content.GetChild(i), lockedIndex) == false)
             {
                 if (int.Parse(UIPanelSwitch.instan.wm.content.GetChild(i).name.Substring(UIPanelSwitch.instan.wm.content.GetChild(i).name.Length - 1)) <= 3)
                 {
@@ -76,7 +76,7 @@ public class UIWeaponMenuButtonEvent : MonoBehaviour
         
     }
 
-    public void IsLockList(Transform panel,List<int>lockList)
+    public void GetLockList(Transform panel,List<int>lockList)
     {
 
         for (int i = 0; i < panel.childCount; i++)
@@ -89,9 +89,9 @@ public class UIWeaponMenuButtonEvent : MonoBehaviour
         }
     }
 
-    public bool AllowLockUnequalZero(Transform panel, List<int> lockList)
+    public bool HasLockedWeapon(Transform panel, List<int> lockList)
     {
-        IsLockList(panel, lockList);
+        GetLockList(panel, lockList);
         return lockList.Count > 0;
     }
 
@@ -112,7 +112,7 @@ public class UIWeaponMenuButtonEvent : MonoBehaviour
     {
 
         List<int> lockList = new List<int>();
-        IsLockList(trs, lockList);
+        GetLockList(trs, lockList);
         int Id = int.Parse(trs.name.Substring(trs.name.Length - 1));
         Global.Singleton.saveManager.AddWeaponLotteryCount(Id - 1);
         lotteryCount = Global.Singleton.saveManager.GetWeaponLotteryCount(Id - 1);
@@ -122,7 +122,7 @@ public class UIWeaponMenuButtonEvent : MonoBehaviour
 
             if (lotteryCount == 1)
             {
-                IsSkillRandomNum(lockList, false, price, isCoin);
+                RandomBySkill(lockList, false, price, isCoin);
             }
             else
             {
@@ -133,7 +133,7 @@ public class UIWeaponMenuButtonEvent : MonoBehaviour
         {
             if (lotteryCount == 1)
             {
-                IsSkillRandomNum(lockList, false, price, isCoin);
+                RandomBySkill(lockList, false, price, isCoin);
             }
             else
             {
@@ -146,7 +146,7 @@ public class UIWeaponMenuButtonEvent : MonoBehaviour
         }
     }
 
-    void IsSkillRandomNum(List<int> list, bool isHaveSkill, int price, bool isCoin)
+    void RandomBySkill(List<int> list, bool isHaveSkill, int price, bool isCoin)
     {
         List<int> iList = new List<int>();
         for (int j = 0; j < list.Count; j++)
@@ -304,7 +304,7 @@ public class UIWeaponMenuButtonEvent : MonoBehaviour
     }
     #endregion
 
-    public void WeaponLock(object id)
+    public void WeaponUnlock(object id)
     {
         Global.Singleton.saveManager.AddNewWeapon((int)id);
         int weaponType = Global.Singleton.configManager.weaponConfigs[(int)id].type;

@@ -146,7 +146,7 @@ public class UIMainMenuButtonEvent : MonoBehaviour, IPointerClickHandler
         }
         else
         {
-            if (UIPanelSwitch.instan.wm.IsMeetLotteryConditionsery())
+            if (UIPanelSwitch.instan.wm.IsMeetLotteryConditions())
             {
                 WeaponDotObj.SetActive(true);
                 return true;

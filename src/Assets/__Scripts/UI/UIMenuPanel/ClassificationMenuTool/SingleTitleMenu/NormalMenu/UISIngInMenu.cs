@@ -240,7 +240,7 @@ public class UISIngInMenu : MonoBehaviour
     private void CanUnlockWeapon()
     {
         islockList = new List<int>();
-        UIPanelSwitch.instan.wbe.IsLockList(SingWeaponPanel, islockList);
+        UIPanelSwitch.instan.wbe.GetLockList(SingWeaponPanel, islockList);
     }
 
 

@@ -115,7 +115,7 @@ public class UISucceedMenu : MonoBehaviour
             {
                 for (int i = 0; i < UIPanelSwitch.instan.wm.content.childCount; i++)
                 {
-                    UIPanelSwitch.instan.wbe.IsLockList(UIPanelSwitch.instan.wm.content.GetChild(i), lockList);
+                    UIPanelSwitch.instan.wbe.GetLockList(UIPanelSwitch.instan.wm.content.GetChild(i), lockList);
                 }
                 if (lockList.Count > 0)//是否有未解锁的
                 {
