@@ -73,7 +73,7 @@ public class WeaponTests
             if (state.StartsWith("coins")) s.ChangeCoin(int.Parse(state.Substring(5)));
             if (state == "none") { s.SetWeaponUnlock(33); s.SetWeaponEquiped(33); s.RemoveNewWeapon(33); }
         });
-        Assert.Equal(page, (int)wm.sb.time);
+        Assert.Equal(page, (int)wm.sb.page);
         Assert.True(wm.sb.BtnList[page].activeSelf);
     }
 

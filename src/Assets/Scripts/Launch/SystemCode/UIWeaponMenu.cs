@@ -21,7 +21,7 @@ public class UIWeaponMenu : MonoBehaviour, IPointerClickHandler
     Text WeaponNameText;
     List<WeaponConfig> weaponInitial = new List<WeaponConfig>();
     bool isEnable;
-    float item;
+    float scrollValue;
     readonly int rareCount = 1;
     readonly int legendCount = 1;
     GameObject freeImageObj;
@@ -200,13 +200,13 @@ public class UIWeaponMenu : MonoBehaviour, IPointerClickHandler
     {
         if (isEnable)
         {
-            sb.sb.value = item;
+            sb.sb.value = scrollValue;
             isEnable = false;
         }
 
         if (UIPanelSwitch.instan.TI.isFreeLottery && UIPanelSwitch.instan.isVip)
         {
-            FreeLotteryUIShow(1 != 0 && UIPanelSwitch.instan.wbe.isThirdlyClose);
+            FreeLotteryUIShow(UIPanelSwitch.instan.wbe.isThirdlyClose);
         }
         else
         {
@@ -222,14 +222,12 @@ public class UIWeaponMenu : MonoBehaviour, IPointerClickHandler
 
     string WeaponBg(int type)
     {
-        string str = "WeaponBG" + type;
-        return str;
+        return "WeaponBG" + type;
     }
 
     Transform WeaponImagePanel(int type)
     {
-        string str = "Panel" + type;
-        return content.Find(str);
+        return content.Find("Panel" + type);
     }
 
     public void OnPointerClick(PointerEventData eventData)
@@ -387,8 +385,8 @@ public class UIWeaponMenu : MonoBehaviour, IPointerClickHandler
     void SwitchWeaponPanel(int id)
     {
         id = id - 1;
-        item = id * sb.dimensions;
-        sb.time = id;
+        scrollValue = id * sb.dimensions;
+        sb.page = id;
         sb.BtnList[id].SetActive(true);
 
         for (int i = 0; i < sb.images.Count; i++)
@@ -406,8 +404,7 @@ public class UIWeaponMenu : MonoBehaviour, IPointerClickHandler
 
     WeaponConfig GetWC(int id)
     {
-        WeaponConfig wc = Global.Singleton.configManager.weaponConfigs[id];
-        return wc;
+        return Global.Singleton.configManager.weaponConfigs[id];
     }
 
     void LateUpdate()

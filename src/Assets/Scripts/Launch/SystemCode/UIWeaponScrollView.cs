@@ -8,7 +8,7 @@ public class UIWeaponScrollView : MonoBehaviour, IBeginDragHandler, IEndDragHand
 {  
     public Scrollbar sb;
     [HideInInspector]
-    public float time;
+    public float page;
     public List<Image> images = new List<Image>();
     public List<GameObject> BtnList = new List<GameObject>();
     float beginValue;
@@ -49,7 +49,7 @@ public class UIWeaponScrollView : MonoBehaviour, IBeginDragHandler, IEndDragHand
 
     void Start()
     {
-        BtnList[(int)time].SetActive(true);
+        BtnList[(int)page].SetActive(true);
     }
 
     public void OnBeginDrag(PointerEventData eventData)
@@ -63,17 +63,17 @@ public class UIWeaponScrollView : MonoBehaviour, IBeginDragHandler, IEndDragHand
         if (Mathf.Abs(endValue - beginValue) > 0.01f)
         {
             StopAllCoroutines();
-            images[(int)time].sprite = ResourceHelper.LoadSprite("whitedot1");
-            BtnList[(int)time].SetActive(false);
-            time += Mathf.Sign(endValue - beginValue);
-            if (time < 0)
-                time = 0;
-            else if (time > 6)
-                time = 6;
-            images[(int)time].sprite = ResourceHelper.LoadSprite("whitedot0");
-            endValue = time * dimensions;
+            images[(int)page].sprite = ResourceHelper.LoadSprite("whitedot1");
+            BtnList[(int)page].SetActive(false);
+            page += Mathf.Sign(endValue - beginValue);
+            if (page < 0)
+                page = 0;
+            else if (page > 6)
+                page = 6;
+            images[(int)page].sprite = ResourceHelper.LoadSprite("whitedot0");
+            endValue = page * dimensions;
             StartCoroutine(SbValue(endValue));
-            BtnList[(int)time].SetActive(true);
+            BtnList[(int)page].SetActive(true);
             RefreshVideoCount();
         }
         else
@@ -85,24 +85,21 @@ public class UIWeaponScrollView : MonoBehaviour, IBeginDragHandler, IEndDragHand
 
     public void RefreshVideoCount()
     {
-        if ((int)time > 2)
+        if ((int)page > 2)
             return;
-        int count = (int)time == 2 ? Global.Singleton.saveManager.playerData.videoDiamond.GetValue() : Global.Singleton.saveManager.playerData.videoCoin.GetValue();
+        int count = (int)page == 2 ? Global.Singleton.saveManager.playerData.videoDiamond.GetValue() : Global.Singleton.saveManager.playerData.videoCoin.GetValue();
         for(int i =0;i<3;i++)
         {
-            BtnList[(int)time].transform.Find(((int)time == 2 ? "VIP":"Ordinary")+"/ADAwardButton/count" + (i + 1) + "/active").gameObject.SetActive(i < count);
+            BtnList[(int)page].transform.Find(((int)page == 2 ? "VIP":"Ordinary")+"/ADAwardButton/count" + (i + 1) + "/active").gameObject.SetActive(i < count);
         }
-        BtnList[(int)time].transform.Find(((int)time == 2 ? "VIP" : "Ordinary") + "/ADAwardButton/tripple").gameObject.SetActive(count >= 3);
+        BtnList[(int)page].transform.Find(((int)page == 2 ? "VIP" : "Ordinary") + "/ADAwardButton/tripple").gameObject.SetActive(count >= 3);
     }
 
     public void TypeNameCut()
     {
-        int typeValue = 0;
-        typeValue = (int)time + 1;
-
         foreach (var wpc in Global.Singleton.configManager.weaponCatalogConfigs)
         {
-            if (wpc.Value.order == (time + 1))
+            if (wpc.Value.order == (page + 1))
             {
                 typeNameText.text =Global.Singleton.langManager.GetTranslation( wpc.Value.desc);
             }
@@ -127,7 +124,7 @@ public class UIWeaponScrollView : MonoBehaviour, IBeginDragHandler, IEndDragHand
 
     private void OnDisable()
     {
-        BtnList[(int)time].SetActive(false);
+        BtnList[(int)page].SetActive(false);
     }
 
     public void OnDrag(PointerEventData eventData)
