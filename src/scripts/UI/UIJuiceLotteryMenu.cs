@@ -24,7 +24,7 @@ public class UIJuiceLotteryMenu : MonoBehaviour
     private bool isCoin = false;                                    //四抽一中抽到的道具是否为金币
     private Tweener juiceUpTweener;                                 //果汁向上移动的动画
     private bool isAwardWeapon = false;                             //是否抽到武器
-    private int item = 0;                                           //四抽一中分派对应的装饰奖品图
+    private int juiceIndex = 0;                                     //四抽一中分派对应的装饰奖品图
     private List<Transform> exceptWeaponList1 = new List<Transform>();    //未解锁且今日不可被选择的武器列表
     private readonly int weaponW1;                                  //四抽一中出现武器的权重
     private readonly float jucieUpTime = 1.2f;                      //果汁向上移动的时间
@@ -125,12 +125,12 @@ public class UIJuiceLotteryMenu : MonoBehaviour
             }           
         }
         //非武器的troop号
-        List<int> idsHasWeapon = new List<int>();
+        List<int> idsNoWeapon = new List<int>();
         foreach (var troop in troopDic.Keys)
         {
             if (troopDic[troop][0].type != 3)
             {
-                idsHasWeapon.Add(troop);
+                idsNoWeapon.Add(troop);
             }
             else
             {
@@ -139,17 +139,17 @@ public class UIJuiceLotteryMenu : MonoBehaviour
         }
 
         int j = 0;
-        for (int i = 0; i < idsHasWeapon.Count; i++)
+        for (int i = 0; i < idsNoWeapon.Count; i++)
         {
             //若troop所带有的奖品不止一种 则随机保留其中一种
-            if (troopDic[idsHasWeapon[i]].Count != 1)
+            if (troopDic[idsNoWeapon[i]].Count != 1)
             {
-                troopDic[idsHasWeapon[i]] = new List<JuiceLotteryConfig> { troopDic[idsHasWeapon[i]][UnityEngine.Random.Range(0, troopDic[idsHasWeapon[i]].Count)] };
+                troopDic[idsNoWeapon[i]] = new List<JuiceLotteryConfig> { troopDic[idsNoWeapon[i]][UnityEngine.Random.Range(0, troopDic[idsNoWeapon[i]].Count)] };
             }
             //并将奖品目录中对应的奖品放入相应的物体中
-            awardObjDic.Add(idsHasWeapon[i], awardImageList[j].transform.parent.gameObject);
-            awardTextList[j].text = troopDic[idsHasWeapon[i]][0].quantity.ToString();
-            awardImageList[j].sprite = (troopDic[idsHasWeapon[i]][0].type == 1) ? ResourceHelper.LoadSprite("coin") : ResourceHelper.LoadSprite("diamond");
+            awardObjDic.Add(idsNoWeapon[i], awardImageList[j].transform.parent.gameObject);
+            awardTextList[j].text = troopDic[idsNoWeapon[i]][0].quantity.ToString();
+            awardImageList[j].sprite = (troopDic[idsNoWeapon[i]][0].type == 1) ? ResourceHelper.LoadSprite("coin") : ResourceHelper.LoadSprite("diamond");
             j++;
         }
         //四抽中Image表现的数目按照权重分布
@@ -187,7 +187,7 @@ public class UIJuiceLotteryMenu : MonoBehaviour
             dial1.GetChild(i).rotation = dial2.GetChild(i).rotation;
             dial1.GetChild(i).localScale = dial2.GetChild(i).localScale;
         }
-        item = 0;
+        juiceIndex = 0;
         for (int i = 0; i < imageList.Count; i++)
         {
             imageList[i].localScale = Vector3.one;
@@ -262,20 +262,20 @@ public class UIJuiceLotteryMenu : MonoBehaviour
     /// </summary>
     private void EndJuiceMoveCallBack()
     {
-        dial1Child[item].parent.gameObject.SetActive(true);
+        dial1Child[juiceIndex].parent.gameObject.SetActive(true);
 
         //将空物体中的图标放入摆放位置
         emptyObj.GetChild(0).gameObject.SetActive(false);
-        emptyObj.GetChild(0).SetParent(imageList[item]);
+        emptyObj.GetChild(0).SetParent(imageList[juiceIndex]);
 
         //item为3表示所有的奖品都摆放完毕
-        if (item == 3)
+        if (juiceIndex == 3)
         {
             dialBgImage.SetActive(false);
             fourSpinButton.SetActive(true);
             UIPanelSwitch.instan.goldObj.SetActive(true);
         }
-        item++;
+        juiceIndex++;
 
         DialZoom();
     }
@@ -331,7 +331,7 @@ public class UIJuiceLotteryMenu : MonoBehaviour
 
     public void ColseButtonEvent()
     {
-        SwitcheMenu();
+        SwitchMenu();
 
         Global.Singleton.socialAndStats.OnButtonClick("JuiceLottery_Back");
 
@@ -396,9 +396,9 @@ public class UIJuiceLotteryMenu : MonoBehaviour
         number = threeWeightSum[i];
         Dictionary<GameObject, float> awardEulerZ = new Dictionary<GameObject, float>();
         //获取当前转盘上各个物体的角度以及其次布尔值
-        foreach (int abc in awardObjDic.Keys)
+        foreach (int troop in awardObjDic.Keys)
         {
-            awardEulerZ.Add(awardObjDic[abc], awardObjDic[abc].transform.eulerAngles.z);
+            awardEulerZ.Add(awardObjDic[troop], awardObjDic[troop].transform.eulerAngles.z);
         }
         //物体的rotation值是由欧拉角转换而成并归一化后的表达 默认物体的z轴偏转角度介于±360之间表示
         //所以--》欧拉角=转下来的角度 +  物体的欧拉角
@@ -414,15 +414,15 @@ public class UIJuiceLotteryMenu : MonoBehaviour
         }
         if (isAwardWeapon)
         {
-            float searchEularz = 0;
-            foreach (int abc in troopDic.Keys)
+            float weaponEulerZ = 0;
+            foreach (int troop in troopDic.Keys)
             {
-                if (troopDic[abc][0].type == 3)
+                if (troopDic[troop][0].type == 3)
                 {
-                    searchEularz = awardObjDic[abc].transform.eulerAngles.z;
+                    weaponEulerZ = awardObjDic[troop].transform.eulerAngles.z;
                 }
             }
-            currentAngleTurn = 360 - searchEularz + UnityEngine.Random.Range(3f, 117f);
+            currentAngleTurn = 360 - weaponEulerZ + UnityEngine.Random.Range(3f, 117f);
             Tweener = dial1.DORotate(new Vector3(0, 0, 360 * turnNum + currentAngleTurn), turnTime, RotateMode.FastBeyond360).SetEase(Ease.InOutQuad);
         }
         else
@@ -441,17 +441,17 @@ public class UIJuiceLotteryMenu : MonoBehaviour
     }
     private void ShowWeaponAward()
     {
-        List<int> wepaonNoHaveList = new List<int>();
-        UIPanelSwitch.instan.wbe.GetLockList(videoWeaponPanel, wepaonNoHaveList);
-        if (wepaonNoHaveList.Count <= 0) return;
-        int num = UnityEngine.Random.Range(0, wepaonNoHaveList.Count);
-        weaponConfig = Global.Singleton.configManager.weaponConfigs[wepaonNoHaveList[num]];
+        List<int> weaponNoHaveList = new List<int>();
+        UIPanelSwitch.instan.wbe.GetLockList(videoWeaponPanel, weaponNoHaveList);
+        if (weaponNoHaveList.Count <= 0) return;
+        int num = UnityEngine.Random.Range(0, weaponNoHaveList.Count);
+        weaponConfig = Global.Singleton.configManager.weaponConfigs[weaponNoHaveList[num]];
         dial1.Find("PinkImage").GetChild(0).GetComponent<Image>().sprite = ResourceHelper.LoadSprite(weaponConfig.image + "_l");
     }
     /// <summary>
     /// 获取的武器附带信息修改
     /// </summary>
-    private void LockWeapon()
+    private void UnlockWeapon()
     {
         if (weaponConfig == null) return;
         weaponImage.sprite = ResourceHelper.LoadSprite(weaponConfig.image + "_l");
@@ -537,7 +537,7 @@ public class UIJuiceLotteryMenu : MonoBehaviour
     /// </summary>
     private void ShowNewWeaponMenu()
     {
-        LockWeapon();
+        UnlockWeapon();
         showWeaponImage.GetComponent<Image>().color = new Color(0, 0, 0, 0);
         getWeaponBGEffect.SetActive(true);
         getWeaponBGEffect.transform.position = weaponImage.transform.position;
@@ -575,10 +575,10 @@ public class UIJuiceLotteryMenu : MonoBehaviour
     IEnumerator SwitchMenuCoroutine()
     {
         yield return new WaitForSeconds(OverAniDelay + 0.5f);
-        SwitcheMenu();
+        SwitchMenu();
     }
     bool isSwitchNewAchimentMenu = false;
-    private void SwitcheMenu()
+    private void SwitchMenu()
     {
         isSwitchNewAchimentMenu = UIPanelSwitch.instan.amb.IsTheGameGetNewAchiment();
         if (isSwitchNewAchimentMenu)
@@ -599,7 +599,7 @@ public class UIJuiceLotteryMenu : MonoBehaviour
     {
         removeObj.transform.DOScale(Vector3.zero, 0.2f).SetEase(Ease.Linear).SetDelay(delay1);
         maskImage[int.Parse(removeObj.transform.GetChild(1).gameObject.name)].SetActive(false);
-        float tweenTime = 0.33f;
+        float tempFillAmount = 0.33f;
         {
             dial1.DORotate(Vector3.zero, 0.5f, RotateMode.Fast).SetEase(Ease.Linear).OnComplete(EndFPOAnima).SetDelay(delay1);
 
@@ -618,7 +618,7 @@ public class UIJuiceLotteryMenu : MonoBehaviour
                         j++;
                     }
                     //将砖石 金币 武器的充填量与旋转同步
-                    DOTween.To(() => item.GetComponent<Image>().fillAmount, x => item.GetComponent<Image>().fillAmount = x, tweenTime, tweenTime2).SetEase(Ease.Linear).SetDelay(delay2);
+                    DOTween.To(() => item.GetComponent<Image>().fillAmount, x => item.GetComponent<Image>().fillAmount = x, tempFillAmount, tweenTime2).SetEase(Ease.Linear).SetDelay(delay2);
                     item.transform.GetChild(0).GetComponent<RectTransform>().DOAnchorPos(new Vector2(-185, -105), tweenTime2).SetEase(Ease.Linear).SetDelay(delay2);
                 }
             }
@@ -628,7 +628,7 @@ public class UIJuiceLotteryMenu : MonoBehaviour
                 {
                     item.transform.DORotate(new Vector3(0, 0, j * 120), tweenTime2, RotateMode.Fast).SetEase(Ease.Linear).SetDelay(delay2);
                     //将砖石 金币 武器的充填量与旋转同步
-                    DOTween.To(() => item.GetComponent<Image>().fillAmount, x => item.GetComponent<Image>().fillAmount = x, tweenTime, tweenTime2).SetEase(Ease.Linear).SetDelay(delay2);
+                    DOTween.To(() => item.GetComponent<Image>().fillAmount, x => item.GetComponent<Image>().fillAmount = x, tempFillAmount, tweenTime2).SetEase(Ease.Linear).SetDelay(delay2);
                     item.transform.GetChild(0).GetComponent<RectTransform>().DOAnchorPos(new Vector2(-185, -105), tweenTime2).SetEase(Ease.Linear).SetDelay(delay2);
                     j--;
                 }
