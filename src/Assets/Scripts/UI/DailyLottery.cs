@@ -75,7 +75,7 @@ public class DailyLottery : MonoBehaviour
 
     private int hour;
     private int minute;
-    private int secound;
+    private int second;
     float timer;
     bool spinNow;
     bool skipAd;
@@ -278,7 +278,7 @@ public class DailyLottery : MonoBehaviour
 
     public void ColseButtonEvent()
     {
-        SwitcheMenu();
+        SwitchMenu();
         TSingleton<Global>.Singleton.socialAndStats.OnButtonClick("JuiceLottery_Back");
         if (currentCount==1 && !skipAd)
         {
@@ -294,7 +294,7 @@ public class DailyLottery : MonoBehaviour
             if (UIPanelSwitch.instan.TI.isDailyFreeLottery)
             {
                 UIPanelSwitch.instan.TI.SaveFreeTimeFunc();
-                UIPanelSwitch.instan.Mbe.UpdateDialyLottery();
+                UIPanelSwitch.instan.Mbe.UpdateDailyLottery();
             }
             FourPickOne();
         }
@@ -418,7 +418,7 @@ public class DailyLottery : MonoBehaviour
         dial1.Find("PinkImage").GetChild(0).GetComponent<Image>().sprite = ResourceHelper.LoadSprite(weaponConfig.image + "_l");
     }
 
-    private void LockWeapon()
+    private void UnlockWeapon()
     {
         if (weaponConfig == null)
         {
@@ -508,7 +508,7 @@ public class DailyLottery : MonoBehaviour
     /// </summary>
     private void ShowNewWeaponMenu()
     {
-        LockWeapon();
+        UnlockWeapon();
         showWeaponImage.GetComponent<Image>().color = new Color(0, 0, 0, 0);
         getWeaponBGEffect.SetActive(true);
         getWeaponBGEffect.transform.position = weaponImage.transform.position;
@@ -543,10 +543,10 @@ public class DailyLottery : MonoBehaviour
     IEnumerator SwitchMenuCoroutine()
     {
         yield return new WaitForSeconds(OverAniDelay + 0.5f);
-        SwitcheMenu();
+        SwitchMenu();
     }
 
-    private void SwitcheMenu()
+    private void SwitchMenu()
     {
         UIPanelSwitch.instan.PanelSwitch(transform.name, UITool.MainMenuPanel, UIAnEnum.fade);
     }
@@ -661,7 +661,7 @@ public class DailyLottery : MonoBehaviour
         UIPanelSwitch.instan.DailyFreeLotteryCD = UIPanelSwitch.instan.DailyFreeLotteryCD - Time.deltaTime;
         if (!UIPanelSwitch.instan.TI.isDailyFreeLottery)
         {
-            ShowDialyTime(btnSpinText, UIPanelSwitch.instan.DailyFreeLotteryCD);
+            ShowDailyTime(btnSpinText, UIPanelSwitch.instan.DailyFreeLotteryCD);
             timer += Time.deltaTime;
             if (timer >= 1)
             {
@@ -672,11 +672,10 @@ public class DailyLottery : MonoBehaviour
 
     }
 
-    void ShowDialyTime(Text text, float time)
+    void ShowDailyTime(Text text, float time)
     {
         TimeRemaining();
-        int tempF = (int)time;
-        text.text = string.Format("{0:D2}:{1:D2}:{2:D2}", hour, minute, secound);
+        text.text = string.Format("{0:D2}:{1:D2}:{2:D2}", hour, minute, second);
 
     }
 
@@ -686,14 +685,14 @@ public class DailyLottery : MonoBehaviour
         {
             hour = 0;
             minute = 0;
-            secound = 0;
+            second = 0;
             RefreshSpinButton();
         }
         else
         {
             hour = (int)(UIPanelSwitch.instan.DailyFreeLotteryCD) / 3600;
             minute = (int)(UIPanelSwitch.instan.DailyFreeLotteryCD % 3600) / 60;
-            secound = (int)(UIPanelSwitch.instan.DailyFreeLotteryCD % 3600) % 60;
+            second = (int)(UIPanelSwitch.instan.DailyFreeLotteryCD % 3600) % 60;
         }
 
     }

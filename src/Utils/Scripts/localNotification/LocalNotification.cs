@@ -74,11 +74,11 @@ public class LocalNotification : MonoBehaviour
     void SendNotifications()
     {
         badgeNumDic[Notification_Type.DailyLottery] = System.DateTime.Now.AddHours(12f);
-        if (UIPanelSwitch.instan.Mbe.hour != 0 || UIPanelSwitch.instan.Mbe.minute != 0 || UIPanelSwitch.instan.Mbe.secound != 0)
+        if (UIPanelSwitch.instan.Mbe.hour != 0 || UIPanelSwitch.instan.Mbe.minute != 0 || UIPanelSwitch.instan.Mbe.second != 0)
         {
-            badgeNumDic[Notification_Type.levelHint] = System.DateTime.Now.Add(new System.TimeSpan(UIPanelSwitch.instan.Mbe.hour, UIPanelSwitch.instan.Mbe.minute, UIPanelSwitch.instan.Mbe.secound));
+            badgeNumDic[Notification_Type.levelHint] = System.DateTime.Now.Add(new System.TimeSpan(UIPanelSwitch.instan.Mbe.hour, UIPanelSwitch.instan.Mbe.minute, UIPanelSwitch.instan.Mbe.second));
             Debug.Log("我" + UIPanelSwitch.instan.Mbe.hour + "小时" + UIPanelSwitch.instan.Mbe.minute + "分钟"
-                + UIPanelSwitch.instan.Mbe.secound + "秒后开始推送,你抽奖了");
+                + UIPanelSwitch.instan.Mbe.second + "秒后开始推送,你抽奖了");
         }
         else
         {
@@ -88,9 +88,9 @@ public class LocalNotification : MonoBehaviour
         dateList.Sort((x, y) => badgeNumDic[x].CompareTo(badgeNumDic[y]));
         var noti = NotificationMgr.GetInstance();
         noti.FlushPlanNotification("Pass " + (4 - TSingleton<Global>.Singleton.saveManager.playerData.juices.Count) + " more leveles to spin Knife!", System.DateTime.Now.AddHours(12f), BadgeNum(dateList, Notification_Type.DailyLottery));
-        if (UIPanelSwitch.instan.Mbe.hour != 0 || UIPanelSwitch.instan.Mbe.minute != 0 || UIPanelSwitch.instan.Mbe.secound != 0)
+        if (UIPanelSwitch.instan.Mbe.hour != 0 || UIPanelSwitch.instan.Mbe.minute != 0 || UIPanelSwitch.instan.Mbe.second != 0)
         {
-            var ts = new TimeSpan(UIPanelSwitch.instan.Mbe.hour, UIPanelSwitch.instan.Mbe.minute, UIPanelSwitch.instan.Mbe.secound);
+            var ts = new TimeSpan(UIPanelSwitch.instan.Mbe.hour, UIPanelSwitch.instan.Mbe.minute, UIPanelSwitch.instan.Mbe.second);
             noti.FlushPlanNotification("Today's free Spin is here!", System.DateTime.Now.Add(ts), BadgeNum(dateList, Notification_Type.levelHint));
             NotificationManager.Send(ts, "Crazy Juicer", "Today's free Spin is here!", new Color(1, 0.3f, 0.15f), NotificationIcon.Bell);
         }

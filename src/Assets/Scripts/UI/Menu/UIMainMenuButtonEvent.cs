@@ -30,7 +30,7 @@ public class UIMainMenuButtonEvent : MonoBehaviour, IPointerClickHandler
     [HideInInspector]
     public int minute;
     [HideInInspector]
-    public int secound;
+    public int second;
     private float cdTimer;
     private float times = 20.0f;
 
@@ -75,7 +75,7 @@ public class UIMainMenuButtonEvent : MonoBehaviour, IPointerClickHandler
     private void OnApplicationFocus(bool focus)
     {
         if (focus)
-            UpdateDialyLottery();
+            UpdateDailyLottery();
     }
 
     private void Update() 
@@ -95,14 +95,14 @@ public class UIMainMenuButtonEvent : MonoBehaviour, IPointerClickHandler
             gear.Rotate(new Vector3(0f, 0f, -5f));
         }
         UIPanelSwitch.instan.DailyFreeLotteryCD -= Time.deltaTime;
-        ShowDialyTime(freeLotteryCDText, UIPanelSwitch.instan.DailyFreeLotteryCD);
+        ShowDailyTime(freeLotteryCDText, UIPanelSwitch.instan.DailyFreeLotteryCD);
         times += Time.deltaTime;
     }
 
-    private void ShowDialyTime(Text text, float time)
+    private void ShowDailyTime(Text text, float time)
     {
         TimeRemaining();
-        text.text = string.Format("{0:D2}:{1:D2}:{2:D2}", hour, minute, secound);
+        text.text = string.Format("{0:D2}:{1:D2}:{2:D2}", hour, minute, second);
     }
 
     private void TimeRemaining()
@@ -111,7 +111,7 @@ public class UIMainMenuButtonEvent : MonoBehaviour, IPointerClickHandler
         {
             hour = 0;
             minute = 0;
-            secound = 0;
+            second = 0;
         }
         else
         {
@@ -119,11 +119,11 @@ public class UIMainMenuButtonEvent : MonoBehaviour, IPointerClickHandler
             freeLotteryCDText.gameObject.SetActive(true);
             hour = (int)UIPanelSwitch.instan.DailyFreeLotteryCD / 3600;
             minute = ((int)(UIPanelSwitch.instan.DailyFreeLotteryCD % 3600)) / 60;
-            secound = ((int)(UIPanelSwitch.instan.DailyFreeLotteryCD % 3600)) % 60;
+            second = ((int)(UIPanelSwitch.instan.DailyFreeLotteryCD % 3600)) % 60;
         }
     }
 
-    public void UpdateDialyLottery()
+    public void UpdateDailyLottery()
     {
         times = 0.0f;
         UIPanelSwitch.instan.TI.GetFreeDailyLotteryTime();
@@ -162,7 +162,7 @@ public class UIMainMenuButtonEvent : MonoBehaviour, IPointerClickHandler
     private void OnEnable()
     {
         UIPanelSwitch.instan.VipBtnSwitch();
-        UpdateDialyLottery();
+        UpdateDailyLottery();
         UIPanelSwitch.instan.goldObj.SetActive(true);
         UIPanelSwitch.instan.levelSettingObj.SetActive(true);
         UIPanelSwitch.instan.BackGround1.SetActive(true);
