@@ -8,11 +8,11 @@ using UnityEngine.UI;
 public class TimeIntercept : MonoBehaviour
 {
     string year;
-    string mouth;
+    string month;
     string day;
 
     string dailyYear;
-    string dailyMouth;
+    string dailyMonth;
     string dailyDay;
     string dailyHours;
     string dailyMinute;
@@ -125,10 +125,10 @@ public class TimeIntercept : MonoBehaviour
         dateTime = dateTime.Replace(":", "|");
         string[] split = dateTime.Split('|');
         year = split[0];
-        mouth = split[1];
+        month = split[1];
         day = split[2];
 
-        currentTime = day + "/" + mouth + "/" + year;
+        currentTime = day + "/" + month + "/" + year;
 
     }
 
@@ -136,10 +136,10 @@ public class TimeIntercept : MonoBehaviour
     {
         string[] split = dateTime.Split('/');
         year = split[2];
-        mouth = split[0];
+        month = split[0];
         day = split[1];
 
-        currentTime = day + "/" + mouth + "/" + year;
+        currentTime = day + "/" + month + "/" + year;
     }
 
     void SplitDailyTime(string dateTime, ref string currentTime)
@@ -149,13 +149,13 @@ public class TimeIntercept : MonoBehaviour
         dateTime = dateTime.Replace(":", "|");
         string[] split = dateTime.Split('|');
         dailyYear = split[0];
-        dailyMouth = split[1];
+        dailyMonth = split[1];
         dailyDay = split[2];
 
         dailyHours = split[3];
         dailyMinute = split[4];
         dailySecond = split[5];
-        currentTime = dailyDay + "/" + dailyMouth + "/" + dailyYear + "/" + dailyHours + "/" + dailyMinute + "/" + dailySecond;
+        currentTime = dailyDay + "/" + dailyMonth + "/" + dailyYear + "/" + dailyHours + "/" + dailyMinute + "/" + dailySecond;
 
     }
 
@@ -166,13 +166,13 @@ public class TimeIntercept : MonoBehaviour
         dateTime = dateTime.Replace(":", "|");
         string[] split = dateTime.Split('|');
         dailyYear = split[2];
-        dailyMouth = split[0];
+        dailyMonth = split[0];
         dailyDay = split[1];
 
         dailyHours = split[3];
         dailyMinute = split[4];
         dailySecond = split[5];
-        currentTime = dailyDay + "/" + dailyMouth + "/" + dailyYear + "/" + dailyHours + "/" + dailyMinute + "/" + dailySecond;
+        currentTime = dailyDay + "/" + dailyMonth + "/" + dailyYear + "/" + dailyHours + "/" + dailyMinute + "/" + dailySecond;
 
     }
 
@@ -219,8 +219,8 @@ public class TimeIntercept : MonoBehaviour
          int.Parse(currentHours[3]),
          int.Parse(currentHours[4]),
          int.Parse(currentHours[5]));//现在时间
-        int gapHours = HoursDiff(beforeDate, currentDate);
-        currentHoursDiff = gapHours * 24 + (currentDate - beforeDate).Hours;
+        int gapDays = HoursDiff(beforeDate, currentDate);
+        currentHoursDiff = gapDays * 24 + (currentDate - beforeDate).Hours;
         if (currentHoursDiff >= 24)//时间相差大于24h
         {
             isDailyFreeLottery = true;
