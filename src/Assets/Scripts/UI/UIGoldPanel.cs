@@ -35,13 +35,13 @@ public class UIGoldPanel : MonoBehaviour
     IEnumerator CoinRolling()
     {
         yield return new WaitForSeconds(1f);
-        float timeLegth = Mathf.Abs(int.Parse(coinInputField.text) - Global.Singleton.saveManager.GetCoin());
+        float timeLength = Mathf.Abs(int.Parse(coinInputField.text) - Global.Singleton.saveManager.GetCoin());
         var Need_rendering_coin_count = Mathf.Abs(int.Parse(coinInputField.text) - Global.Singleton.saveManager.GetCoin());
         while (Need_rendering_coin_count > 1)
         {
             Need_rendering_coin_count = Mathf.Abs(int.Parse(coinInputField.text) - Global.Singleton.saveManager.GetCoin());
-            coinInputField.text = (int.Parse(coinInputField.text) + Mathf.Sign(Global.Singleton.saveManager.GetCoin() - int.Parse(coinInputField.text)) * Mathf.Min(Need_rendering_coin_count, Mathf.CeilToInt(timeLegth * Time.deltaTime))).ToString();
-            yield return new WaitForSeconds(1f / timeLegth);
+            coinInputField.text = (int.Parse(coinInputField.text) + Mathf.Sign(Global.Singleton.saveManager.GetCoin() - int.Parse(coinInputField.text)) * Mathf.Min(Need_rendering_coin_count, Mathf.CeilToInt(timeLength * Time.deltaTime))).ToString();
+            yield return new WaitForSeconds(1f / timeLength);
         }
         coinInputField.text = Global.Singleton.saveManager.GetCoin().ToString();
     }
@@ -57,7 +57,7 @@ public class UIGoldPanel : MonoBehaviour
             Vector3 ObjPos = new Vector3(originPos.x + Random.Range(-1f, 1f), originPos.y + Random.Range(-1f, 1f));
             obj.transform.position = ObjPos;
             Vector3 Endpos = transform.GetChild(0).position;
-            var pant = new Vector3[] {
+            var path = new Vector3[] {
                 ObjPos,
                 new Vector3(ObjPos.x + (Endpos.x - ObjPos.x)/5*1,ObjPos.y + (Endpos.y - ObjPos.y)/5*1) + new Vector3(Random.Range(1f,-1f),Random.Range(1f,-1f)),
                 new Vector3(ObjPos.x + (Endpos.x - ObjPos.x)/5*2,ObjPos.y + (Endpos.y - ObjPos.y)/5*2) + new Vector3(Random.Range(1f,-1f),Random.Range(1f,-1f)),
@@ -66,7 +66,7 @@ public class UIGoldPanel : MonoBehaviour
                 new Vector3(ObjPos.x + (Endpos.x - ObjPos.x)/5*5,ObjPos.y + (Endpos.y - ObjPos.y)/5*5),
             };
             obj.transform.DOScale(Vector3.one, Random.Range(0.1f, 0.2f)).SetEase(Ease.OutBack).SetDelay(i * Random.Range(0f, 0.05f))
-                .OnComplete(() => { obj.transform.DOPath(pant, Random.Range(0.3f, 0.9f), PathType.CatmullRom, PathMode.Full3D, 10).SetEase(Ease.Linear).OnComplete(() => { Destroy(obj); }); });
+                .OnComplete(() => { obj.transform.DOPath(path, Random.Range(0.3f, 0.9f), PathType.CatmullRom, PathMode.Full3D, 10).SetEase(Ease.Linear).OnComplete(() => { Destroy(obj); }); });
         }
         TSingleton<Global>.Singleton.audioManager.PlaySFX(AUDIO_SFX.DIAMOND);
     }
@@ -80,7 +80,7 @@ public class UIGoldPanel : MonoBehaviour
             Vector3 ObjPos = new Vector3(originPos.x + Random.Range(-1f, 1f), originPos.y + Random.Range(-1f, 1f));
             obj.transform.position = ObjPos;
             Vector3 Endpos = transform.GetChild(0).position;
-            var pant = new Vector3[] {
+            var path = new Vector3[] {
                 ObjPos,
                 new Vector3(ObjPos.x + (Endpos.x - ObjPos.x)/3*1,ObjPos.y + (Endpos.y - ObjPos.y)/3*1) + new Vector3(Random.Range(1f,-1f),Random.Range(1f,-1f)),
                 new Vector3(ObjPos.x + (Endpos.x - ObjPos.x)/3*2,ObjPos.y + (Endpos.y - ObjPos.y)/3*2) + new Vector3(Random.Range(1f,-1f),Random.Range(1f,-1f)),
@@ -88,7 +88,7 @@ public class UIGoldPanel : MonoBehaviour
             };
 
             obj.transform.DOScale(Vector3.one, Random.Range(0f, 0.08f)).SetEase(Ease.OutBack).SetDelay(i * 0.05f)
-                .OnComplete(() => { obj.transform.DOPath(pant, Random.Range(0.1f, 0.4f), PathType.CatmullRom, PathMode.Full3D, 10).SetEase(Ease.Linear).OnComplete(() => { Destroy(obj); }); });
+                .OnComplete(() => { obj.transform.DOPath(path, Random.Range(0.1f, 0.4f), PathType.CatmullRom, PathMode.Full3D, 10).SetEase(Ease.Linear).OnComplete(() => { Destroy(obj); }); });
         }
 
     }
@@ -102,7 +102,7 @@ public class UIGoldPanel : MonoBehaviour
             Vector3 ObjPos = new Vector3(originPos.x + Random.Range(-1f, 1f), originPos.y + Random.Range(-1f, 1f));
             obj.transform.position = ObjPos;
             Vector3 Endpos = transform.GetChild(0).position;
-            var pant = new Vector3[] {
+            var path = new Vector3[] {
                 ObjPos,
                 new Vector3(ObjPos.x + (Endpos.x - ObjPos.x)/3*1,ObjPos.y + (Endpos.y - ObjPos.y)/3*1) + new Vector3(Random.Range(1f,-1f),Random.Range(1f,-1f)),
                 new Vector3(ObjPos.x + (Endpos.x - ObjPos.x)/3*2,ObjPos.y + (Endpos.y - ObjPos.y)/3*2) + new Vector3(Random.Range(1f,-1f),Random.Range(1f,-1f)),
@@ -110,7 +110,7 @@ public class UIGoldPanel : MonoBehaviour
             };
 
             obj.transform.DOScale(Vector3.one, Random.Range(0f, 0.08f)).SetEase(Ease.OutBack).SetDelay(i * 0.05f)
-                .OnComplete(() => { obj.transform.DOPath(pant, Random.Range(0.1f, 0.4f), PathType.CatmullRom, PathMode.Full3D, 10).SetEase(Ease.Linear).OnComplete(() => { Destroy(obj); }); });
+                .OnComplete(() => { obj.transform.DOPath(path, Random.Range(0.1f, 0.4f), PathType.CatmullRom, PathMode.Full3D, 10).SetEase(Ease.Linear).OnComplete(() => { Destroy(obj); }); });
         }
 
     }
@@ -125,7 +125,7 @@ public class UIGoldPanel : MonoBehaviour
             Vector3 ObjPos = new Vector3(originPos.x + Random.Range(-1f, 1f), originPos.y + Random.Range(-1f, 1f));
             obj.transform.position = ObjPos;
             Vector3 Endpos = transform.GetChild(0).position;
-            var pant = new Vector3[] {
+            var path = new Vector3[] {
                 ObjPos,
                 new Vector3(ObjPos.x + (Endpos.x - ObjPos.x)/5*1,ObjPos.y + (Endpos.y - ObjPos.y)/5*1) + new Vector3(Random.Range(1f,-1f),Random.Range(1f,-1f)),
                 new Vector3(ObjPos.x + (Endpos.x - ObjPos.x)/5*2,ObjPos.y + (Endpos.y - ObjPos.y)/5*2) + new Vector3(Random.Range(1f,-1f),Random.Range(1f,-1f)),
@@ -134,7 +134,7 @@ public class UIGoldPanel : MonoBehaviour
                 new Vector3(ObjPos.x + (Endpos.x - ObjPos.x)/5*5,ObjPos.y + (Endpos.y - ObjPos.y)/5*5)
             };
             obj.transform.DOScale(Vector3.one, Random.Range(0f, 0.2f)).SetEase(Ease.OutBack).SetDelay(i * Random.Range(0f, 1f / count))
-                .OnComplete(() => { obj.transform.DOPath(pant, Random.Range(0.3f, 0.9f), PathType.CatmullRom, PathMode.Full3D, 10).SetEase(Ease.Linear).OnComplete(() => { Destroy(obj); }); });
+                .OnComplete(() => { obj.transform.DOPath(path, Random.Range(0.3f, 0.9f), PathType.CatmullRom, PathMode.Full3D, 10).SetEase(Ease.Linear).OnComplete(() => { Destroy(obj); }); });
         }
         TSingleton<Global>.Singleton.audioManager.PlaySFX(AUDIO_SFX.COIN);
     }
@@ -149,12 +149,12 @@ public class UIGoldPanel : MonoBehaviour
     {
         yield return new WaitForSeconds(1f);
         var Need_rendering_diamond_count = Mathf.Abs(int.Parse(diamondInputField.text) - Global.Singleton.saveManager.GetDiamond());
-        float timeLegth = Mathf.Abs(int.Parse(diamondInputField.text) - Global.Singleton.saveManager.GetDiamond());
+        float timeLength = Mathf.Abs(int.Parse(diamondInputField.text) - Global.Singleton.saveManager.GetDiamond());
         while (Need_rendering_diamond_count > 1)
         {
             Need_rendering_diamond_count = Mathf.Abs(int.Parse(diamondInputField.text) - Global.Singleton.saveManager.GetDiamond());
-            diamondInputField.text = (int.Parse(diamondInputField.text) + Mathf.Sign(Global.Singleton.saveManager.GetDiamond() - int.Parse(diamondInputField.text)) * Mathf.Min(Need_rendering_diamond_count, Mathf.CeilToInt(timeLegth * Time.deltaTime))).ToString();
-            yield return new WaitForSeconds(1f / timeLegth);
+            diamondInputField.text = (int.Parse(diamondInputField.text) + Mathf.Sign(Global.Singleton.saveManager.GetDiamond() - int.Parse(diamondInputField.text)) * Mathf.Min(Need_rendering_diamond_count, Mathf.CeilToInt(timeLength * Time.deltaTime))).ToString();
+            yield return new WaitForSeconds(1f / timeLength);
         }
         diamondInputField.text = Global.Singleton.saveManager.GetDiamond().ToString();
     }
