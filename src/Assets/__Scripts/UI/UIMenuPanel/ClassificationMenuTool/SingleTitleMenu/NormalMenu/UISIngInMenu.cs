@@ -12,7 +12,7 @@ public class UISIngInMenu : MonoBehaviour
     int awardIndex;     //签到第几天
     string currentDate;
     Transform dailyReward;
-    GameObject doubleRaward;
+    GameObject doubleAward;
     UI.Button OKButton;
     List<int> islockList = new List<int>();
     [HideInInspector]
@@ -27,7 +27,7 @@ public class UISIngInMenu : MonoBehaviour
     private void Awake()
     {
         dailyReward = transform.Find("DailyReward");
-        doubleRaward = transform.Find("DoubleRewardButton").gameObject;
+        doubleAward = transform.Find("DoubleRewardButton").gameObject;
         OKButton = transform.Find("OKButton").GetComponent<Button>();
         dailyReward.gameObject.AddComponent<UISignInItemAnimation>();
         DayHintObj = transform.Find("Day7Hint").Find("Image") as RectTransform;
@@ -44,20 +44,20 @@ public class UISIngInMenu : MonoBehaviour
         CanUnlockWeapon();  //获取7日签到的回复武器列表
         foreach (int item in Global.Singleton.configManager.signConfigs.Keys)
         {
-            Transform item1 = dailyReward.GetChild(item - 1);
+            Transform dayItem = dailyReward.GetChild(item - 1);
             if (Global.Singleton.configManager.signConfigs[item].type == 1)     //金币奖励
             {
-                item1.Find("AwardKindImage").GetComponent<Image>().sprite = ResourceHelper.LoadSprite("coin");
-                item1.Find("AwardValueText").GetComponent<Text>().text = Global.Singleton.configManager.signConfigs[item].quantity.ToString();
+                dayItem.Find("AwardKindImage").GetComponent<Image>().sprite = ResourceHelper.LoadSprite("coin");
+                dayItem.Find("AwardValueText").GetComponent<Text>().text = Global.Singleton.configManager.signConfigs[item].quantity.ToString();
             }
             else if (Global.Singleton.configManager.signConfigs[item].type == 2)
             {
-                item1.Find("AwardKindImage").GetComponent<Image>().sprite = ResourceHelper.LoadSprite("diamond");
-                item1.Find("AwardValueText").GetComponent<Text>().text = Global.Singleton.configManager.signConfigs[item].quantity.ToString();
+                dayItem.Find("AwardKindImage").GetComponent<Image>().sprite = ResourceHelper.LoadSprite("diamond");
+                dayItem.Find("AwardValueText").GetComponent<Text>().text = Global.Singleton.configManager.signConfigs[item].quantity.ToString();
             }
             else                                                                        //武器奖励
             {//若没有可解锁的返给他他钻石
-                item1.Find("AwardKindImage").GetComponent<Image>().sprite = islockList.Count > 0 ? ResourceHelper.LoadSprite(Global.Singleton.configManager.weaponConfigs[islockList[0]].image + "_s") :
+                dayItem.Find("AwardKindImage").GetComponent<Image>().sprite = islockList.Count > 0 ? ResourceHelper.LoadSprite(Global.Singleton.configManager.weaponConfigs[islockList[0]].image + "_s") :
                 ResourceHelper.LoadSprite("dao_62_s");
             }
         }
@@ -75,16 +75,16 @@ public class UISIngInMenu : MonoBehaviour
             OKButton.gameObject.SetActive(false);
         }
         UIPanelSwitch.instan.goldObj.SetActive(true);
-        IFN();
+        CheckSignIn();
         for (int i = 0; i < Global.Singleton.saveManager.GetTotalSignin(); i++)
         {
             ShowPreAward(i);
         }
         EventManager.StartListening(EVENT_TYPE.OnRewardAdFinish, OnAdFinish);
-        CommonAnimations.CancelAnimation(doubleRaward.transform.GetChild(0));
-        CommonAnimations.BubbleAnimation(doubleRaward.transform.GetChild(0));
-        CommonAnimations.CancelAnimation(doubleRaward.transform.GetChild(1));
-        CommonAnimations.BubbleAnimation(doubleRaward.transform.GetChild(1));
+        CommonAnimations.CancelAnimation(doubleAward.transform.GetChild(0));
+        CommonAnimations.BubbleAnimation(doubleAward.transform.GetChild(0));
+        CommonAnimations.CancelAnimation(doubleAward.transform.GetChild(1));
+        CommonAnimations.BubbleAnimation(doubleAward.transform.GetChild(1));
         EventManager.TriggerEvent(EVENT_TYPE.OpenSignIn);
         Global.Singleton.socialAndStats.OnCustomEvent("RequestReward");
     }
@@ -102,11 +102,11 @@ public class UISIngInMenu : MonoBehaviour
             CloseMenu();
         }
         //计算属性是否正确
-        IFN();
+        CheckSignIn();
     }
 
     //是否能连续签到，自动天数断了重新开始签到
-    void IFN()
+    void CheckSignIn()
     {
         if (Global.Singleton.saveManager.IsSignin())
         {
@@ -125,7 +125,7 @@ public class UISIngInMenu : MonoBehaviour
         {
             OKButton.gameObject.SetActive(true);
             OKButton.interactable = false;
-            doubleRaward.SetActive(false);
+            doubleAward.SetActive(false);
             if (Global.Singleton.saveManager.GetTotalSignin() == 0)
             {
                 ShowTodayIdentification(6);
@@ -145,7 +145,7 @@ public class UISIngInMenu : MonoBehaviour
         {
             ShowTodayIdentification(Global.Singleton.saveManager.GetTotalSignin());
             OKButton.interactable = true;
-            doubleRaward.SetActive(Global.Singleton.adManager.IsRewardedAdAvailable());
+            doubleAward.SetActive(Global.Singleton.adManager.IsRewardedAdAvailable());
 
         }
     }
@@ -181,11 +181,11 @@ public class UISIngInMenu : MonoBehaviour
         {
             if (UIPanelSwitch.instan.isVip)
             {
-                GetCourse(3, Global.Singleton.saveManager.GetTotalSignin());
+                GetDayAward(3, Global.Singleton.saveManager.GetTotalSignin());
             }
             else
             {
-                GetCourse(1, Global.Singleton.saveManager.GetTotalSignin());
+                GetDayAward(1, Global.Singleton.saveManager.GetTotalSignin());
             }
         }
         else//第7天
@@ -249,7 +249,7 @@ public class UISIngInMenu : MonoBehaviour
     /// </summary>
     /// <param name="multiple"></param>
     /// <param name="index"></param>
-    void GetCourse(int multiple, int index)
+    void GetDayAward(int multiple, int index)
     {
         Transform text = dailyReward.GetChild(index).Find("AwardValueText");
         Transform awardKind = dailyReward.GetChild(index).Find("AwardKindImage");
@@ -309,7 +309,7 @@ public class UISIngInMenu : MonoBehaviour
         }
         if (Global.Singleton.saveManager.GetTotalSignin() < 6)
         {
-            GetCourse(3, Global.Singleton.saveManager.GetTotalSignin());
+            GetDayAward(3, Global.Singleton.saveManager.GetTotalSignin());
         }
         else
         {
@@ -331,7 +331,7 @@ public class UISIngInMenu : MonoBehaviour
         }
         if (Global.Singleton.saveManager.GetTotalSignin() < 6)
         {
-            GetCourse(3, Global.Singleton.saveManager.GetTotalSignin());
+            GetDayAward(3, Global.Singleton.saveManager.GetTotalSignin());
         }
         else
         {
