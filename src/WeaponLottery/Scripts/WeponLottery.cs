@@ -48,7 +48,7 @@ public class WeponLottery : MonoBehaviour
     private Transform goBackButton;
     private float currentTime;
     private int currentIndex;
-    private bool isPlaye;
+    private bool isPlayed;
     public AnimationCurve turnAniCurve;
     private Tweener weaponAniTwe;
 
@@ -89,7 +89,7 @@ public class WeponLottery : MonoBehaviour
     }
     void OnEnable()
     {
-        isPlaye = false;
+        isPlayed = false;
         isSpeedCut = true;
         indicatorLightArray[int.Parse(transform.name.Substring(transform.name.Length - 1)) - 1].sprite = ResourceHelper.LoadSprite("choudao_light_" + currentIndex);
         lockAwardEffect.SetActive(false);
@@ -127,7 +127,7 @@ public class WeponLottery : MonoBehaviour
     }
 
     // 解锁特效
-    void PLayLockEffect()
+    void PlayLockEffect()
     {
         lockAwardEffect.transform.SetParent(transform);
         lockAwardEffect.transform.SetAsFirstSibling();
@@ -149,10 +149,10 @@ public class WeponLottery : MonoBehaviour
             images[1].anchoredPosition = new Vector2(0f, midPosition);
             images[0].anchoredPosition = new Vector2(0f, midPosition - awardDistance);
             images[2].anchoredPosition = new Vector2(0f, midPosition + awardDistance);
-            if (!isPlaye)
+            if (!isPlayed)
             {
-                PLayLockEffect();
-                isPlaye = true;
+                PlayLockEffect();
+                isPlayed = true;
             }
             indicatorLightArray[int.Parse(transform.name.Substring(transform.name.Length - 1)) - 1].sprite = ResourceHelper.LoadSprite("choudao_light_4");
             images[1].GetComponent<Image>().sprite = ResourceHelper.LoadSprite(TSingleton<Global>.Singleton.configManager.weaponConfigs[UIPanelSwitch.instan.wbe.weaponId].image + "_s");
