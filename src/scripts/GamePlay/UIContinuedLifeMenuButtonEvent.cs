@@ -31,7 +31,7 @@ public class UIContinuedLifeMenuButtonEvent : MonoBehaviour
         }
         gameObject.AddComponent<UIContinueGameAnimation>();
         continueButton = transform.Find("ContinueButton");
-        juiceAnimation = (Spine.Unity.SkeletonGraphic)transform.Find("animation").GetComponent<Spine.Unity.SkeletonGraphic>();
+        juiceAnimation = transform.Find("animation").GetComponent<Spine.Unity.SkeletonGraphic>();
     }
 
     //仪式拒绝继续的按钮事件 

@@ -81,7 +81,7 @@ public class AchievementCollector
      */
     void OnJuiceGet(object pram)
     {
-        int combo = (int)pram;
+        int juiceId = (int)pram;
         Counting(startJuiceCountId);
     }
 

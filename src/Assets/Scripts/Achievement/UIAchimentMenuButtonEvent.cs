@@ -35,7 +35,7 @@ public class UIAchimentMenuButtonEvent : MonoBehaviour, IPointerClickHandler, IE
 
 		private Dictionary<int, List<AchievementConfig>> mineAchievementDir = new Dictionary<int, List<AchievementConfig>>();
 
-		private float minSbValue;
+		private float mineSbValue;
 
 		private GameObject allTrueImage;
 
@@ -81,8 +81,7 @@ public class UIAchimentMenuButtonEvent : MonoBehaviour, IPointerClickHandler, IE
 						TSingleton<Global>.Singleton.saveManager.SetAchievementLock(28);
 						TSingleton<Global>.Singleton.saveManager.playerData.achievement_equiped = 28;
 				}
-				Transform[] array = achimentArray;
-				foreach (Transform t in array)
+				foreach (Transform t in achimentArray)
 				{
 						ShowTitle(t, TSingleton<Global>.Singleton.configManager.achievementConfigs[TSingleton<Global>.Singleton.saveManager.playerData.achievement_equiped - 1]);
 				}
@@ -266,7 +265,7 @@ public class UIAchimentMenuButtonEvent : MonoBehaviour, IPointerClickHandler, IE
 						newAchimentMenuContent.GetChild(j).localScale = Vector3.zero;
 						if (j < ShowTheGameAchimentList.Count)
 						{
-								newAchimentMenuContent.GetChild(j).DOScale(Vector3.one, 0.5f).SetDelay(0.3f + (float)j * 0.05f).SetEase(Ease.OutBack);
+								newAchimentMenuContent.GetChild(j).DOScale(Vector3.one, 0.5f).SetDelay(0.3f + j * 0.05f).SetEase(Ease.OutBack);
 						}
 				}
 		}
@@ -364,7 +363,7 @@ public class UIAchimentMenuButtonEvent : MonoBehaviour, IPointerClickHandler, IE
 				{
 						title.transform.Find("NewImage").gameObject.SetActive(true);
 				}
-				if ((bool)title.parent.Find("Image"))
+				if (title.parent.Find("Image"))
 				{
 						title.parent.Find("Image").Find("ExplainText").GetComponent<Text>().text = TSingleton<Global>.Singleton.langManager.GetTranslation(ac.desc);
 				}
@@ -444,8 +443,8 @@ public class UIAchimentMenuButtonEvent : MonoBehaviour, IPointerClickHandler, IE
 										MineContent.GetChild(i).Find("Icon").gameObject.SetActive(true);
 										if (i < MineContent.childCount - 5)
 										{
-												minSbValue = 1f - (float)i * 1f / (float)(MineContent.childCount - 5);
-												mineSb.value = minSbValue;
+												mineSbValue = 1f - i * 1f / (MineContent.childCount - 5);
+												mineSb.value = mineSbValue;
 										}
 										else
 										{
@@ -536,8 +535,7 @@ public class UIAchimentMenuButtonEvent : MonoBehaviour, IPointerClickHandler, IE
 								itemObj.transform.Find("IconImage").Find("NewImage").gameObject.SetActive(false);
 						}
 						ShowMineNewImage();
-						Transform[] array = achimentArray;
-						foreach (Transform t in array)
+						foreach (Transform t in achimentArray)
 						{
 								ShowTitle(t, TSingleton<Global>.Singleton.configManager.achievementConfigs[TSingleton<Global>.Singleton.saveManager.playerData.achievement_equiped - 1]);
 						}
