@@ -108,8 +108,8 @@ public class UIAchimentMenuButtonEvent : MonoBehaviour, IPointerClickHandler, IE
 				}
 				for (int k = 0; k < sumKindList.Count; k++)
 				{
-						GameObject gameObject = UnityEngine.Object.Instantiate(achimentRowObj);
-						allObjList.Add(gameObject);
+						GameObject row = UnityEngine.Object.Instantiate(achimentRowObj);
+						allObjList.Add(row);
 				}
 				IsNewAllAchi();
 				InitTheGameNewAchiment();
@@ -176,8 +176,8 @@ public class UIAchimentMenuButtonEvent : MonoBehaviour, IPointerClickHandler, IE
 				}
 				for (int k = 0; k < allObjList.Count; k++)
 				{
-						Slider component = allObjList[k].transform.Find("Image").Find("CompletedSlider").GetComponent<Slider>();
-						if (allObjList[k].activeSelf && component.value >= component.maxValue)
+						Slider slider = allObjList[k].transform.Find("Image").Find("CompletedSlider").GetComponent<Slider>();
+						if (allObjList[k].activeSelf && slider.value >= slider.maxValue)
 						{
 								return true;
 						}
@@ -245,9 +245,9 @@ public class UIAchimentMenuButtonEvent : MonoBehaviour, IPointerClickHandler, IE
 				{
 						if (newAchimentMenuContent.childCount < i + 1)
 						{
-								GameObject gameObject = UnityEngine.Object.Instantiate(newAchimentObj);
-								gameObject.transform.parent = newAchimentMenuContent;
-								gameObject.transform.localScale = Vector3.one;
+								GameObject item = UnityEngine.Object.Instantiate(newAchimentObj);
+								item.transform.parent = newAchimentMenuContent;
+								item.transform.localScale = Vector3.one;
 						}
 						newAchimentMenuContent.GetChild(i).Find("BonusText").GetComponent<Text>().text = sumKindList[ShowTheGameAchimentList[i]][theGameAchimetList[ShowTheGameAchimentList[i]]].diamond.ToString();
 						newAchimentMenuContent.GetChild(i).Find("Image").Find("CompletedSlider").GetComponent<Slider>()
@@ -311,16 +311,16 @@ public class UIAchimentMenuButtonEvent : MonoBehaviour, IPointerClickHandler, IE
 				obj.transform.Find("GetImage").Find("BonusText").GetComponent<Text>().text = sumKindList[id][0].diamond.ToString();
 				obj.transform.Find("IconImage").Find("NameText").GetComponent<Text>().text = TSingleton<Global>.Singleton.langManager.GetTranslation(sumKindList[id][0].name);
 				ShowTitle(obj.transform.Find("IconImage"), sumKindList[id][0]);
-				Slider component = obj.transform.Find("Image").Find("CompletedSlider").GetComponent<Slider>();
-				component.maxValue = sumKindList[id][0].target;
-				component.value = TSingleton<Global>.Singleton.saveManager.GetAchievementCount(sumKindList[id][0].id);
+				Slider slider = obj.transform.Find("Image").Find("CompletedSlider").GetComponent<Slider>();
+				slider.maxValue = sumKindList[id][0].target;
+				slider.value = TSingleton<Global>.Singleton.saveManager.GetAchievementCount(sumKindList[id][0].id);
 				obj.transform.Find("Image").Find("ScheduleText").Find("CurrentScheduleText")
 						.GetComponent<Text>()
 						.text = TSingleton<Global>.Singleton.saveManager.GetAchievementCount(sumKindList[id][0].id).ToString();
 				obj.transform.Find("Image").Find("ScheduleText").Find("SumScheduleText")
 						.GetComponent<Text>()
-						.text = component.maxValue.ToString();
-				if (!(component.value >= component.maxValue))
+						.text = slider.maxValue.ToString();
+				if (!(slider.value >= slider.maxValue))
 				{
 						obj.transform.Find("GetImage").Find("AwardButton").GetComponent<Button>()
 								.interactable = false;
@@ -356,9 +356,9 @@ public class UIAchimentMenuButtonEvent : MonoBehaviour, IPointerClickHandler, IE
 		private void ShowTitle(Transform title, AchievementConfig ac)
 		{
 				title.GetComponent<Image>().sprite = ResourceHelper.LoadSprite("cj_" + ac.id);
-				Text component = title.GetChild(0).GetComponent<Text>();
-				component.text = TSingleton<Global>.Singleton.langManager.GetTranslation(ac.name);
-				component.color = ac.frontcolor;
+				Text nameText = title.GetChild(0).GetComponent<Text>();
+				nameText.text = TSingleton<Global>.Singleton.langManager.GetTranslation(ac.name);
+				nameText.color = ac.frontcolor;
 				if (TSingleton<Global>.Singleton.saveManager.IsNewAchiment(ac.id) && title.parent.CompareTag("Achiment"))
 				{
 						title.transform.Find("NewImage").gameObject.SetActive(true);
@@ -378,13 +378,13 @@ public class UIAchimentMenuButtonEvent : MonoBehaviour, IPointerClickHandler, IE
 						if (!mineAchievementDir.ContainsKey(achievementConfig.displaygroup))
 						{
 								mineAchievementDir.Add(achievementConfig.displaygroup, new List<AchievementConfig> { achievementConfig });
-								GameObject gameObject = UnityEngine.Object.Instantiate(achimentRowMineObj);
-								mineObjList.Add(gameObject);
-								gameObject.transform.SetParent(MineContent);
-								gameObject.transform.localScale = Vector3.one;
-								gameObject.transform.localPosition = new Vector3(gameObject.transform.localPosition.x, gameObject.transform.localPosition.y, 0f);
-								ShowTitle(gameObject.transform.Find("IconImage"), achievementConfig);
-								gameObject.name = achievementConfig.id.ToString();
+								GameObject row = UnityEngine.Object.Instantiate(achimentRowMineObj);
+								mineObjList.Add(row);
+								row.transform.SetParent(MineContent);
+								row.transform.localScale = Vector3.one;
+								row.transform.localPosition = new Vector3(row.transform.localPosition.x, row.transform.localPosition.y, 0f);
+								ShowTitle(row.transform.Find("IconImage"), achievementConfig);
+								row.name = achievementConfig.id.ToString();
 						}
 						else if (!mineAchievementDir[achievementConfig.displaygroup].Contains(achievementConfig))
 						{
@@ -474,8 +474,8 @@ public class UIAchimentMenuButtonEvent : MonoBehaviour, IPointerClickHandler, IE
 				ShowMineAchimet();
 				for (int j = 0; j < allObjList.Count; j++)
 				{
-						Slider component = allObjList[j].transform.Find("Image").Find("CompletedSlider").GetComponent<Slider>();
-						if (allObjList[j].activeSelf && component.value >= component.maxValue)
+						Slider slider = allObjList[j].transform.Find("Image").Find("CompletedSlider").GetComponent<Slider>();
+						if (allObjList[j].activeSelf && slider.value >= slider.maxValue)
 						{
 								allNewImage.SetActive(true);
 								break;
