@@ -339,7 +339,7 @@ public class UIWeaponMenu : MonoBehaviour, IPointerClickHandler
         SwitchWeaponPanel(Global.Singleton.configManager.weaponCatalogConfigs[wc.type].order);
     }
 
-    public int GetNumType(int id, int type)
+    public int GetPageInType(int id, int type)
     {
         return weaponInitial.FindAll(w => w.type == type).FindIndex(w => w.id == id) / 16 + 1;
     }
@@ -347,7 +347,7 @@ public class UIWeaponMenu : MonoBehaviour, IPointerClickHandler
     void ShowCurrentEquipInfo(WeaponConfig wc)
     {
         WeaponInfo(wc);
-        int num = GetNumType(wc.id, wc.type);
+        int num = GetPageInType(wc.id, wc.type);
         Transform weapon = content.Find("Panel_" + num + "_" + wc.type).Find(wc.id.ToString());
 
         if (pichObj != null)

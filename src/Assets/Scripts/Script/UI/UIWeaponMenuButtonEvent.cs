@@ -308,8 +308,8 @@ public class UIWeaponMenuButtonEvent : MonoBehaviour
     {
         Global.Singleton.saveManager.AddNewWeapon((int)id);
         int weaponType = Global.Singleton.configManager.weaponConfigs[(int)id].type;
-        int btnType = UIPanelSwitch.instan.wm.GetNumType((int)id, Global.Singleton.configManager.weaponConfigs[(int)id].type);
-        Transform obj = UIPanelSwitch.instan.wm.content.Find("Panel_" + btnType + "_" +
+        int page = UIPanelSwitch.instan.wm.GetPageInType((int)id, Global.Singleton.configManager.weaponConfigs[(int)id].type);
+        Transform obj = UIPanelSwitch.instan.wm.content.Find("Panel_" + page + "_" +
             weaponType).Find(id.ToString());
         obj.Find("Bg2").gameObject.SetActive(false);
         obj.Find("NewImage").gameObject.SetActive(true);
