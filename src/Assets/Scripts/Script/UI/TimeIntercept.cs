@@ -186,7 +186,7 @@ public class TimeIntercept : MonoBehaviour
         return days;
     }
 
-    int HoursDiff(DateTime beforeDate, DateTime currentDate)
+    int DaysDiff(DateTime beforeDate, DateTime currentDate)
     {
         int days = 0;
         TimeSpan ts = currentDate - beforeDate;
@@ -219,7 +219,7 @@ public class TimeIntercept : MonoBehaviour
          int.Parse(currentHours[3]),
          int.Parse(currentHours[4]),
          int.Parse(currentHours[5]));//现在时间
-        int gapDays = HoursDiff(beforeDate, currentDate);
+        int gapDays = DaysDiff(beforeDate, currentDate);
         currentHoursDiff = gapDays * 24 + (currentDate - beforeDate).Hours;
         if (currentHoursDiff >= 24)//时间相差大于24h
         {
