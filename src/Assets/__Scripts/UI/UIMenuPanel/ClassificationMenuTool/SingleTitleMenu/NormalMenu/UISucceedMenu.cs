@@ -153,10 +153,10 @@ public class UISucceedMenu : MonoBehaviour
 
     void EndPlayAni()
     {
-        StartCoroutine(isSwitchPanel());
+        StartCoroutine(WaitJuiceIn());
     }
 
-    IEnumerator isSwitchPanel()
+    IEnumerator WaitJuiceIn()
     {
         while (!ets[3].IsObjectOpened())//果汁进入
         {
