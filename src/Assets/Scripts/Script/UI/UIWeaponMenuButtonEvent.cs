@@ -95,14 +95,14 @@ public class UIWeaponMenuButtonEvent : MonoBehaviour
         return lockList.Count > 0;
     }
 
-    public void CloseButton(Transform panel, bool isClose)
+    public void CloseButton(Transform panel, bool interactable)
     {
-        transform.Find("BtnPanel" + int.Parse(panel.name.Substring(panel.name.Length - 1))).Find("Ordinary").GetChild(0).GetComponent<Button>().interactable = isClose;
+        transform.Find("BtnPanel" + int.Parse(panel.name.Substring(panel.name.Length - 1))).Find("Ordinary").GetChild(0).GetComponent<Button>().interactable = interactable;
         if (transform.Find("BtnPanel" + int.Parse(panel.name.Substring(panel.name.Length - 1))).Find("VIP"))
         {
-            isThirdlyClose = isClose;
-            transform.Find("BtnPanel" + int.Parse(panel.name.Substring(panel.name.Length - 1))).Find("VIP").GetChild(0).GetComponent<Button>().interactable = isClose;
-            transform.Find("BtnPanel" + int.Parse(panel.name.Substring(panel.name.Length - 1))).Find("Ordinary").GetChild(0).GetComponent<Button>().interactable = isClose;
+            isThirdlyClose = interactable;
+            transform.Find("BtnPanel" + int.Parse(panel.name.Substring(panel.name.Length - 1))).Find("VIP").GetChild(0).GetComponent<Button>().interactable = interactable;
+            transform.Find("BtnPanel" + int.Parse(panel.name.Substring(panel.name.Length - 1))).Find("Ordinary").GetChild(0).GetComponent<Button>().interactable = interactable;
         }
         
         UIPanelSwitch.instan.wm.BtnPanelChanged(null);
