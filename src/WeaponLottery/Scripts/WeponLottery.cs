@@ -48,7 +48,7 @@ public class WeponLottery : MonoBehaviour
     private Transform goBackButton;
     private float currentTime;
     private int currentIndex;
-    private bool isPlaye;
+    private bool isPlayed;
     public AnimationCurve turnAniCurve;
     private Tweener weaponAniTwe;
 
@@ -89,7 +89,7 @@ public class WeponLottery : MonoBehaviour
     }
     void OnEnable()
     {
-        isPlaye = false;
+        isPlayed = false;
         isSpeedCut = true;
         indicatorLightArray[int.Parse(transform.name.Substring(transform.name.Length - 1)) - 1].sprite = ResourceHelper.LoadSprite("choudao_light_" + currentIndex);
         lockAwardEffect.SetActive(false);
@@ -119,7 +119,7 @@ public class WeponLottery : MonoBehaviour
         thirdTweener.Kill(false);
         if (!TSingleton<Global>.Singleton.saveManager.IsWeaponUnlocked(UIPanelSwitch.instan.wbe.weaponId))
         {
-            UIPanelSwitch.instan.wbe.WeaponLock(UIPanelSwitch.instan.wbe.weaponId);
+            UIPanelSwitch.instan.wbe.WeaponUnlock(UIPanelSwitch.instan.wbe.weaponId);
             TSingleton<Global>.Singleton.saveManager.playerData.weapons.Add(UIPanelSwitch.instan.wbe.weaponId);
             TSingleton<Global>.Singleton.achievementCollector.OnWeaponCount(null);
             TSingleton<Global>.Singleton.saveManager.SaveData();
@@ -127,7 +127,7 @@ public class WeponLottery : MonoBehaviour
     }
 
     // 解锁特效
-    void PLayLockEffect()
+    void PlayLockEffect()
     {
         lockAwardEffect.transform.SetParent(transform);
         lockAwardEffect.transform.SetAsFirstSibling();
@@ -149,10 +149,10 @@ public class WeponLottery : MonoBehaviour
             images[1].anchoredPosition = new Vector2(0f, midPosition);
             images[0].anchoredPosition = new Vector2(0f, midPosition - awardDistance);
             images[2].anchoredPosition = new Vector2(0f, midPosition + awardDistance);
-            if (!isPlaye)
+            if (!isPlayed)
             {
-                PLayLockEffect();
-                isPlaye = true;
+                PlayLockEffect();
+                isPlayed = true;
             }
             indicatorLightArray[int.Parse(transform.name.Substring(transform.name.Length - 1)) - 1].sprite = ResourceHelper.LoadSprite("choudao_light_4");
             images[1].GetComponent<Image>().sprite = ResourceHelper.LoadSprite(TSingleton<Global>.Singleton.configManager.weaponConfigs[UIPanelSwitch.instan.wbe.weaponId].image + "_s");
@@ -281,7 +281,7 @@ public class WeponLottery : MonoBehaviour
         turnPanel.localPosition = Vector3.zero;
         getWeaponImage.SetActive(false);
         List<int> listTemp = new List<int>();
-        UIPanelSwitch.instan.wbe.CloseButton(UIPanelSwitch.instan.wbe.currentWeaponPanel, UIPanelSwitch.instan.wbe.AllowLockUnequalZero(UIPanelSwitch.instan.wbe.currentWeaponPanel, listTemp));
+        UIPanelSwitch.instan.wbe.CloseButton(UIPanelSwitch.instan.wbe.currentWeaponPanel, UIPanelSwitch.instan.wbe.HasLockedWeapon(UIPanelSwitch.instan.wbe.currentWeaponPanel, listTemp));
         weaponAniTwe.Kill(false);
         effect.SetActive(false);
         weaponGetEffect.SetActive(false);

@@ -21,7 +21,7 @@ public class UIWeaponMenu : MonoBehaviour, IPointerClickHandler
     Text WeaponNameText;
     List<WeaponConfig> weaponInitial = new List<WeaponConfig>();
     bool isEnable;
-    float item;
+    float scrollValue;
     readonly int rareCount = 1;
     readonly int legendCount = 1;
     GameObject freeImageObj;
@@ -118,7 +118,7 @@ public class UIWeaponMenu : MonoBehaviour, IPointerClickHandler
         explainImage = explainText.transform.GetChild(0);
         WeaponNameText = transform.Find("WeaponNameText").GetComponent<Text>();
         sb = transform.Find("WeaponScrollView").GetComponent<UIWeaponScrollView>();
-        EventManager.StartListening(EVENT_TYPE.OnUnlockWeapon, UIPanelSwitch.instan.wbe.WeaponLock);
+        EventManager.StartListening(EVENT_TYPE.OnUnlockWeapon, UIPanelSwitch.instan.wbe.WeaponUnlock);
 
         InsWeaponFunc();
 
@@ -147,7 +147,7 @@ public class UIWeaponMenu : MonoBehaviour, IPointerClickHandler
     public void BtnPanelChanged(object parm)
     {
         List<int> vipList = new List<int>();
-        if (Global.Singleton.saveManager.GetDiamond() >= Global.Singleton.configManager.weaponCatalogConfigs[3].price && UIPanelSwitch.instan.wbe.AllowLockUnequalZero(content.GetChild(2), vipList))
+        if (Global.Singleton.saveManager.GetDiamond() >= Global.Singleton.configManager.weaponCatalogConfigs[3].price && UIPanelSwitch.instan.wbe.HasLockedWeapon(content.GetChild(2), vipList))
         {           
             sb.BtnList[2].transform.Find("VIP").Find("DiamondBuyButton").Find("UsuallyImage").Find("DotImage").gameObject.SetActive(true);
             sb.BtnList[2].transform.Find("Ordinary").Find("DiamondBuyButton").Find("DotImage").gameObject.SetActive(true);
@@ -167,7 +167,7 @@ public class UIWeaponMenu : MonoBehaviour, IPointerClickHandler
         }
 
         List<int> rareList = new List<int>();
-        if (Global.Singleton.saveManager.GetCoin() >= Global.Singleton.configManager.weaponCatalogConfigs[2].price && UIPanelSwitch.instan.wbe.AllowLockUnequalZero(content.GetChild(1), rareList))
+        if (Global.Singleton.saveManager.GetCoin() >= Global.Singleton.configManager.weaponCatalogConfigs[2].price && UIPanelSwitch.instan.wbe.HasLockedWeapon(content.GetChild(1), rareList))
         {
             sb.BtnList[1].transform.Find("Ordinary").Find("GoldBuyButton").Find("DotImage").gameObject.SetActive(true);
             CommonAnimations.BubbleAnimation(sb.BtnList[1].transform.Find("Ordinary").Find("GoldBuyButton"));
@@ -182,7 +182,7 @@ public class UIWeaponMenu : MonoBehaviour, IPointerClickHandler
         }
 
         List<int> simpleList = new List<int>();
-        if (Global.Singleton.saveManager.GetCoin() >= Global.Singleton.configManager.weaponCatalogConfigs[1].price && UIPanelSwitch.instan.wbe.AllowLockUnequalZero(content.GetChild(0), simpleList))
+        if (Global.Singleton.saveManager.GetCoin() >= Global.Singleton.configManager.weaponCatalogConfigs[1].price && UIPanelSwitch.instan.wbe.HasLockedWeapon(content.GetChild(0), simpleList))
         {
             sb.BtnList[0].transform.Find("Ordinary").Find("GoldBuyButton").Find("DotImage").gameObject.SetActive(true);
             CommonAnimations.BubbleAnimation(sb.BtnList[0].transform.Find("Ordinary").Find("GoldBuyButton"));
@@ -200,13 +200,13 @@ public class UIWeaponMenu : MonoBehaviour, IPointerClickHandler
     {
         if (isEnable)
         {
-            sb.sb.value = item;
+            sb.sb.value = scrollValue;
             isEnable = false;
         }
 
         if (UIPanelSwitch.instan.TI.isFreeLottery && UIPanelSwitch.instan.isVip)
         {
-            FreeLotteryUIShow(1 != 0 && UIPanelSwitch.instan.wbe.isThirdlyClose);
+            FreeLotteryUIShow(UIPanelSwitch.instan.wbe.isThirdlyClose);
         }
         else
         {
@@ -222,14 +222,12 @@ public class UIWeaponMenu : MonoBehaviour, IPointerClickHandler
 
     string WeaponBg(int type)
     {
-        string str = "WeaponBG" + type;
-        return str;
+        return "WeaponBG" + type;
     }
 
     Transform WeaponImagePanel(int type)
     {
-        string str = "Panel" + type;
-        return content.Find(str);
+        return content.Find("Panel" + type);
     }
 
     public void OnPointerClick(PointerEventData eventData)
@@ -289,7 +287,7 @@ public class UIWeaponMenu : MonoBehaviour, IPointerClickHandler
         {
             SwitchNewWeaponPanel();
         }
-        else if (IsMeetLotteryConditionsery())
+        else if (IsMeetLotteryConditions())
         {
             if (Global.Singleton.saveManager.GetDiamond() >= Global.Singleton.configManager.weaponCatalogConfigs[3].price || (UIPanelSwitch.instan.TI.isFreeLottery && UIPanelSwitch.instan.isVip))
             {
@@ -310,14 +308,14 @@ public class UIWeaponMenu : MonoBehaviour, IPointerClickHandler
         }
     }
 
-    public bool IsMeetLotteryConditionsery()
+    public bool IsMeetLotteryConditions()
     {
         List<int> simpleList = new List<int>();
         List<int> rareList = new List<int>();
         List<int> vipList = new List<int>();
-        return ((Global.Singleton.saveManager.GetCoin() >= Global.Singleton.configManager.weaponCatalogConfigs[1].price && UIPanelSwitch.instan.wbe.AllowLockUnequalZero(content.GetChild(0), simpleList)) ||
-            (Global.Singleton.saveManager.GetCoin() >= Global.Singleton.configManager.weaponCatalogConfigs[2].price && UIPanelSwitch.instan.wbe.AllowLockUnequalZero(content.GetChild(1), rareList)) ||
-           ((Global.Singleton.saveManager.GetDiamond() >= Global.Singleton.configManager.weaponCatalogConfigs[3].price || (UIPanelSwitch.instan.TI.isFreeLottery && UIPanelSwitch.instan.isVip)) && UIPanelSwitch.instan.wbe.AllowLockUnequalZero(content.GetChild(2), vipList)));
+        return ((Global.Singleton.saveManager.GetCoin() >= Global.Singleton.configManager.weaponCatalogConfigs[1].price && UIPanelSwitch.instan.wbe.HasLockedWeapon(content.GetChild(0), simpleList)) ||
+            (Global.Singleton.saveManager.GetCoin() >= Global.Singleton.configManager.weaponCatalogConfigs[2].price && UIPanelSwitch.instan.wbe.HasLockedWeapon(content.GetChild(1), rareList)) ||
+           ((Global.Singleton.saveManager.GetDiamond() >= Global.Singleton.configManager.weaponCatalogConfigs[3].price || (UIPanelSwitch.instan.TI.isFreeLottery && UIPanelSwitch.instan.isVip)) && UIPanelSwitch.instan.wbe.HasLockedWeapon(content.GetChild(2), vipList)));
     }
 
     void CloseNewImage()
@@ -341,7 +339,7 @@ public class UIWeaponMenu : MonoBehaviour, IPointerClickHandler
         SwitchWeaponPanel(Global.Singleton.configManager.weaponCatalogConfigs[wc.type].order);
     }
 
-    public int GetNumType(int id, int type)
+    public int GetPageInType(int id, int type)
     {
         return weaponInitial.FindAll(w => w.type == type).FindIndex(w => w.id == id) / 16 + 1;
     }
@@ -349,7 +347,7 @@ public class UIWeaponMenu : MonoBehaviour, IPointerClickHandler
     void ShowCurrentEquipInfo(WeaponConfig wc)
     {
         WeaponInfo(wc);
-        int num = GetNumType(wc.id, wc.type);
+        int num = GetPageInType(wc.id, wc.type);
         Transform weapon = content.Find("Panel_" + num + "_" + wc.type).Find(wc.id.ToString());
 
         if (pichObj != null)
@@ -387,8 +385,8 @@ public class UIWeaponMenu : MonoBehaviour, IPointerClickHandler
     void SwitchWeaponPanel(int id)
     {
         id = id - 1;
-        item = id * sb.dimensions;
-        sb.time = id;
+        scrollValue = id * sb.dimensions;
+        sb.page = id;
         sb.BtnList[id].SetActive(true);
 
         for (int i = 0; i < sb.images.Count; i++)
@@ -406,8 +404,7 @@ public class UIWeaponMenu : MonoBehaviour, IPointerClickHandler
 
     WeaponConfig GetWC(int id)
     {
-        WeaponConfig wc = Global.Singleton.configManager.weaponConfigs[id];
-        return wc;
+        return Global.Singleton.configManager.weaponConfigs[id];
     }
 
     void LateUpdate()
